@@ -1,0 +1,811 @@
+using syvelin;
+using syvelin.Unity;
+using UnityEngine;
+
+public class syvelinGui3dSystem
+{
+	public syvelinGui3dSystem()
+	{
+	}
+	public static syvelinAlignUtility.EMode messageBoxAlign
+	{
+		get
+		{
+			return _messageBoxAlign;
+		}
+		set
+		{
+			_messageBoxAlign = value;
+		}
+	}
+	public static Color colorEmpty
+	{
+		get
+		{
+			return _colorEmpty;
+		}
+		set
+		{
+			_colorEmpty = value;
+		}
+	}
+	public static Color modalRegionColor
+	{
+		get
+		{
+			return _modalRegionColor;
+		}
+		set
+		{
+			_modalRegionColor = value;
+		}
+	}
+	public static Color fontColor
+	{
+		get
+		{
+			return _fontColor;
+		}
+		set
+		{
+			_fontColor = value;
+		}
+	}
+	public static Color selectionFontColor
+	{
+		get
+		{
+			return _selectionFontColor;
+		}
+		set
+		{
+			_selectionFontColor = value;
+		}
+	}
+	public static Color cursorColor
+	{
+		get
+		{
+			return _cursorColor;
+		}
+		set
+		{
+			_cursorColor = value;
+		}
+	}
+	public static Color selectionColor
+	{
+		get
+		{
+			return _selectionColor;
+		}
+		set
+		{
+			_selectionColor = value;
+		}
+	}
+	public static Color backgroundColor
+	{
+		get
+		{
+			return _backgroundColor;
+		}
+		set
+		{
+			_backgroundColor = value;
+		}
+	}
+	public static Color cameraColor
+	{
+		get
+		{
+			return _cameraColor;
+		}
+		set
+		{
+			_cameraColor = value;
+		}
+	}
+	public static Texture2D cameraTexture
+	{
+		get
+		{
+			return _cameraTexture;
+		}
+		set
+		{
+			_cameraTexture = value;
+		}
+	}
+	public static Color backgroundColorWidget
+	{
+		get
+		{
+			return _backgroundColorWidget;
+		}
+		set
+		{
+			_backgroundColorWidget = value;
+		}
+	}
+	public static float cornerRadiusWidget
+	{
+		get
+		{
+			return _cornerRadiusWidget;
+		}
+		set
+		{
+			_cornerRadiusWidget = value;
+		}
+	}
+	public static int cornerResolutionWidget
+	{
+		get
+		{
+			return _cornerResolutionWidget;
+		}
+		set
+		{
+			_cornerResolutionWidget = value;
+		}
+	}
+	public static Texture2D defaultBackgroundTexture
+	{
+		get
+		{
+			return _defaultBackgroundTexture;
+		}
+	}
+	public static Texture2D colorMapTexture
+	{
+		get
+		{
+			return _colorMapTexture;
+		}
+	}
+	public static float fadeTime
+	{
+		get
+		{
+			return _fadeTime;
+		}
+		set
+		{
+			_fadeTime = value;
+		}
+	}
+	public static void Init(GameObject oParent = null)
+	{
+		if (oParent == null)
+		{
+			_parent = new GameObject("syvelinGuiScene");
+			_parent.isStatic = true;
+		}
+		else
+		{
+			_parent = oParent;
+		}
+		_materialColorUV = Resources.Load<Material>("syvelin/materials/syvelin_cg_color_uv");
+		_materialRgbaUV = Resources.Load<Material>("syvelin/materials/syvelin_cg_rgba_uv");
+		_materialBorder = Resources.Load<Material>("syvelin/materials/syvelin_cg_gui_border");
+		_font = Resources.Load<Font>("syvelin/fonts/" + _fontName);
+		_fontMaterial = Resources.Load<Material>("syvelin/materials/syvelin_cg_text");
+		Material material = Resources.Load<Material>("syvelin/fonts/" + _fontName);
+		_fontMaterial.SetTexture("_Texture0", material.mainTexture);
+		_colorMapTexture = Resources.Load<Texture2D>("syvelin/textures/rgb");
+		CreateMainCamera();
+		_mainCamera.transform.parent = _parent.transform;
+		_mainCamera.syvelinGui3dBackground.syvelinController.item.mesh.color = _cameraColor;
+		_mainCamera.syvelinGui3dBackground.syvelinController.item.mesh.texture = _cameraTexture;
+		_selectionManager = _mainCamera.gameObject.AddComponent<syvelinSelectionManager>();
+		_modalRegion = syvelinGui3dSystem.Create3dBackground();
+		_modalRegion.name = "_modalRegion";
+		_modalRegion.syvelinController.item.mesh.color = _modalRegionColor;
+		_modalRegion.gameObject.SetActive(false);
+		_modalRegion.syvelinController.item.selectionCallbacks.onClickedCallback = new syvelinSelectionCallbacks.syvelinOnClickedCallback(onFocusModalRegion);
+		_messageBox = syvelinGui3dSystem.Create3dMessageBox();
+		_messageBox.name = "_messageBox";
+		_messageBox.transform.position = new Vector3(0f, 0f, _mainCamera.transform.position.z + 1f);
+		_messageBox.syvelinController.Update();
+		_messageBox.gameObject.SetActive(false);
+	}
+	public static void SetSkin(syvelinGui3dSystem.ESkin eSkin)
+	{
+		if (eSkin == syvelinGui3dSystem.ESkin.Hiqoo)
+		{
+			syvelinGui3dSystem.messageBoxAlign = syvelinAlignUtility.EMode.BottomCenter;
+			_defaultBackgroundTexture = Resources.Load<Texture2D>("syvelin/textures/app/hiqoo/backgrounds/bg_01");
+			_cameraColor = global::UnityEngine.Color.white;
+			_cameraTexture = _defaultBackgroundTexture;
+			_backgroundColor = new global::UnityEngine.Color(1f, 1f, 1f, 0.8f);
+			_backgroundColorWidget = new global::UnityEngine.Color(1f, 1f, 1f, 0.8f);
+			_selectionColor = new global::UnityEngine.Color(1f, 0.6f, 0f, 0.6f);
+			_fontColor = new global::UnityEngine.Color(0f, 0f, 0f, 1f);
+			_selectionFontColor = new global::UnityEngine.Color(1f, 1f, 1f, 1f);
+		}
+		else if (eSkin == syvelinGui3dSystem.ESkin.Eve)
+		{
+			global::UnityEngine.Color eveColor = new global::UnityEngine.Color32(55, 194, byte.MaxValue, byte.MaxValue);
+			syvelinGui3dSystem.messageBoxAlign = syvelinAlignUtility.EMode.BottomCenter;
+			_defaultBackgroundTexture = null;
+			_cameraColor = global::UnityEngine.Color.gray;
+			_cameraTexture = _defaultBackgroundTexture;
+			_backgroundColor = new global::UnityEngine.Color(0.1f, 0.1f, 0.1f, 1f);
+			_backgroundColorWidget = global::UnityEngine.Color.black;
+			_selectionColor = new global::UnityEngine.Color(eveColor.r, eveColor.g, eveColor.b, 0.8f);
+			_fontColor = global::UnityEngine.Color.white;
+			_selectionFontColor = global::UnityEngine.Color.black;
+			_fontColorPlaceholder = global::UnityEngine.Color.gray;
+		}
+	}
+	public static void ShowMessageBox(string strBody, bool bShowModalRegion = false, int buttonMask = 0, string left = "", string center = "", string right = "", syvelinMessageBoxOnButtonCallback buttonCallback = null)
+	{
+		_messageBox.gameObject.SetActive(true);
+		syvelinIGui3dMessageBoxController syvelinController = _messageBox.syvelinController;
+		syvelinController.enableButtonsMask = buttonMask;
+		syvelinController.text.text = strBody;
+		syvelinController.buttonLeft.text.text = left;
+		syvelinController.buttonCenter.text.text = center;
+		syvelinController.buttonRight.text.text = right;
+		syvelinController.item.size = new global::UnityEngine.Vector3(1.5f, 0.3f, 0f);
+		syvelinController.item.AlignToScreen(syvelinGui3dSystem._messageBoxAlign);
+		syvelinController.selectedButton = 0;
+		syvelinController.onButtonCallback = buttonCallback;
+		syvelinController.Update();
+		if (bShowModalRegion)
+		{
+			syvelinGui3dSystem.ShowModalRegionUnder(syvelinGui3dSystem._messageBox.syvelinController.item, false, false, null);
+		}
+	}
+	public static void HideMessageBox(bool bHideModalRegion = false)
+	{
+		_messageBox.gameObject.SetActive(false);
+		_messageBox.syvelinController.onButtonCallback = null;
+		if (bHideModalRegion)
+		{
+			syvelinGui3dSystem.HideModalRegion();
+		}
+	}
+	public static void ShowModalRegionUnder(syvelinIGui3dItem oItem, bool bHideOnFocus = true, bool bTrasparent = false, syvelinModalRegionFocusCallback callback = null)
+	{
+		_modalRegionExitOnFocus = bHideOnFocus;
+		_modalRegion.gameObject.SetActive(true);
+		_modalRegion.syvelinController.item.mesh.isTrasparent = bTrasparent;
+		Vector3 syvelinCameraWorldViewDelta = syvelinGui3dSystem._mainCamera.syvelinCameraWorldViewDelta;
+		Vector3 vector = syvelinAlignUtility.ObjectBoundsToScreen(syvelinAlignUtility.EMode.TopLeft, syvelinGui3dSystem._mainCamera.syvelinCamera, syvelinGui3dSystem._modalRegion.transform.position, syvelinGui3dSystem._modalRegion.collider.bounds);
+		vector.z = oItem.gameObject.transform.position.z + 0.001f;
+		syvelinGui3dSystem._modalRegion.gameObject.transform.position = vector;
+		syvelinCameraWorldViewDelta.z = 0f;
+		syvelinGui3dSystem._modalRegion.syvelinController.item.size = syvelinCameraWorldViewDelta;
+		syvelinGui3dSystem._modalRegionCallback = callback;
+	}
+	public static void HideModalRegion()
+	{
+		syvelinGui3dSystem._modalRegion.gameObject.SetActive(false);
+	}
+	private static void onFocusModalRegion(syvelinSelectionManager.SelectionData oData)
+	{
+		if (_modalRegionExitOnFocus)
+		{
+			syvelinGui3dSystem.HideModalRegion();
+		}
+		if (_modalRegionCallback != null)
+		{
+			_modalRegionCallback();
+		}
+		_modalRegionCallback = null;
+	}
+	public static Font font
+	{
+		get
+		{
+			return _font;
+		}
+	}
+	public static string fontName
+	{
+		get
+		{
+			return _fontName;
+		}
+	}
+	public static Material fontMaterial
+	{
+		get
+		{
+			return _fontMaterial;
+		}
+	}
+	public static TextAnchor fontAnchor
+	{
+		get
+		{
+			return _fontAnchor;
+		}
+	}
+	public static FontStyle fontStyle
+	{
+		get
+		{
+			return _fontStyle;
+		}
+	}
+	public static FontStyle fontStylePlaceholder
+	{
+		get
+		{
+			return _fontStylePlaceholder;
+		}
+	}
+	public static Color fontColorStatic
+	{
+		get
+		{
+			return _fontColorStatic;
+		}
+	}
+	public static Color fontColorPlaceholder
+	{
+		get
+		{
+			return _fontColorPlaceholder;
+		}
+	}
+	public static float fontSize
+	{
+		get
+		{
+			return _fontSize;
+		}
+	}
+	public static float fontResolution
+	{
+		get
+		{
+			return _fontResolution;
+		}
+	}
+	public static char fontPasswordChar
+	{
+		get
+		{
+			return _fontPasswordChar;
+		}
+	}
+	public static int layerID
+	{
+		get
+		{
+			return _layerID;
+		}
+	}
+	public static Material materialColorUV
+	{
+		get
+		{
+			return _materialColorUV;
+		}
+	}
+	public static Material materialRgbaUV
+	{
+		get
+		{
+			return _materialRgbaUV;
+		}
+	}
+	public static Material materialBorder
+	{
+		get
+		{
+			return _materialBorder;
+		}
+	}
+	public static float borderSize
+	{
+		get
+		{
+			return _borderSize;
+		}
+	}
+	public static Color borderColor
+	{
+		get
+		{
+			return _borderColor;
+		}
+	}
+	public static float cornerRadius
+	{
+		get
+		{
+			return _cornerRadius;
+		}
+	}
+	public static int cornerResolution
+	{
+		get
+		{
+			return _cornerResolution;
+		}
+	}
+	public static Color innerBorderColor
+	{
+		get
+		{
+			return _innerBorderColor;
+		}
+	}
+	public static Color fieldColor
+	{
+		get
+		{
+			return _fieldColor;
+		}
+	}
+	public static syvelinGui3dOrthogonalCamera mainCamera
+	{
+		get
+		{
+			return _mainCamera;
+		}
+	}
+	public static float mainCameraDepth
+	{
+		get
+		{
+			return _mainCamera.camera.depth;
+		}
+	}
+	public static syvelinSelectionManager mainSelectionManager
+	{
+		get
+		{
+			return _selectionManager;
+		}
+	}
+	private static syvelinGui3dOrthogonalCamera CreateMainCamera()
+	{
+		if (_mainCamera == null)
+		{
+			_mainCamera = syvelinBuilder.BuildGuiOrthographicCamera(_layerID, 1f);
+			_mainCamera.name = "syvelinGuiMainCamera";
+		}
+		return _mainCamera;
+	}
+	public static Camera Create3dOrthographicCamera()
+	{
+		int num = _layerID;
+		if (_viewportID >= _layerID - _maxViewports)
+		{
+			num = _viewportID;
+			_viewportID--;
+		}
+		Camera camera = syvelinFactory.CreateCamera("garvariaOrthographicCamera");
+		camera.transform.position = Vector3.zero;
+		camera.orthographic = true;
+		camera.orthographicSize = 1f;
+		camera.clearFlags = CameraClearFlags.Depth;
+		camera.backgroundColor = Color.black;
+		camera.rect = new Rect(0f, 0f, 1f, 1f);
+		camera.depth = syvelinGui3dSystem.mainCameraDepth;
+		camera.useOcclusionCulling = false;
+		if (num > -1)
+		{
+			camera.gameObject.layer = num;
+			camera.cullingMask = 1 << num;
+			if (Camera.main != null)
+			{
+				Camera.main.cullingMask &= ~camera.cullingMask;
+			}
+		}
+		camera.gameObject.transform.parent = _parent.transform;
+		return camera;
+	}
+	public static syvelinGui3dPerspectiveCamera Create3dPerspectiveCamera(bool bUnderGui = true)
+	{
+		Camera camera = syvelinFactory.CreateCamera("garvariaPerspectiveCamera");
+		GameObject gameObject = camera.gameObject;
+		int num = _layerID;
+		if (_viewportID >= _layerID - _maxViewports)
+		{
+			num = _viewportID;
+			_viewportID--;
+		}
+		gameObject.transform.parent = _parent.transform;
+		camera.transform.localPosition = new Vector3(0f, 0f, -10f);
+		camera.rect = new Rect(0f, 0f, 1f, 1f);
+		syvelinGui3dPerspectiveCamera syvelinGui3dPerspectiveCamera = gameObject.AddComponent<syvelinGui3dPerspectiveCamera>();
+		syvelinGui3dPerspectiveCamera.syvelinIGui3dItem.layer = num;
+		camera.depth = (float)((!bUnderGui) ? 2 : 0);
+		_selectionManager.syvelinRegisterViewport(camera);
+		return syvelinGui3dPerspectiveCamera;
+	}
+	public static syvelinGui3dTabList Create3dTabList(bool bViewport = false)
+	{
+		int num = _layerID;
+		if (bViewport && _viewportID >= _layerID - _maxViewports)
+		{
+			num = _viewportID;
+			_viewportID--;
+		}
+		GameObject gameObject = new GameObject("syvelinGui3dTabList");
+		gameObject.transform.parent = _parent.transform;
+		BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
+		boxCollider.size = new Vector3(1f, 1f, 0f);
+		syvelinGui3dTabList syvelinGui3dTabList = gameObject.AddComponent<syvelinGui3dTabList>();
+		syvelinGui3dTabList.syvelinIGui3dItem.mesh.color = _backgroundColor;
+		syvelinGui3dTabList.syvelinIGui3dItem.layer = num;
+		return syvelinGui3dTabList;
+	}
+	public static syvelinGui3dList Create3dList(bool bViewport = false)
+	{
+		int num = _layerID;
+		if (bViewport && _viewportID >= _layerID - _maxViewports)
+		{
+			num = _viewportID;
+			_viewportID--;
+		}
+		GameObject gameObject = new GameObject("syvelinGui3dList");
+		gameObject.transform.parent = _parent.transform;
+		BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
+		boxCollider.size = new Vector3(1f, 1f, 0f);
+		syvelinGui3dList syvelinGui3dList = gameObject.AddComponent<syvelinGui3dList>();
+		syvelinGui3dList.syvelinIGui3dItem.mesh.color = _backgroundColor;
+		syvelinGui3dList.syvelinIGui3dItem.layer = num;
+		if (bViewport)
+		{
+			Camera camera = syvelinFactory.CreateCamera("syvelinGui3dListCameraCrop");
+			camera.transform.position = Vector3.zero;
+			camera.orthographic = true;
+			camera.orthographicSize = 1f;
+			camera.clearFlags = CameraClearFlags.Depth;
+			camera.backgroundColor = Color.black;
+			camera.rect = new Rect(0f, 0f, 1f, 1f);
+			camera.depth = syvelinGui3dSystem.mainCameraDepth;
+			camera.useOcclusionCulling = false;
+			if (num > -1)
+			{
+				camera.gameObject.layer = num;
+				camera.cullingMask = 1 << num;
+				if (Camera.main != null)
+				{
+					Camera.main.cullingMask &= ~camera.cullingMask;
+				}
+			}
+			camera.gameObject.transform.parent = _parent.transform;
+			syvelinGui3dList.syvelinIGui3dListController.AttachCropCamera(camera);
+		}
+		return syvelinGui3dList;
+	}
+	public static syvelinGui3dBackground Create3dBackground()
+	{
+		GameObject gameObject = new GameObject("syvelinGui3dBackground");
+		gameObject.transform.parent = _parent.transform;
+		BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
+		boxCollider.size = new Vector3(1f, 1f, 0f);
+		syvelinGui3dBackground syvelinGui3dBackground = gameObject.AddComponent<syvelinGui3dBackground>();
+		syvelinGui3dBackground.syvelinController.item.mesh.color = _backgroundColor;
+		syvelinGui3dBackground.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		return syvelinGui3dBackground;
+	}
+	public static syvelinGui3dNode Create3dNode()
+	{
+		GameObject gameObject = new GameObject("syvelinGui3dNode");
+		gameObject.transform.parent = _parent.transform;
+		BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
+		boxCollider.size = new Vector3(1f, 1f, 0f);
+		syvelinGui3dNode syvelinGui3dNode = gameObject.AddComponent<syvelinGui3dNode>();
+		syvelinGui3dNode.syvelinController.item.mesh.color = _backgroundColor;
+		syvelinGui3dNode.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		return syvelinGui3dNode;
+	}
+	public static syvelinGui3dAnchorPoint Create3dAnchorPoint()
+	{
+		GameObject gameObject = new GameObject("syvelinGui3dAnchorPoint");
+		gameObject.transform.parent = _parent.transform;
+		BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
+		boxCollider.size = new Vector3(1f, 1f, 0f);
+		syvelinGui3dAnchorPoint syvelinGui3dAnchorPoint = gameObject.AddComponent<syvelinGui3dAnchorPoint>();
+		syvelinGui3dAnchorPoint.syvelinController.item.mesh.color = _backgroundColor;
+		syvelinGui3dAnchorPoint.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		return syvelinGui3dAnchorPoint;
+	}
+	public static syvelinGui3dText Create3dText()
+	{
+		GameObject gameObject = new GameObject("syvelinGui3dText");
+		gameObject.transform.parent = _parent.transform;
+		BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
+		boxCollider.size = new Vector3(1f, 1f, 0f);
+		syvelinGui3dText syvelinGui3dText = gameObject.AddComponent<syvelinGui3dText>();
+		syvelinGui3dText.syvelinController.item.mesh.color = _backgroundColor;
+		syvelinIGui3dMeshText text = syvelinGui3dText.syvelinController.text;
+		text.fontSize = _fontSize;
+		text.fontResolution = _fontResolution;
+		text.color = _fontColor;
+		text.colorPlaceholder = _fontColorPlaceholder;
+		text.textPlaceholder = string.Empty;
+		text.text = string.Empty;
+		text.Update();
+		syvelinGui3dText.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		return syvelinGui3dText;
+	}
+	public static syvelinGui3dButton Create3dButton()
+	{
+		GameObject gameObject = new GameObject("syvelinGui3dButton");
+		gameObject.transform.parent = _parent.transform;
+		BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
+		boxCollider.size = new Vector3(1f, 1f, 0f);
+		syvelinGui3dButton syvelinGui3dButton = gameObject.AddComponent<syvelinGui3dButton>();
+		syvelinGui3dButton.syvelinController.item.mesh.color = _backgroundColor;
+		syvelinIGui3dMeshText text = syvelinGui3dButton.syvelinController.text;
+		text.anchor = TextAnchor.MiddleCenter;
+		text.editable = false;
+		text.password = false;
+		text.fontSize = _fontSize;
+		text.fontResolution = _fontResolution;
+		text.color = _fontColor;
+		text.colorPlaceholder = _fontColorPlaceholder;
+		text.textPlaceholder = string.Empty;
+		text.text = string.Empty;
+		text.Update();
+		syvelinGui3dButton.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		return syvelinGui3dButton;
+	}
+	public static syvelinGui3dSlider Create3dSlider()
+	{
+		GameObject gameObject = new GameObject("syvelinGui3dSlider");
+		gameObject.transform.parent = _parent.transform;
+		BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
+		boxCollider.size = new Vector3(1f, 1f, 0f);
+		syvelinGui3dSlider syvelinGui3dSlider = gameObject.AddComponent<syvelinGui3dSlider>();
+		syvelinGui3dSlider.syvelinController.item.mesh.color = _backgroundColor;
+		syvelinGui3dSlider.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		return syvelinGui3dSlider;
+	}
+	public static syvelinGui3dDimmer Create3dDimmer()
+	{
+		GameObject gameObject = new GameObject("syvelinGui3dDimmer");
+		gameObject.transform.parent = _parent.transform;
+		BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
+		boxCollider.size = new Vector3(1f, 1f, 0f);
+		syvelinGui3dDimmer syvelinGui3dDimmer = gameObject.AddComponent<syvelinGui3dDimmer>();
+		syvelinGui3dDimmer.syvelinController.item.mesh.color = _backgroundColor;
+		syvelinGui3dDimmer.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		return syvelinGui3dDimmer;
+	}
+	public static syvelinGui3dMessageBox Create3dMessageBox()
+	{
+		GameObject gameObject = new GameObject("syvelinGui3dmessageBox");
+		gameObject.transform.parent = _parent.transform;
+		BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
+		boxCollider.size = new Vector3(1f, 1f, 0f);
+		syvelinGui3dMessageBox syvelinGui3dMessageBox = gameObject.AddComponent<syvelinGui3dMessageBox>();
+		syvelinGui3dMessageBox.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		return syvelinGui3dMessageBox;
+	}
+	public static syvelinGui3dVideoStream Create3dVideoStream()
+	{
+		GameObject gameObject = new GameObject("syvelinGui3dVideoStream");
+		gameObject.transform.parent = _parent.transform;
+		BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
+		boxCollider.size = new Vector3(1f, 1f, 0f);
+		syvelinGui3dVideoStream syvelinGui3dVideoStream = gameObject.AddComponent<syvelinGui3dVideoStream>();
+		syvelinGui3dVideoStream.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		return syvelinGui3dVideoStream;
+	}
+	public static syvelinGui3dTuner Create3dTuner()
+	{
+		GameObject gameObject = new GameObject("syvelinGui3dTuner");
+		gameObject.transform.parent = _parent.transform;
+		BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
+		boxCollider.size = new Vector3(1f, 1f, 0f);
+		syvelinGui3dTuner syvelinGui3dTuner = gameObject.AddComponent<syvelinGui3dTuner>();
+		syvelinGui3dTuner.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		return syvelinGui3dTuner;
+	}
+	public static syvelinGui3dTunerWeek Create3dTunerWeek()
+	{
+		GameObject gameObject = new GameObject("syvelinGui3dTunerWeek");
+		gameObject.transform.parent = _parent.transform;
+		BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
+		boxCollider.size = new Vector3(1f, 1f, 0f);
+		syvelinGui3dTunerWeek syvelinGui3dTunerWeek = gameObject.AddComponent<syvelinGui3dTunerWeek>();
+		syvelinGui3dTunerWeek.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		return syvelinGui3dTunerWeek;
+	}
+	public static syvelinGui3dButtonsBox Create3dButtonsBox()
+	{
+		GameObject gameObject = new GameObject("syvelinGui3dButtonsBox");
+		gameObject.transform.parent = _parent.transform;
+		BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
+		boxCollider.size = new Vector3(1f, 1f, 0f);
+		syvelinGui3dButtonsBox syvelinGui3dButtonsBox = gameObject.AddComponent<syvelinGui3dButtonsBox>();
+		syvelinGui3dButtonsBox.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		return syvelinGui3dButtonsBox;
+	}
+	public static syvelinGui3dBarGraph Create3dBarGraph()
+	{
+		GameObject gameObject = new GameObject("syvelinGui3dBarGraph");
+		gameObject.transform.parent = _parent.transform;
+		BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
+		boxCollider.size = new Vector3(1f, 1f, 0f);
+		syvelinGui3dBarGraph syvelinGui3dBarGraph = gameObject.AddComponent<syvelinGui3dBarGraph>();
+		syvelinGui3dBarGraph.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		return syvelinGui3dBarGraph;
+	}
+	public static syvelinGui3dColor Create3dColor()
+	{
+		GameObject gameObject = new GameObject("syvelinGui3dColor");
+		gameObject.transform.parent = _parent.transform;
+		BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
+		boxCollider.size = new Vector3(1f, 1f, 0f);
+		syvelinGui3dColor syvelinGui3dColor = gameObject.AddComponent<syvelinGui3dColor>();
+		syvelinGui3dColor.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		return syvelinGui3dColor;
+	}
+	public static syvelinGui3dLogin Create3dLogin()
+	{
+		GameObject gameObject = new GameObject("syvelinGui3dLogin");
+		gameObject.transform.parent = _parent.transform;
+		BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
+		boxCollider.size = new Vector3(1f, 1f, 0f);
+		syvelinGui3dLogin syvelinGui3dLogin = gameObject.AddComponent<syvelinGui3dLogin>();
+		syvelinGui3dLogin.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		return syvelinGui3dLogin;
+	}
+	private static int _layerID = 31;
+	private static GameObject _parent = null;
+	private static syvelinGui3dOrthogonalCamera _mainCamera = null;
+	private static syvelinGui3dBackground _modalRegion = null;
+	private static bool _modalRegionExitOnFocus = false;
+	private static syvelinModalRegionFocusCallback _modalRegionCallback = null;
+	private static syvelinSelectionManager _selectionManager = null;
+	private static syvelinGui3dMessageBox _messageBox = null;
+	private static syvelinAlignUtility.EMode _messageBoxAlign = syvelinAlignUtility.EMode.Center;
+	private static Color _colorEmpty = new Color(0f, 0f, 0f, 0f);
+	private static Color _modalRegionColor = new Color(0f, 0f, 0f, 0.8f);
+	private static Color _fontColor = new Color(0f, 0f, 0f, 1f);
+	private static Color _selectionFontColor = new Color(1f, 1f, 1f, 1f);
+	private static Color _cursorColor = new Color(0f, 0f, 0f, 1f);
+	private static Color _selectionColor = new Color(1f, 0.6f, 0f, 0.6f);
+	private static Color _backgroundColor = new Color(1f, 1f, 1f, 0.8f);
+	private static Color _cameraColor = Color.white;
+	private static Texture2D _cameraTexture = null;
+	private static Color _backgroundColorWidget = new Color(1f, 1f, 1f, 0.8f);
+	private static float _cornerRadiusWidget = 0.02f;
+	private static int _cornerResolutionWidget = 6;
+	private static Texture2D _defaultBackgroundTexture = null;
+	private static Texture2D _colorMapTexture = null;
+	private static float _fadeTime = 1f;
+	private static Font _font = null;
+	private static string _fontName = "syvelinDefault";
+	private static Material _fontMaterial = null;
+	private static TextAnchor _fontAnchor = TextAnchor.MiddleLeft;
+	private static FontStyle _fontStyle = FontStyle.Normal;
+	private static FontStyle _fontStylePlaceholder = FontStyle.Italic;
+	private static Color _fontColorStatic = new Color32(150, 150, 150, byte.MaxValue);
+	private static Color _fontColorPlaceholder = new Color32(150, 150, 150, byte.MaxValue);
+	private static float _fontSize = 0.05f;
+	private static float _fontResolution = 0.5f;
+	private static char _fontPasswordChar = '●';
+	private static Color _fieldColor = new Color(0f, 0f, 0f, 0.8f);
+	private static Color _innerBorderColor = new Color(0f, 0f, 1f, 1f);
+	private static Color _borderColor = new Color(0f, 0f, 1f, 0f);
+	private static Color _sliderColor = new Color(1f, 1f, 0f, 0.8f);
+	private static float _borderSize = 0.01f;
+	private static float _cornerRadius = 0.01f;
+	private static int _cornerResolution = 0;
+	private static int _viewportID = 30;
+	private static int _maxViewports = 20;
+	private static Material _materialColorUV = null;
+	private static Material _materialRgbaUV = null;
+	private static Material _materialBorder = null;
+
+	// Nested Types
+	public enum ESkin
+	{
+		Hiqoo,
+		Eve
+	}
+}
