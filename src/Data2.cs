@@ -7,7 +7,7 @@ namespace syvelin.Storage
     /// <summary>
     /// 导入
     /// </summary>
-    public class Data
+    namespace Data
     {
         /// <summary>
         /// 打包项目内Eden 

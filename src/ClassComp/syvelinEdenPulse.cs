@@ -181,7 +181,9 @@ public class syvelinEdenPulse : MonoBehaviour
 	{
 		byte value=iFrame.GetAsUChar();
 		_value=value;
+		_btnBox.onSelectCallback-=syvelin_OnBox_Select;
 		_btnBox.SelectButton(_value);
+		_btnBox.onSelectCallback+=syvelin_OnBox_Select;
 		refresh_status();
 	}	
 

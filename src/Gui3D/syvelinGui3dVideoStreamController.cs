@@ -2,8 +2,6 @@ using UnityEngine;
 
 using syvelin.Unity;
 
-public delegate void syvelinVideoStreamOnFirstFrameCallback(syvelinIGui3dVideoStreamController sender, float elapsedTime);
-
 public class syvelinGui3dVideoStreamController : syvelinIGui3dBaseController, syvelinIGui3dVideoStreamController
 {
 	private syvelinGui3dItem _baseItem = null;

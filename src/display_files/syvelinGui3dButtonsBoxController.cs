@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using HTTPCLIENT;
 
 public class syvelinGui3dButtonsBoxController: syvelinIGui3dBaseController, syvelinIGui3dButtonsBoxController
 {

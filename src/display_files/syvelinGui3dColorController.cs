@@ -1,5 +1,4 @@
 using UnityEngine;
-using HTTPCLIENT;
 
 public class syvelinGui3dColorController: syvelinIGui3dBaseController, syvelinIGui3dColorController
 {

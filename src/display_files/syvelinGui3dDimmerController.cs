@@ -1,5 +1,4 @@
 using UnityEngine;
-using HTTPCLIENT;
 
 
 public class syvelinGui3dDimmerController: syvelinIGui3dBaseController, syvelinIGui3dDimmerController

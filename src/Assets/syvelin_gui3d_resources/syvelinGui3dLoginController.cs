@@ -263,6 +263,9 @@ public class syvelinGui3dLoginController : syvelinIGui3dBaseController, syvelinI
 		this._txtHostValue.keyboadType = TouchScreenKeyboardType.URL;
 		this._txtHostValue.item.transform.parent = oObj.transform;
 		this._txtHostValue.item.transform.localPosition = vAnchor;
+		this._txtHostValue.onEditChangeCallback += delegate(syvelinIGui3dTextController oText) {
+			this._currentLoginChanged = true;
+		};
 
 		this._txtUserValue = syvelinGui3dSystem.Create3dText().syvelinController;
 		this._txtUserValue.item.gameObject.name = "_txtUserValue";
@@ -276,6 +279,9 @@ public class syvelinGui3dLoginController : syvelinIGui3dBaseController, syvelinI
 		this._txtUserValue.keyboadType = TouchScreenKeyboardType.Default;
 		this._txtUserValue.item.transform.parent = oObj.transform;
 		this._txtUserValue.item.transform.localPosition = vAnchor;
+		this._txtUserValue.onEditChangeCallback += delegate(syvelinIGui3dTextController oText) {
+			this._currentLoginChanged = true;
+		};
 
 		this._txtPasswordValue = syvelinGui3dSystem.Create3dText().syvelinController;
 		this._txtPasswordValue.item.gameObject.name = "_txtPasswordValue";
@@ -290,12 +296,15 @@ public class syvelinGui3dLoginController : syvelinIGui3dBaseController, syvelinI
 		this._txtPasswordValue.keyboadType = TouchScreenKeyboardType.Default;
 		this._txtPasswordValue.item.transform.parent = oObj.transform;
 		this._txtPasswordValue.item.transform.localPosition = vAnchor;
+		this._txtPasswordValue.onEditChangeCallback += delegate(syvelinIGui3dTextController oText) {
+			this._currentLoginChanged = true;
+		};
 
 
 
 		this._btnOk = syvelinGui3dSystem.Create3dButton().syvelinController;
 		this._btnOk.item.gameObject.name = "_btnOk";
-		this._btnOk.item.mesh.cornerMask = (int)syvelinGui3dItem.CornerMask.CORNER_LEFT_BOTTOM;
+		this._btnOk.item.mesh.cornerMask = (int)syvelinGui3dItem.CornerMask.CORNER_RIGHT_BOTTOM;
 		this._btnOk.item.mesh.cornerResolution = syvelinGui3dSystem.cornerResolutionWidget;
 		this._btnOk.item.mesh.cornerRadius = syvelinGui3dSystem.cornerRadiusWidget;
 		this._btnOk.text.fontSize = syvelinGui3dSystem.fontSize * 2;
@@ -306,7 +315,7 @@ public class syvelinGui3dLoginController : syvelinIGui3dBaseController, syvelinI
 
 		this._btnCancel = syvelinGui3dSystem.Create3dButton().syvelinController;
 		this._btnCancel.item.gameObject.name = "_btnCancel";
-		this._btnCancel.item.mesh.cornerMask = (int)syvelinGui3dItem.CornerMask.CORNER_RIGHT_BOTTOM;
+		this._btnCancel.item.mesh.cornerMask = (int)syvelinGui3dItem.CornerMask.CORNER_LEFT_BOTTOM;
 		this._btnCancel.item.mesh.cornerResolution = syvelinGui3dSystem.cornerResolutionWidget;
 		this._btnCancel.item.mesh.cornerRadius = syvelinGui3dSystem.cornerRadiusWidget;
 		this._btnCancel.text.fontSize = syvelinGui3dSystem.fontSize * 2;

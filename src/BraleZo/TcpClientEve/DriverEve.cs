@@ -378,6 +378,7 @@ namespace syvelin.Eden
 						{
 							m_onDbReadyCallback(this, strTargetFileName, m_eve.user);
 						}
+						m_bNextIsARefresh = true;
 					}
 				}
 			}

@@ -3,7 +3,7 @@ using System;
 public class syvelinMathUtility
 {
 	public static double RoundWithStep( double val, double step ) {
-		double result = (long)(val / step) * step;
+		double result = Math.Floor(val / step) * step;
 		double ival = result;
 		double n = val - result;
 		if( n >= (step / 2.0) ) {

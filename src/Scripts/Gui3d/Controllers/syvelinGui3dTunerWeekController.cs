@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 
-using Ralvador;
 
 public class syvelinGui3dTunerWeekController : syvelinIGui3dBaseController, syvelinIGui3dTunerWeekController
 {

@@ -36,6 +36,13 @@ namespace syvelin.Eden {
 			StreamError = 6
 		}
 
+		public enum	EUnitError
+		{
+			NoError = 0,
+			Failed = 1,
+			Md5Mismatch = 2
+		}
+
 		private PrtOnCompletedCallback			m_onCompletedCallback	= null;
 		private PtrOnFrameCallback				m_onFrameCallback		= null;
 		private PtrOnErrorCallback				m_onErrorCallback		= null;
@@ -125,7 +132,7 @@ namespace syvelin.Eden {
 		private void	wait_and_clear_async_result()
 		{
 			if(m_streamingAsyncresult != null &&
-					!m_streamingAsyncresult.IsCompleted) m_streamingAsyncresult.AsyncWaitHandle.Close();
+					!m_streamingAsyncresult.IsCompleted) m_streamingAsyncresult = null;
 		}
 
 		public void Stop()
@@ -141,7 +148,6 @@ namespace syvelin.Eden {
 				{
 					if(m_connectAsyncResult != null)
 					{
-						if( !m_connectAsyncResult.IsCompleted) m_connectAsyncResult.AsyncWaitHandle.Close();
 						m_connectAsyncResult = null;
 					}
 					wait_and_clear_async_result();

@@ -192,6 +192,8 @@ using syvelin;
 	
 	public interface syvelinIGui3dItem {
 		
+		String name { get; set; }
+
 		GameObject gameObject { get; }
 		
 		Transform transform { get; }
@@ -278,6 +280,8 @@ using syvelin;
 		void SelectItem(GameObject oObj);
 
 		void ForceUpdate();
+
+		syvelinDraggableCallbacks draggable { get; }
 	}
 	
 	#endregion

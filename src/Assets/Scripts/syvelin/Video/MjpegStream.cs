@@ -97,7 +97,7 @@ namespace syvelin.Video {
 		private void wait_and_clear_async_result() {
 			if (this.m_streamingAsyncresult != null) {
 				if (this.m_streamingAsyncresult.IsCompleted == false) {
-					this.m_streamingAsyncresult.AsyncWaitHandle.Close();
+					this.m_streamingAsyncresult = null;
 				}
 			}
 		}
@@ -146,9 +146,6 @@ namespace syvelin.Video {
 				
 				try {
 					if (this.m_connectAsyncResult != null) {
-						if (this.m_connectAsyncResult.IsCompleted == false) {
-							this.m_connectAsyncResult.AsyncWaitHandle.Close();
-						}
 						this.m_connectAsyncResult = null;
 					}
 					this.wait_and_clear_async_result();

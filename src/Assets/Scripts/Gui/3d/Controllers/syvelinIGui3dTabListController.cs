@@ -1,7 +1,5 @@
 using UnityEngine;
 
-public delegate void syvelinGui3dTabListOnTabChangeCallback( syvelinIGui3dItem sender, int index, string status );
-
 public interface syvelinIGui3dTabListController : syvelinIGui3dBaseController
 {
     #region Properties

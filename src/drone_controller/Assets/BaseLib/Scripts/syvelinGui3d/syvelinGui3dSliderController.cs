@@ -144,7 +144,7 @@ public class syvelinGui3dSliderController : syvelinIGui3dBaseController, syvelin
     }
     void onSizeChanged(syvelinIGui3dItem oObj, Vector3 newSize, Vector3 previousSize)
     {
-        _slider.item.size = new Vector3(_sliderLocalExtension.x * _baseItem.size.x, _baseItem.size.y, _baseItem.size.z);
+        _slider.item.size = new Vector3(Mathf.Lerp(0.0f, _baseItem.size.x, (_value - _min) / (_max - _min)), _baseItem.size.y, _baseItem.size.z);
         _textItem.containerSize = _baseItem.size;
         _textItem.Update();
     }

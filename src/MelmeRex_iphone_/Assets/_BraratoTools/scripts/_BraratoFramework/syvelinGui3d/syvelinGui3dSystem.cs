@@ -150,6 +150,27 @@ public class syvelinGui3dSystem
 			_cornerResolutionWidget = value;
 		}
 	}
+	public static float layerOffsetWidget
+	{
+		get
+		{
+			return _layerOffsetWidget;
+		}
+	}
+	public static float layerOffsetHighlight
+	{
+		get
+		{
+			return _layerOffsetHighlight;
+		}
+	}
+	public static float buttonLayerDist
+	{
+		get
+		{
+			return _buttonLayerDist;
+		}
+	}
 	public static Texture2D defaultBackgroundTexture
 	{
 		get
@@ -775,6 +796,9 @@ public class syvelinGui3dSystem
 	private static Color _backgroundColorWidget = new Color(1f, 1f, 1f, 0.8f);
 	private static float _cornerRadiusWidget = 0.02f;
 	private static int _cornerResolutionWidget = 6;
+	private static float _layerOffsetWidget = 0.01f;
+	private static float _layerOffsetHighlight = 0.05f;
+	private static float _buttonLayerDist = 0.01f;
 	private static Texture2D _defaultBackgroundTexture = null;
 	private static Texture2D _colorMapTexture = null;
 	private static float _fadeTime = 1f;
@@ -806,6 +830,7 @@ public class syvelinGui3dSystem
 	public enum ESkin
 	{
 		Hiqoo,
-		Eve
+		Eve,
+		Quadera
 	}
 }

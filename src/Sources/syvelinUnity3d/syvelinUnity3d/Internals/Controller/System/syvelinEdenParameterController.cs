@@ -2,7 +2,6 @@ using UnityEngine;
 using syvelin;
 using syvelin.Eden;
 using syvelin.Storage.Data;
-using DB=syvelin.Storage.Data.Console_3d_Gui;
 
 public class syvelinEdenParameterController : syvelinIEdenParameterController
 {

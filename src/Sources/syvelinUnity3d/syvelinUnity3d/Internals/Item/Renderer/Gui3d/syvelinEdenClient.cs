@@ -72,7 +72,7 @@ public class syvelinEdenClient : MonoBehaviour
 
 				if(iDonwload.isEnd == true)
 				{
-					if(iDonwload.error == syvelinIOfflineDb.EError.None)
+					if(iDonwload.error == TcpClient.EUnitError.NoError)
 					{
 						m_controller.view.item.mesh.color = m_controller.colorOk;
 					}

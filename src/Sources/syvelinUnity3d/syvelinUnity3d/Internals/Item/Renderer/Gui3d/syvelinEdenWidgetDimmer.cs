@@ -1,8 +1,6 @@
 using UnityEngine;
-using ADT=syvelin.ADT;
 using syvelin.Eden;
 using syvelin;
-using DB=syvelin.Storage.Data.Console_3d_Gui;
 
 public class syvelinEdenWidgetDimmer : MonoBehaviour 
 {

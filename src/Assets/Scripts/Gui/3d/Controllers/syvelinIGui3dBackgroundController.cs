@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public interface syvelinIGui3dBackgroundController : syvelinIGui3dBaseController
+{
+}
