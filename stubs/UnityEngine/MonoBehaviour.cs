@@ -40,7 +40,7 @@ namespace UnityEngine
 			ParameterInfo[] ps = m.GetParameters();
 			object[] args = null;
 			if (ps.Length > 0)
-				args = new object[] { value == null ? null : Convert.ChangeType(value, ps[0].ParameterType) };
+				args = new object[] { value == null || ps[0].ParameterType.IsInstanceOfType(value) ? value : Convert.ChangeType(value, ps[0].ParameterType) };
 			IEnumerator routine;
 			try
 			{

@@ -71,7 +71,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (!enabled || !gameObject.activeInHierarchy)
+				if (!gameObject.activeInHierarchy)
 					return false;
 				Bounds b = bounds;
 				foreach (Camera cam in Camera.allCameras)

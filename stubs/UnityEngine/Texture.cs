@@ -70,6 +70,7 @@ namespace UnityEngine
 		}
 
 		public TextureFormat format { get; private set; }
+		internal int loadCount { get; private set; }
 		public override int width { get { return m_width; } set { } }
 		public override int height { get { return m_height; } set { } }
 
@@ -104,6 +105,7 @@ namespace UnityEngine
 					bmp.UnlockBits(bd);
 					m_width = bmp.Width;
 					m_height = bmp.Height;
+					loadCount++;
 					m_pixels = new Color[m_width * m_height];
 					for (int y = 0; y < m_height; y++)
 					{

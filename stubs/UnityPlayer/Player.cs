@@ -332,6 +332,8 @@ namespace UnityPlayer
 				Texture tex = mat != null ? mat.AnyTexture() : null;
 				if (tex != null)
 					sb.AppendFormat(" texture={0}x{1}", tex.width, tex.height);
+				if (tex is Texture2D && ((Texture2D)tex).loadCount > 0)
+					sb.Append(" frames=" + ((Texture2D)tex).loadCount);
 				rows.Add(new KeyValuePair<Rect, string>(box, sb.ToString()));
 			}
 			rows.Sort((p, q) => p.Key.y != q.Key.y ? p.Key.y.CompareTo(q.Key.y) : p.Key.x.CompareTo(q.Key.x));

@@ -92,7 +92,7 @@ public class syvelinEdenInfoText : MonoBehaviour
         {
             string sub = newValue.Substring(0, index);
             float f = 0;
-            if (float.TryParse(sub, out f))
+            if (float.TryParse(sub, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out f))
             {
                 newValue = f.ToString("F1");
             }

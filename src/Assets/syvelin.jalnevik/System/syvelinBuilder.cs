@@ -79,7 +79,7 @@ public class syvelinBuilder
 		meshRenderer.receiveShadows = false;
 		meshRenderer.enabled = true;
 		
-		UnityEngine.Material goMat = syvelinGui3dSystem.materialColorUV;
+		UnityEngine.Material goMat = new UnityEngine.Material(syvelinGui3dSystem.materialColorUV);
 		goMat.color = color;
 		goMat.SetTexture( "_Texture0", null );
 		go.renderer.material = goMat;

@@ -208,16 +208,15 @@ namespace syvelin.Eden {
 				if(m_eType == EType.Monitor) throw new syvelinException(EError.Failed, "Client is Monitor");
 				var l = m_safeAccess.WaitOne();
 					m_queueCmd.Enqueue(iFrame);
-				if(l) m_safeAccess.ReleaseMutex();
-				if( !m_eventCmd.WaitOne(0))
-				{
-					m_eventCmd.Set();
-					l = m_safeAccess.WaitOne();
+					bool bSend = !m_eventCmd.WaitOne(0);
+					if(bSend)
+					{
+						m_eventCmd.Set();
 						m_sentBytes = 0;
 						m_sendFrame = m_queueCmd.Dequeue();
-					if(l) m_safeAccess.ReleaseMutex();
-					add_async_result(m_so.BeginSend(m_sendFrame.bufferPtr, 0, (int) m_sendFrame.bufferSize, SocketFlags.None, new AsyncCallback(on_send_frame_callback), this));
-				}
+					}
+				if(l) m_safeAccess.ReleaseMutex();
+				if(bSend) add_async_result(m_so.BeginSend(m_sendFrame.bufferPtr, 0, (int) m_sendFrame.bufferSize, SocketFlags.None, new AsyncCallback(on_send_frame_callback), this));
 			}
 			catch(Exception e){ Console.WriteLine("AddFrameToQueue");Console.WriteLine(e); }
 		}
@@ -425,10 +424,10 @@ namespace syvelin.Eden {
 					oObj.m_sendFrame = null;
 					var l = oObj.m_safeAccess.WaitOne();
 						if(oObj.m_queueCmd.Count > 0) oObj.m_sendFrame = oObj.m_queueCmd.Dequeue();
+						else oObj.m_eventCmd.Reset();
 					if(l) oObj.m_safeAccess.ReleaseMutex();
 					if(oObj.m_sendFrame != null)
 						oObj.add_async_result(oObj.m_so.BeginSend(oObj.m_sendFrame.bufferPtr, 0, (int)oObj.m_sendFrame.bufferSize, SocketFlags.None, new AsyncCallback(on_send_frame_callback), oObj));
-					else oObj.m_eventCmd.Reset();
 				}
 			}
 			catch(ObjectDisposedException) { }

@@ -43,6 +43,7 @@ public class syvelinGui3dPerspectiveCamera : MonoBehaviour
 
 		oItem.onLayerChangedCallback += syvelin_OnLayerChanged;
 		oItem.onScreenChangedCallback += syvelin_OnScreenChanged;
+		syvelin_OnScreenChanged(_camera.pixelWidth, _camera.pixelHeight);
 		oItem.selectable.onSelectionCallBack += syvelin_OnSelection;
 
 		syvelinSelectionCallbacks callbacks = oItem.selectionCallbacks;

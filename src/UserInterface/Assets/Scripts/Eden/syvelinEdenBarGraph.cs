@@ -77,7 +77,7 @@ public class syvelinEdenBarGraph : MonoBehaviour {
 		}
 
 		float fvalue = 0f;
-		if(float.TryParse(value, out fvalue) == true) {
+		if(float.TryParse(value, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out fvalue) == true) {
 			_bar.syvelinController.value = fvalue;
 		} else {
 			_bar.syvelinController.value = 0f;

@@ -41,6 +41,13 @@ public class syvelinGui3dList : MonoBehaviour
 		_driver.layer = _gui3d.layer;
 		_driver.transform.parent = base.transform;
 		_driver.transform.localPosition = Vector3.zero;
+		syvelinSelectionCallbacks driverCallbacks = new syvelinSelectionCallbacks(_driver);
+		driverCallbacks.onDownCallback += this.syvelin_OnDown;
+		driverCallbacks.onUpCallback += this.syvelin_OnUp;
+		driverCallbacks.onDragStartCallback += this.syvelin_OnDragStart;
+		driverCallbacks.onDragCallback += this.syvelin_OnDrag;
+		driverCallbacks.onDragEndCallback += this.syvelin_OnDragEnd;
+		_driver.AddComponent<syvelinSelectable>().onParentNotify += driverCallbacks.ParseBroadcast;
 		_cursor = syvelinGui3dSystem.Create3dBackground();
 		_cursor.name = "cursor";
 		_cursor.transform.parent = _driver.transform;

@@ -179,6 +179,7 @@ public class syvelinGui3dListController : syvelinIGui3dBaseController, syvelinIG
     public void AddGui3dItem(syvelinIGui3dItem oItem, Vector3 pos, Vector3 size)
     {
         oItem.selectionCallbacks.lostClickIfDragged = true;
+        oItem.selectable.parentNotify = true;
 
         oItem.gameObject.transform.parent = _driver.transform;
         oItem.gameObject.transform.localPosition = new Vector3(pos.x, pos.y, _driverSize.z);

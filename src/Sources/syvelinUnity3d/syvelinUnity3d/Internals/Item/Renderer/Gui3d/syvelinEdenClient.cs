@@ -37,6 +37,7 @@ public class syvelinEdenClient : MonoBehaviour
 			m_controller.view.text.Update();
 			
 			StopCoroutine("co_start");
+			StopCoroutine("co_frame");
 			m_controller.view.item.mesh.color = m_controller.colorInit;
 		};
 		m_controller.driver.onConnectedCallback += (syvelin.Eden.DriverEve sender, TcpClient.EState eState, object info) =>

@@ -34,6 +34,7 @@ public class syvelinEdenScenePlantController : syvelinIEdenScenePlantController
 	public void Init(Transform oParent)
 	{
 		m_parent = oParent;
+		align_to_screen();
 	}
 
 	public void Term()
@@ -155,10 +156,16 @@ public class syvelinEdenScenePlantController : syvelinIEdenScenePlantController
 		};
 		oLogout.item.onScreenChangedCallback	+= (float w, float h) =>
 		{
+			align_to_screen();
 			oLogout.item.AlignToScreen(syvelinAlignUtility.EMode.TopRight);
 		};
 		oLogout.item.AlignToScreen(syvelinAlignUtility.EMode.TopRight);
 		m_built.Add(oLogout.item.gameObject);
+	}
+
+	private void align_to_screen()
+	{
+		m_parent.position = syvelinAlignUtility.ObjectPositionToScreen(syvelinAlignUtility.EMode.TopLeft, syvelinGui3dSystem.mainCamera, m_parent.position);
 	}
 
 	private void create_component(JObject oJson)
@@ -173,6 +180,8 @@ public class syvelinEdenScenePlantController : syvelinIEdenScenePlantController
 		syvelinIEdenParameterController pc		= null;
 		syvelinIEdenParameterController pc2		= null;
 		syvelinIGui3dDimmerController dimmer		= null;
+		Color color								= oBtn.syvelinController.item.mesh.color;
+		Color textColor							= oBtn.syvelinController.text.color;
 		switch((string)oJson["type"])
 		{
 		case "Switch":			{ syvelinEdenSwitch c = oGo.AddComponent<syvelinEdenSwitch>(); gui = c.syvelinIEdenConponentGui; pc = c.syvelinIEdenParameterController; } break;
@@ -222,6 +231,8 @@ public class syvelinEdenScenePlantController : syvelinIEdenScenePlantController
 			return;
 		}
 
+		oBtn.syvelinController.item.mesh.color	= color;
+		oBtn.syvelinController.text.color		= textColor;
 		gui.viewMode = oJson["view"] != null ? (syvelinEEdenConponentGuiViewMode)Enum.Parse(typeof(syvelinEEdenConponentGuiViewMode), (string)oJson["view"]) : syvelinEEdenConponentGuiViewMode.Classic;
 		JArray states = (JArray)oJson["states"];
 		for(int i = 0; states != null && i < states.Count; ++i)
@@ -235,7 +246,7 @@ public class syvelinEdenScenePlantController : syvelinIEdenScenePlantController
 			gui.AddCurrentStateAs(i);
 		}
 
-		oGo.transform.localPosition			= new Vector3((float)oJson["x"], (float)oJson["y"], 0);
+		oGo.transform.localPosition			= new Vector3((float)oJson["x"], (float)oJson["y"], syvelinGui3dSystem.layerOffsetWidget);
 		oBtn.syvelinController.item.size	= new Vector3((float)oJson["w"], (float)oJson["h"], 0);
 
 		if(oJson["withoutCache"] != null) pc.withoutCache = (bool)oJson["withoutCache"];
