@@ -138,7 +138,6 @@ namespace Eden.Tests
 				Assert.Empty(Writes(s));
 				// The password field edits on the popup plane z=0: were the icon on it too, the field's own focus click would hit the icon again and again.
 				Assert.True(s.Find("Front gate").transform.position.z > 0.001f, "the plant's components must lie behind the popup plane");
-				s.Do("click Front gate");
 				s.Do("type 1234");
 				s.Do("done");
 				WaitWrites(s, "105=1");

@@ -79,9 +79,11 @@ namespace Eden.Tests
 			using (var s = new EdenSession(withGateway: false, seedLogin: false)) {
 				syvelinGui3dNode node = syvelinGui3dSystem.Create3dNode();
 				node.transform.position = new Vector3(-1.1f, -0.6f, 0f);
-				syvelinIGui3dAnchorPointController port = node.syvelinController.AddOutputPort("out0", Color.green);
 				node.syvelinController.item.size = new Vector3(0.4f, 0.3f, 0f);
+				syvelinIGui3dAnchorPointController port = node.syvelinController.AddOutputPort("out0", Color.green);
+				s.player.Frames(1);
 				Bounds anchor = port.item.bounds;
+				Assert.Equal(-1.1f + 0.41f, anchor.min.x, 3);
 				Bounds line = new Bounds();
 				port.item.selectionCallbacks.onDragCallback += d => line = s.Find("line").GetComponent<LineRenderer>().bounds;
 
@@ -98,10 +100,15 @@ namespace Eden.Tests
 		public void PerspectiveCamera_DragOrbitsAndDoubleTapResets()
 		{
 			using (var s = new EdenSession(withGateway: false, seedLogin: false)) {
-				syvelinGui3dPerspectiveCamera cam = syvelinGui3dSystem.Create3dPerspectiveCamera(false);
+				// under the GUI: the GUI's own backdrop must not take the 3D view's input, its buttons still do
+				syvelinGui3dPerspectiveCamera cam = syvelinGui3dSystem.Create3dPerspectiveCamera();
 				const string bg = "syvelinGui3dPerspectiveCameraBackground";
-				s.Do("drag " + bg + " 0.5 0.5 0.5 0.8");
+				s.Do("drag " + bg + " 0.1 0.5 0.1 0.8");
 				Assert.True(cam.transform.position.y > 1f);
+				int clicks = 0;
+				Button("overView", 0.2f, 0.2f).selectionCallbacks.onClickedCallback += d => clicks++;
+				s.Do("click overView");
+				Assert.Equal(1, clicks);
 				List<int> taps = new List<int>();
 				cam.garvariaManipulator.onTapCallback += n => taps.Add(n);
 				s.Do("wait 0.6");
@@ -144,7 +151,7 @@ namespace Eden.Tests
 
 				item.isDraggable = true;
 				s.Do("drag pad 0.5 0.5 1.5 0.5");
-				Assert.True(item.transform.position.x > -1.1f + 0.15f);
+				Assert.Equal(-1.1f + 0.3f, item.transform.position.x, 3);
 				Assert.Equal(-0.6f, item.transform.position.y, 3);
 			}
 		}

@@ -127,11 +127,13 @@ namespace Eden.Tests
 				s.Do("click Lamp/syvelinGui3dDimmer 0.2 0.3");
 				Assert.Equal((byte)0, Sent(s, 113));
 				Assert.True(s.WaitFor(() => s.Line("Lamp").Contains("color=#808080FF")), s.Line("Lamp"));
+				Assert.Contains("text=\"Off\"", s.Line("Lamp/syvelinGui3dMeshText"));
 				s.Do("click Lamp/syvelinGui3dDimmer 0.7 0.3");
 				Assert.Equal((byte)1, Sent(s, 113));
 				Assert.True(s.WaitFor(() => s.Line("Lamp").Contains("color=#FFFF00FF")), s.Line("Lamp"));
 				s.Do("drag Lamp/syvelinGui3dDimmer/syvelinGui3dSlider 0.5 0.5 0.3 0.5");
 				Assert.Equal(0.3f, (float)Sent(s, 114), 2);
+				Assert.True(s.WaitFor(() => s.Line("Lamp/syvelinGui3dMeshText").Contains("text=\"30 %\"")), s.Line("Lamp/syvelinGui3dMeshText"));
 			}
 		}
 

@@ -207,6 +207,7 @@ public class syvelinEdenLock : MonoBehaviour
 		}
 		else
 		{			
+			syvelinGui3dSystem.ShowModalRegionUnder(oText.item,true,true,syvelin_OnLostFocus);
 			Vector3 ptCenter=syvelinGui3dSystem.mainCamera.syvelinCamera.WorldToScreenPoint(oText.item.bounds.center);
 			Vector2 pClickingPosition=new Vector2(ptCenter.x,ptCenter.y);
 			

@@ -71,7 +71,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (!gameObject.activeInHierarchy)
+				if (!enabled || !gameObject.activeInHierarchy)
 					return false;
 				Bounds b = bounds;
 				foreach (Camera cam in Camera.allCameras)

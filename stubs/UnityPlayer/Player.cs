@@ -312,7 +312,7 @@ namespace UnityPlayer
 					continue;
 				TextMesh tm = go.GetComponent<TextMesh>();
 				MeshFilter mf = go.GetComponent<MeshFilter>();
-				if (tm != null ? tm.plainText.Length == 0 : (ren is MeshRenderer && (mf == null || mf.mesh == null || mf.mesh.vertexCount == 0)))
+				if (tm != null ? tm.plainText.Length == 0 : (ren is MeshRenderer && (mf == null || mf.mesh == null || mf.mesh.triangles.Length == 0)))
 					continue;
 				Bounds bounds = ren.bounds;
 				Camera cam = CameraFor(go, bounds, true);

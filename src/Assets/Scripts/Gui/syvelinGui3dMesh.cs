@@ -33,7 +33,7 @@ public class syvelinGui3dMesh : syvelinIGui3dMesh
 
 	public GameObject gameObject { get { return m_oGameObject; } }
 	public Vector3 size { get { return m_v3Size; } set { m_v3Size = value; } }
-	public bool isEmpty { get { return m_bEmpty; } set { m_bEmpty = value; update_visibility(); } }
+	public bool isEmpty { get { return m_bEmpty; } set { m_bEmpty = value; Update(); } }
 	public bool isTrasparent { get { return m_bTrasparent; } set { m_bTrasparent = value; update_visibility(); } }
 	public Color color { get { return m_cColor; } set { m_cColor = value; m_oMaterial.color = value; } }
 	public Color alphaColor { get { return m_cAlphaColor; } set { m_cAlphaColor = value; m_oMaterial.SetColor("_AlphaColor", value); } }
@@ -88,6 +88,7 @@ public class syvelinGui3dMesh : syvelinIGui3dMesh
 	private void update_visibility()
 	{
 		if (m_oRenderer == null) { return; }
-		m_oRenderer.enabled = !m_bEmpty && !m_bTrasparent;
+		m_oRenderer.enabled = !m_bTrasparent;
+		if (m_bEmpty) { m_oMesh.triangles = new int[0]; }
 	}
 }

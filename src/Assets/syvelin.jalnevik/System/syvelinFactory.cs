@@ -173,7 +173,7 @@ public class syvelinFactory
 		
 		for(int i = 0 ; i < outMesh.vertices.Length ; i++){
 			newUV[i] = new UnityEngine.Vector2(outMesh.vertices[i].x/bounds.size.x, outMesh.vertices[i].y/bounds.size.y);
-			newUV[i].x += center.x;
+			newUV[i].x -= center.x;
 			newUV[i].y -= center.y;
 		}
 		

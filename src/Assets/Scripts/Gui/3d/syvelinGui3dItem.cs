@@ -49,13 +49,13 @@ public class syvelinGui3dItem : syvelinIGui3dItem
 			if (value)
 			{
 				_draggable = new syvelinDraggableCallbacks();
-				_selectionCallbacks.onDragStartCallback += onDragStart;
+				_selectionCallbacks.onDownCallback += onDragStart;
 				_selectionCallbacks.onDragCallback += onDrag;
 				_selectionCallbacks.onDragEndCallback += onDragEnd;
 			}
 			else
 			{
-				_selectionCallbacks.onDragStartCallback -= onDragStart;
+				_selectionCallbacks.onDownCallback -= onDragStart;
 				_selectionCallbacks.onDragCallback -= onDrag;
 				_selectionCallbacks.onDragEndCallback -= onDragEnd;
 				_draggable = null;

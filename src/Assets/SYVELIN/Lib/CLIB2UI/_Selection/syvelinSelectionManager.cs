@@ -161,7 +161,7 @@ public class syvelinSelectionManager : MonoBehaviour
           {
             RaycastHit back=new RaycastHit();
             bool bHitBack = Physics.Raycast(camera.ScreenPointToRay(pixelPosition), out back, float.PositiveInfinity, 1 << (gameObject.layer));
-            if (bHitBack)
+            if (bHitBack && back.transform.parent != transform)
               _hitInfo=back;
           }
         }

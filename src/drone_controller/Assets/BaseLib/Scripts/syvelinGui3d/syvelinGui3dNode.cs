@@ -30,7 +30,7 @@ public class syvelinGui3dNode : MonoBehaviour
 		this._controller.onDestroy();
 	}							
 	void Start() {}
-	void Update() {}
+	void Update() { this._controller.Update(); }
 	void OnEnable() {}
 	void OnDisable() {}
 }

@@ -181,6 +181,7 @@ public class syvelinEdenWidgetDimmer : MonoBehaviour
 			_btn.syvelinController.item.mesh.textureSize 	= button.item.mesh.textureSize;
 			_btn.syvelinController.item.mesh.texture 		= button.item.mesh.texture;
 			_btn.syvelinController.item.mesh.color 			= button.item.mesh.color;
+			_btn.syvelinController.text.text 				= label;
 			_btn.syvelinController.text.Update();
 		}	
 	}
