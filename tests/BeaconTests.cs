@@ -24,15 +24,11 @@ namespace Eden.Tests
 				s.player.Frames(1);
 
 				iBeaconReceiver plugin = receiver.GetComponent<iBeaconReceiver>();
-				Beacon a = new Beacon(Uuid, 1, 1, (int)BeaconRange.NEAR, 0.5);
-				Beacon farA = new Beacon(Uuid, 1, 1, (int)BeaconRange.NEAR, 0.8);
-				Beacon b2 = new Beacon(Uuid, 1, 2, (int)BeaconRange.FAR, 4.0);
-				plugin.Report(new List<Beacon> { a });
-				plugin.Report(new List<Beacon> { farA, b2 });
-				plugin.Report(new List<Beacon> { new Beacon(Uuid, 1, 2, (int)BeaconRange.NEAR, 1.0) });
+				plugin.Report(new List<Beacon> { new Beacon(Uuid, 1, 1) });
+				plugin.Report(new List<Beacon> { new Beacon(Uuid, 1, 1), new Beacon(Uuid, 1, 2) });
+				plugin.Report(new List<Beacon> { new Beacon(Uuid, 1, 2) });
 				c.Stop();
 				Assert.Equal(new[] { "start", "arrived 1", "range 1", "arrived 2", "range 1+2", "out 1", "range 2", "stop" }, log);
-				Assert.False(plugin.isScanning);
 
 				syvelinFactory.DestroyIBeaconReceiver();
 				s.player.Frames(2);

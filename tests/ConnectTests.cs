@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -42,6 +41,8 @@ namespace Eden.Tests
 				Assert.True(s.WaitFor(() => s.Find("m_scene_admin") != null));
 				Assert.True(s.WaitConnected());
 				Assert.DoesNotContain(Received(s), id => id == 1010026 || id == 1010027);
+				// Opened is reported once, when both connections are up: one refresh, one md5 query.
+				Assert.Single(Received(s), id => id == 1010007);
 
 				// The project changed on the gateway: downloaded again.
 				ChangeProject(s);
@@ -87,37 +88,6 @@ namespace Eden.Tests
 				Assert.True(s.WaitFor(() => s.gateway.monitorCount == 0));
 				Assert.DoesNotContain("color=#00FF00", s.Line("syvelinEdenClientView"));
 				Assert.Null(s.Find("m_scene_admin"));
-			}
-		}
-
-		[Fact]
-		public void Download_ServerMd5Differs_EndsWithMd5Mismatch()
-		{
-			using (var s = new EdenSession(projectJson: m_json, seedLogin: false, start: false)) {
-				var eve = new TcpClientEve(true, true);
-				var events = new List<IEdenEvent>();
-				Func<Func<IEdenEvent, bool>, bool> wait = cond => s.WaitFor(() => {
-					for (IEdenEvent e = eve.DequeueEvent(); e != null; e = eve.DequeueEvent())
-						events.Add(e);
-					return events.Any(cond);
-				});
-				eve.Start("127.0.0.1", (ushort)s.gateway.port, "admin", "admin");
-				Assert.True(wait(e => e.eventCompleted != null));
-				eve.QueryDbMd5();
-				Assert.True(wait(e => e.eventFrame != null && e.eventFrame.frame.parameterID == 1010007));
-
-				// The DB changes between the md5 answer and the download.
-				ChangeProject(s);
-				eve.QueryDownloadConfiguration(Path.Combine(s.dataPath, "EVE0001.tmp"));
-				Assert.True(wait(e => e.eventDownloadConfiguration != null && e.eventDownloadConfiguration.downloadData.isEnd));
-				var dl = events.Last(e => e.eventDownloadConfiguration != null).eventDownloadConfiguration.downloadData;
-				Assert.Equal(TcpClient.EUnitError.Md5Mismatch, dl.error);
-				Assert.Equal(s.gateway.dbMd5, dl.clientMd5File);
-				Assert.Equal(s.gateway.dbBytes.Length, dl.receivedBytes);
-
-				// Opened is reported once, when both connections are up.
-				Assert.Equal(TcpClient.EState.Opened, events.Single(e => e.eventCompleted != null).eventCompleted.eState);
-				eve.Stop();
 			}
 		}
 

@@ -57,7 +57,7 @@ namespace Eden.Tests
 		}
 
 		[Fact]
-		public void CancelKeepsText_RenameReplaces_ClearedLoginDeletedOnNext()
+		public void CancelKeepsText_RenameAndHostEditReplace_ClearedLoginDeletedOnNext()
 		{
 			using (var s = new EdenSession(withGateway: false)) {
 				Assert.Equal("local", Shown(s, "_txtNameValue"));
@@ -68,6 +68,10 @@ namespace Eden.Tests
 				Enter(s, "_txtNameValue", "Office");
 				s.Do("click _btnNext");
 				Assert.Equal("Office|127.0.0.1:1|admin|admin", Stored());
+				s.Do("click _btnPrev");
+				Enter(s, "_txtHostValue", "127.0.0.1:3");
+				s.Do("click _btnNext");
+				Assert.Equal("Office|127.0.0.1:3|admin|admin", Stored());
 				s.Do("click _btnPrev");
 				foreach (string field in Fields)
 					Enter(s, field, "");

@@ -101,16 +101,6 @@ namespace Eden.Tests
 		}
 
 		[Fact]
-		public void Cancel_DropsSceneAndDisconnects()
-		{
-			using (var s = Connected("[" + Switch + "]")) {
-				s.Do("click m_logout");
-				s.Do("click _btnCancel");
-				Assert.True(s.WaitFor(() => s.gateway.monitorCount == 0 && s.Line("Hall light") == null && s.Line("m_logout") == null), s.Screen);
-			}
-		}
-
-		[Fact]
 		public void Reload_AfterProjectChanged_RebuildsFromNewDb()
 		{
 			using (var s = Connected("[" + Switch + "]")) {

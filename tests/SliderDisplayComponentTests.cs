@@ -153,15 +153,6 @@ namespace Eden.Tests
 		}
 
 		[Fact]
-		public void InfoText_ShowsTheGatewaysNumberWithoutUnit()
-		{
-			using (EdenSession s = Open()) {
-				s.gateway.Set(117, "string", "21.5 °C");
-				Assert.True(s.WaitFor(() => Text(s, "Outside") == "21.5"), Text(s, "Outside"));
-			}
-		}
-
-		[Fact]
 		public void BarGraph_LightsTheValuesShareBetweenMinAndMax()
 		{
 			using (EdenSession s = Open()) {

@@ -24,7 +24,6 @@ namespace EdenGateway
 		private int m_port;
 
 		public int port { get { return m_port; } }
-		public int frameCount { get { return m_frameCount; } }
 		public int width { get; set; } = 320;
 		public int height { get; set; } = 240;
 		public int interval { get; set; } = 100;	// ms between MJPEG parts

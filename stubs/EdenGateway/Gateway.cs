@@ -67,19 +67,16 @@ namespace EdenGateway
 		public string version { get; set; } = "1.3.5";
 		public byte clientLevel { get; set; } = 9;
 		public int chunkSize { get; set; } = 4096;	// QueryFileData chunk, 1..65536 (small so the client shows progress)
-		public bool quiet { get; set; }			// true: no stdout lines (the log list and callback still get them)
+		public bool quiet { get; set; }			// true: no stdout lines (GetReceived still lists the frames)
 		public int port { get { return m_port; } }
 		public Camera camera { get { return m_camera; } }
-		public int cameraPort { get { return m_camera.port; } }
 		public string dbPath { get { return Path.Combine(m_dataFolder, serial + ".gateway.eden"); } }
 		public string dbMd5 { get { return m_dbMd5; } }
 		public byte[] dbBytes { get { return m_db; } }
 		public string valuesFile { get { return Path.Combine(Path.GetDirectoryName(Path.GetFullPath(m_projectJson)), "values.txt"); } }
 		public int monitorCount { get { lock(m_lock) return m_monitors.Count; } }
-		public Action<GwReceived> onReceivedCallback { get; set; }
-		public Action<string> onLogCallback { get; set; }
 
-		// port/cameraPort 0 = any free port; read the bound ones from port/cameraPort.
+		// port/cameraPort 0 = any free port; read the bound ones from port/camera.port.
 		public void Start(int iPort = 18000, int iCameraPort = 18080)
 		{
 			Stop();
@@ -387,13 +384,11 @@ namespace EdenGateway
 			};
 			lock(m_lock) m_received.Add(r);
 			log(r.line);
-			if(onReceivedCallback != null) onReceivedCallback(r);
 		}
 
 		private void log(string strLine)
 		{
 			if(!quiet) Console.WriteLine("[gw] " + strLine);
-			if(onLogCallback != null) onLogCallback(strLine);
 		}
 	}
 }

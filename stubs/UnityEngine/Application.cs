@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Application: data folder, frame rate, platform, quit request.
+// Stand-in for UnityEngine.Application: data folder, frame rate, platform.
 using System;
 using System.IO;
 
@@ -18,7 +18,6 @@ namespace UnityEngine
 	public static class Application
 	{
 		static int s_targetFrameRate = -1;
-		internal static bool s_quitRequested;
 
 		public static string persistentDataPath
 		{
@@ -39,19 +38,11 @@ namespace UnityEngine
 			set { s_targetFrameRate = value; }
 		}
 
-		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-
-		public static void Quit()
-		{
-			s_quitRequested = true;
-		}
 
 		internal static void Reset()
 		{
 			s_targetFrameRate = -1;
-			s_quitRequested = false;
 		}
 	}
 }

@@ -109,8 +109,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void ResetProjectionMatrix() { m_customProjection = false; }
-
 		public Matrix4x4 worldToCameraMatrix
 		{
 			get { return Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse; }

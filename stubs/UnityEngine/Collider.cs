@@ -110,7 +110,6 @@ namespace UnityEngine
 	public sealed class MeshCollider : Collider
 	{
 		public Mesh sharedMesh { get; set; }
-		public bool convex { get; set; }
 
 		public override Bounds bounds
 		{

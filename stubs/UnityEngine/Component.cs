@@ -26,11 +26,6 @@ namespace UnityEngine
 		public Collider collider { get { return m_gameObject.GetComponent<Collider>(); } }
 		public Renderer renderer { get { return m_gameObject.GetComponent<Renderer>(); } }
 
-		public bool CompareTag(string t)
-		{
-			return m_gameObject.tag == t;
-		}
-
 		public T GetComponent<T>() where T : class
 		{
 			return m_gameObject.GetComponent<T>();

@@ -67,11 +67,6 @@ namespace UnityEngine
 			Engine.Refresh(this);
 		}
 
-		public bool CompareTag(string t)
-		{
-			return tag == t;
-		}
-
 		public T AddComponent<T>() where T : Component
 		{
 			return (T)AddComponent(typeof(T));

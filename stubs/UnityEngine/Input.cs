@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Input: mouse, wheel and touches as fed by the player.
+// Stand-in for UnityEngine.Input: the mouse as fed by the player (no wheel, no touches).
 namespace UnityEngine
 {
 	public enum TouchPhase
@@ -31,14 +31,8 @@ namespace UnityEngine
 
 		public static Vector3 mousePosition { get { return s_mousePosition; } }
 		public static bool multiTouchEnabled { get; set; }
-		public static bool touchSupported { get { return false; } }
 		public static int touchCount { get { return s_touches.Length; } }
 		public static Touch[] touches { get { return (Touch[])s_touches.Clone(); } }
-
-		public static Touch GetTouch(int index)
-		{
-			return s_touches[index];
-		}
 
 		public static bool GetMouseButton(int button)
 		{
@@ -76,16 +70,6 @@ namespace UnityEngine
 				s_down[button] = true;
 			else
 				s_up[button] = true;
-		}
-
-		internal static void SetScroll(float delta)
-		{
-			s_scroll = delta;
-		}
-
-		internal static void SetTouches(Touch[] touches)
-		{
-			s_touches = touches;
 		}
 
 		internal static void EndFrame()

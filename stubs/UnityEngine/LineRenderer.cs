@@ -24,12 +24,6 @@ namespace UnityEngine
 			endWidth = end;
 		}
 
-		public void SetColors(Color start, Color end)
-		{
-			startColor = start;
-			endColor = end;
-		}
-
 		public void SetVertexCount(int count)
 		{
 			Vector3[] p = new Vector3[count];

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Material and Shader: named colour, texture and float properties.
+// Stand-in for UnityEngine.Material and Shader: named colour and texture properties.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -24,7 +24,6 @@ namespace UnityEngine
 	{
 		Dictionary<string, Texture> m_textures = new Dictionary<string, Texture>();
 		Dictionary<string, Color> m_colors = new Dictionary<string, Color>();
-		Dictionary<string, float> m_floats = new Dictionary<string, float>();
 
 		internal Material()
 		{
@@ -42,7 +41,6 @@ namespace UnityEngine
 			shader = source.shader;
 			m_textures = new Dictionary<string, Texture>(source.m_textures);
 			m_colors = new Dictionary<string, Color>(source.m_colors);
-			m_floats = new Dictionary<string, float>(source.m_floats);
 		}
 
 		public Shader shader { get; set; }
@@ -57,11 +55,6 @@ namespace UnityEngine
 		{
 			get { return GetTexture("_MainTex"); }
 			set { SetTexture("_MainTex", value); }
-		}
-
-		public bool HasProperty(string propertyName)
-		{
-			return m_textures.ContainsKey(propertyName) || m_colors.ContainsKey(propertyName) || m_floats.ContainsKey(propertyName);
 		}
 
 		public void SetTexture(string propertyName, Texture texture)
@@ -84,17 +77,6 @@ namespace UnityEngine
 		{
 			Color c;
 			return m_colors.TryGetValue(propertyName, out c) ? c : Color.white;
-		}
-
-		public void SetFloat(string propertyName, float value)
-		{
-			m_floats[propertyName] = value;
-		}
-
-		public float GetFloat(string propertyName)
-		{
-			float f;
-			return m_floats.TryGetValue(propertyName, out f) ? f : 0f;
 		}
 
 		internal Texture AnyTexture()

@@ -28,13 +28,6 @@ namespace UnityEngine
 			Engine.QueueDestroy(obj, t);
 		}
 
-		public static void DestroyImmediate(Object obj)
-		{
-			if (obj == null)
-				return;
-			Engine.DestroyNow(obj);
-		}
-
 		public static implicit operator bool(Object obj)
 		{
 			return !ReferenceEquals(obj, null) && !obj.m_destroyed;

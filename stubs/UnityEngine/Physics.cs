@@ -17,9 +17,7 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		public const int IgnoreRaycastLayer = 1 << 2;
-		public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-		public const int AllLayers = ~0;
+		public const int DefaultRaycastLayers = ~(1 << 2);
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo)
 		{

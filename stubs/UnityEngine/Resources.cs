@@ -98,10 +98,6 @@ namespace UnityEngine
 			return (Object)Activator.CreateInstance(type, true);
 		}
 
-		public static void UnloadUnusedAssets()
-		{
-		}
-
 		internal static void Reset()
 		{
 			s_cache.Clear();

@@ -83,12 +83,6 @@ namespace UnityEngine
 				m_pixels[i] = Color.white;
 		}
 
-		public bool Resize(int width, int height)
-		{
-			Allocate(width, height);
-			return true;
-		}
-
 		public bool LoadImage(byte[] data)
 		{
 			try
@@ -129,29 +123,6 @@ namespace UnityEngine
 			}
 		}
 
-		public byte[] EncodeToPNG()
-		{
-			using (Bitmap bmp = new Bitmap(Math.Max(m_width, 1), Math.Max(m_height, 1), PixelFormat.Format32bppArgb))
-			{
-				for (int y = 0; y < m_height; y++)
-					for (int x = 0; x < m_width; x++)
-					{
-						Color c = m_pixels[(m_height - 1 - y) * m_width + x];
-						bmp.SetPixel(x, y, System.Drawing.Color.FromArgb(To8(c.a), To8(c.r), To8(c.g), To8(c.b)));
-					}
-				using (MemoryStream ms = new MemoryStream())
-				{
-					bmp.Save(ms, ImageFormat.Png);
-					return ms.ToArray();
-				}
-			}
-		}
-
-		static int To8(float v)
-		{
-			return (int)Math.Round(Math.Max(0f, Math.Min(1f, v)) * 255f);
-		}
-
 		public Color GetPixel(int x, int y)
 		{
 			if (m_width == 0 || m_height == 0)
@@ -180,23 +151,6 @@ namespace UnityEngine
 			Color a = Color.Lerp(GetPixel(x0, y0), GetPixel(x0 + 1, y0), tx);
 			Color b = Color.Lerp(GetPixel(x0, y0 + 1), GetPixel(x0 + 1, y0 + 1), tx);
 			return Color.Lerp(a, b, ty);
-		}
-
-		public void SetPixel(int x, int y, Color color)
-		{
-			if (x < 0 || y < 0 || x >= m_width || y >= m_height)
-				return;
-			m_pixels[y * m_width + x] = color;
-		}
-
-		public Color[] GetPixels()
-		{
-			return (Color[])m_pixels.Clone();
-		}
-
-		public void SetPixels(Color[] colors)
-		{
-			Array.Copy(colors, m_pixels, Math.Min(colors.Length, m_pixels.Length));
 		}
 
 		public void Apply()

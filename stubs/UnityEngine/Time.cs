@@ -13,7 +13,6 @@ namespace UnityEngine
 
 		public static float deltaTime { get { return s_deltaTime; } }
 		public static float time { get { return s_time; } }
-		public static float timeSinceLevelLoad { get { return s_time; } }
 		public static int frameCount { get { return s_frameCount; } }
 		public static float realtimeSinceStartup { get { return (float)s_clock.Elapsed.TotalSeconds; } }
 

@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.Transform: the object hierarchy and its world/local pose maths.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -10,7 +9,7 @@ namespace UnityEngine
 		Self = 1
 	}
 
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		private Transform m_parent;
 		private List<Transform> m_children = new List<Transform>();
@@ -74,8 +73,6 @@ namespace UnityEngine
 			}
 			return current;
 		}
-
-		public IEnumerator GetEnumerator() { return new List<Transform>(m_children).GetEnumerator(); }
 
 		public bool hasChanged
 		{
@@ -154,7 +151,6 @@ namespace UnityEngine
 		public Vector3 TransformPoint(Vector3 position) { return localToWorldMatrix.MultiplyPoint3x4(position); }
 		public Vector3 InverseTransformPoint(Vector3 position) { return worldToLocalMatrix.MultiplyPoint3x4(position); }
 		public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
-		public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
 
 		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
 		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
@@ -180,15 +176,6 @@ namespace UnityEngine
 			Quaternion q = Quaternion.AngleAxis(angle, axis);
 			position = point + q * (position - point);
 			rotation = q * rotation;
-		}
-
-		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
-
-		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
-		{
-			Vector3 dir = worldPosition - position;
-			if (dir.sqrMagnitude > 1E-10f) rotation = Quaternion.LookRotation(dir, worldUp);
 		}
 	}
 }

@@ -36,11 +36,6 @@ namespace UnityPlayer
 
 		public bool hasQuit { get { return m_quit; } }
 
-		public static void ResetEngine()
-		{
-			Engine.Reset();
-		}
-
 		public void Start()
 		{
 			Engine.Reset();
@@ -359,11 +354,6 @@ namespace UnityPlayer
 			reader.Start();
 			while (!m_quit)
 			{
-				if (Application.s_quitRequested)
-				{
-					Quit();
-					break;
-				}
 				string line = null;
 				bool has = false;
 				lock (lines)

@@ -4,15 +4,11 @@ public class Beacon
 	public string UUID;
 	public int major;
 	public int minor;
-	public int range;
-	public double accuracy;
 
-	public Beacon(string strUUID, int nMajor, int nMinor, int nRange, double dAccuracy)
+	public Beacon(string strUUID, int nMajor, int nMinor)
 	{
 		UUID = strUUID;
 		major = nMajor;
 		minor = nMinor;
-		range = nRange;
-		accuracy = dAccuracy;
 	}
 }

@@ -14,11 +14,6 @@ public class iBeaconReceiver : MonoBehaviour
 
 	public event BeaconRangeChangedHandler BeaconRangeChangedEvent;
 
-	public bool isScanning
-	{
-		get { return m_scanning; }
-	}
-
 	public void Scan()
 	{
 		m_scanning = true;

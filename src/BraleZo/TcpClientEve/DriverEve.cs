@@ -1,5 +1,4 @@
 using System;
-using syvelin.COM;
 using syvelin.Storage.Data;
 
 namespace syvelin.Eden

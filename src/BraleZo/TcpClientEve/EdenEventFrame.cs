@@ -1,5 +1,3 @@
-using syvelin.COM;
-
 namespace syvelin.Eden
 {
 	public class EdenEventFrame : EdenEvent

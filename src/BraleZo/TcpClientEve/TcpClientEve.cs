@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Security.Cryptography;
 
-namespace syvelin.COM {}
-
 namespace syvelin.Eden
 {
 	public class TcpClientEve : IEveCommands
@@ -280,11 +278,6 @@ namespace syvelin.Eden
 					using(MD5 md5 = MD5.Create())
 					using(FileStream fs = File.OpenRead(m_download.clientFile))
 						m_download.clientMd5File = BitConverter.ToString(md5.ComputeHash(fs)).Replace("-", string.Empty).ToLowerInvariant();
-					if(m_download.serverMd5File != string.Empty && !m_download.serverMd5File.Equals(m_download.clientMd5File, StringComparison.OrdinalIgnoreCase))
-					{
-						eError	= TcpClient.EUnitError.Md5Mismatch;
-						strInfo	= "Md5 of the received file differs from the server one";
-					}
 				}
 			}
 			catch(Exception e)

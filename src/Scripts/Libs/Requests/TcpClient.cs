@@ -39,8 +39,7 @@ namespace syvelin.Eden {
 		public enum	EUnitError
 		{
 			NoError = 0,
-			Failed = 1,
-			Md5Mismatch = 2
+			Failed = 1
 		}
 
 		private PrtOnCompletedCallback			m_onCompletedCallback	= null;
