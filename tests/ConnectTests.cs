@@ -72,6 +72,20 @@ namespace Eden.Tests
 		}
 
 		[Fact]
+		public void Download_FileCannotBeCreated_EndsWithTheError()
+		{
+			using (var s = new EdenSession(start: false)) {
+				Directory.CreateDirectory(Path.Combine(s.dataPath, s.gateway.serial + ".tmp"));
+				Restart(s);
+				TcpClientEve.IDownloadConfiguration end = null;
+				s.Find("m_client").GetComponent<syvelinEdenClient>().syvelinController.driver.onDonwloadingDbCallback += (d, i) => { if (i.isEnd) end = i; };
+				Assert.True(s.WaitFor(() => end != null), "the download never ended");
+				Assert.Equal(TcpClient.EUnitError.Failed, end.error);
+				Assert.StartsWith("UnauthorizedAccessException", end.errorInfo);
+			}
+		}
+
+		[Fact]
 		public void PauseResume_Reconnects_CancelDisconnects()
 		{
 			using (var s = new EdenSession()) {

@@ -73,11 +73,11 @@ namespace syvelin.Eden {
             if(typeValue == EValue.BinaryData) {
                 uint cnt = this.dataSize;
                 for (uint i = 0; i < cnt; i++) {
-                    dump_string += string.Format("0x{0:X2} ", this.bufferPtr[dataPtrIndex + i]);
                     if(i == maxDataLength) {
                         dump_string += "...";
                         break;
                     }
+                    dump_string += string.Format("0x{0:X2} ", this.bufferPtr[dataPtrIndex + i]);
                 }
             } else {
                 dump_string += GetAsObject();

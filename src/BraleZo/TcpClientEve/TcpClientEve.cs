@@ -365,6 +365,7 @@ namespace syvelin.Eden
 			catch(Exception e)
 			{
 				Console.WriteLine(e);
+				lock(m_safeAccess) if(m_download != null) end_download(TcpClient.EUnitError.Failed, e.SynthesizeException());
 			}
 		}
 		public void QueryUploadConfiguration(string strFileSource, int blockSize = 524288) { Console.WriteLine("QueryUploadConfiguration: not provided by this client"); }

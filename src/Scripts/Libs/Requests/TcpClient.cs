@@ -215,7 +215,11 @@ namespace syvelin.Eden {
 						m_sendFrame = m_queueCmd.Dequeue();
 					}
 				if(l) m_safeAccess.ReleaseMutex();
-				if(bSend) add_async_result(m_so.BeginSend(m_sendFrame.bufferPtr, 0, (int) m_sendFrame.bufferSize, SocketFlags.None, new AsyncCallback(on_send_frame_callback), this));
+				if(bSend)
+				{
+					try { add_async_result(m_so.BeginSend(m_sendFrame.bufferPtr, 0, (int) m_sendFrame.bufferSize, SocketFlags.None, new AsyncCallback(on_send_frame_callback), this)); }
+					catch(SocketException e) { m_eventCmd.Reset(); m_eState = EState.StreamError; if(m_onErrorCallback != null) m_onErrorCallback(this, e.SynthesizeException()); }
+				}
 			}
 			catch(Exception e){ Console.WriteLine("AddFrameToQueue");Console.WriteLine(e); }
 		}
@@ -265,6 +269,7 @@ namespace syvelin.Eden {
 			}
 			catch(Exception e)
 			{
+				oObj.m_so.Close();
 				oObj.m_eState = EState.ConnectionError;
 				if(oObj.m_onCompletedCallback != null) oObj.m_onCompletedCallback(oObj, e.SynthesizeException());
 			}
@@ -351,6 +356,7 @@ namespace syvelin.Eden {
 			catch(ObjectDisposedException) { }
 			catch(Exception e)
 			{
+				oObj.Stop();
 				oObj.m_eState = EState.ConnectionError;
 				if(oObj.m_onCompletedCallback != null) oObj.m_onCompletedCallback(oObj, e.SynthesizeException());
 			}
