@@ -150,13 +150,14 @@ namespace Eden.Tests
 		}
 
 		[Fact]
-		public void HDScenario_ModalBoxSendsOne()
+		public void HDScenario_ModalBoxSendsChosenState()
 		{
 			using (var s = Start()) {
 				Ready(s, "Good night");
 				s.Do("click Good night");
+				Pick(s, "Good night", 1, 2);
 				Pick(s, "Good night", 0, 2);
-				WaitWrites(s, "108=1");
+				WaitWrites(s, "108=1", "108=0");
 			}
 		}
 

@@ -88,7 +88,7 @@ public class syvelinEdenHDScenario : MonoBehaviour
     #region Componenti BOX
     private void syvelin_OnBox_Select(syvelinIGui3dButtonController oBtn, int id)
     {
-        set_value(1);
+        set_value((byte)id);
         this.StopAllCoroutines();
         StartCoroutine("co_fade_out", oBtn);
     }

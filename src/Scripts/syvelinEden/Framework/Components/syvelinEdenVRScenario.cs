@@ -213,6 +213,7 @@ public class syvelinEdenVRScenario : MonoBehaviour
 			break;
 			case 1:
 			{
+				StopCoroutine("co_pulse_alpha");
 				StartCoroutine("co_pulse_alpha", 2);
 			}
 			break;

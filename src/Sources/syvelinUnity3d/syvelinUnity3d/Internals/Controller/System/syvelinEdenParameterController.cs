@@ -69,7 +69,7 @@ public class syvelinEdenParameterController : syvelinIEdenParameterController
 		{
 			if(value == null)
 			{
-				_onDataCallback += _onData;
+				_onDataCallback = _onData;
 			}
 			else
 			{

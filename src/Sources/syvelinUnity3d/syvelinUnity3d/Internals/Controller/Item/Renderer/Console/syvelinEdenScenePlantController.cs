@@ -289,7 +289,8 @@ public class syvelinEdenScenePlantController : syvelinIEdenScenePlantController
 	private Texture2D load_texture(string strName)
 	{
 		Texture2D texture;
-		if(!m_textures.TryGetValue(strName, out texture))
+		string strKey	= m_strDbPath + "|" + strName;
+		if(!m_textures.TryGetValue(strKey, out texture))
 		{
 			byte[] data	= syvelin.Storage.Data.Eden.LoadImage(m_strDbPath, strName, false);
 			if(data != null)
@@ -297,7 +298,7 @@ public class syvelinEdenScenePlantController : syvelinIEdenScenePlantController
 				texture = new Texture2D(2, 2);
 				texture.LoadImage(data);
 			}
-			m_textures.Add(strName, texture);
+			m_textures.Add(strKey, texture);
 		}
 		return texture;
 	}
