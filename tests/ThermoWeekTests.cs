@@ -46,6 +46,34 @@ namespace Eden.Tests
 			}
 		}
 
+		// Slider edits land in the shown day: not in a day fetched with GetDay, nor in a day toggled off in edit mode.
+		[Fact]
+		public void SliderEdits_GoToShownDay_NotFetchedOrDeselected()
+		{
+			using (var s = new EdenSession()) {
+				Assert.True(s.WaitConnected());
+				Assert.True(s.WaitFor(() => s.Line("Weekly heating") != null));
+				s.Do("click Weekly heating");
+				s.Do("click _tuesday");
+				syvelinIGui3dTunerWeekController tuner = s.Find("syvelinGui3dTunerWeek").GetComponent<syvelinGui3dTunerWeek>().syvelinController;
+				float[] week = (float[])tuner.hoursWeekValues.Clone();
+				tuner.GetDay(3);
+				s.Do("drag syvelinGui3dTunerWeek/08 0.5 0.8 0.5 0.3");
+				s.Do("click _edit");
+				s.Do("click _wednesday");
+				s.Do("click _wednesday");
+				s.Do("drag syvelinGui3dTunerWeek/08 0.5 0.8 0.5 0.1");
+				string painted = Text(s, Hour08);
+				s.Do("click _edit");
+				Assert.Equal(painted, Text(s, Hour08));
+				s.Do("click _modalRegion 0.02 0.98");
+				byte[] sent = null;
+				Assert.True(s.WaitFor(() => (sent = s.gateway.GetValue(116).data) != null && sent.Length == 673));
+				for (int i = 0; i < 168; i++)
+					Assert.Equal(i == 24 + 8 ? float.Parse(painted, CultureInfo.InvariantCulture) : week[i], BitConverter.ToSingle(sent, 1 + i * 4));
+			}
+		}
+
 		// Copy on one schedule, Paste on another: the message box's Cancel keeps the target week, its OK copies the source's.
 		[Fact]
 		public void CopyPaste_ConfirmedThroughMessageBox()
@@ -79,6 +107,20 @@ namespace Eden.Tests
 					s.Do("click _paste");
 					s.Do("click _buttonLeft");
 					Assert.Equal(copied, Text(s, Hour08));
+					// In edit mode a paste shows the pasted day.
+					s.Do("drag syvelinGui3dTunerWeek/08 0.5 0.8 0.5 0.1");
+					s.Do("click _edit");
+					s.Do("click _paste");
+					s.Do("click _buttonLeft");
+					Assert.Equal(copied, Text(s, Hour08));
+					// Once the copied schedule is rebuilt away, Paste offers nothing.
+					s.Do("click _modalRegion 0.02 0.98");
+					File.WriteAllText(Path.Combine(dir, "project.json"), "[" + string.Format(widget, "WeekC", 201, "0.03") + "," + string.Format(widget, "WeekB", 202, "0.31") + "]");
+					s.gateway.Reload();
+					Assert.True(s.WaitFor(() => s.Line("WeekC") != null && s.Line("WeekA") == null));
+					s.Do("click WeekB");
+					s.Do("click _paste");
+					Assert.Null(s.Line("_messageBox"));
 				}
 			}
 			finally {

@@ -58,8 +58,8 @@ public class syvelinGui3dTunerWeekController : syvelinIGui3dBaseController, syve
 	
 	public syvelinIGui3dButtonController GetDay(byte id)
 	{
-		_currentDay = id; if(_currentDay > 6) { _currentDay = 6; }
-		return _days[_currentDay];
+		if(id > 6) { id = 6; }
+		return _days[id];
 	}
 	
 	public void SelectToday()
@@ -79,13 +79,13 @@ public class syvelinGui3dTunerWeekController : syvelinIGui3dBaseController, syve
 			if((_multiDays & flag) == flag)
 			{
 				_multiDays &= (byte)~flag; _days[id].item.mesh.color = syvelinGui3dSystem.backgroundColor;
+				if(id == _currentDay) { for(byte i = 0; i < 7; ++i) { if((_multiDays & (1 << i)) != 0) { _currentDay = i; break; } } }
 			}
 			else
 			{
 				_multiDays |= flag; _days[id].item.mesh.color = syvelinGui3dSystem.selectionColor;
+				_currentDay = id;
 			}
-
-			_currentDay = id;
 		}
 		else
 		{
@@ -196,6 +196,8 @@ public class syvelinGui3dTunerWeekController : syvelinIGui3dBaseController, syve
 
 	public void onDestroy()
 	{
+		if(sourceCopy == this) { sourceCopy = null; }
+		syvelinGui3dSystem.mainSelectionManager.onHitCallback -= on_selection_manager;
 		_baseItem.Term();
 	}
 
@@ -260,7 +262,7 @@ public class syvelinGui3dTunerWeekController : syvelinIGui3dBaseController, syve
 				{
 					var source = syvelinGui3dTunerWeekController.sourceCopy;
 					SetData(source.hoursWeekValues);
-					SelectDay(_currentDay);					
+					for(int i = 0; i < 24; ++i) { _hours[i].value = _weekHours[_currentDay * 24 + i]; }
 
 					break;
 				}
