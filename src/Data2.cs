@@ -24,13 +24,16 @@ namespace syvelin.Storage
             public static string LoadProject(string pathDb)
             {
                 string strData = string.Empty;
+                SqliteConnection dbConnection = null;
+                SqliteCommand dbCommandRead = null;
+                SqliteDataReader reader = null;
                 try
                 {
-                    SqliteConnection dbConnection = new SqliteConnection("Data Source=" + pathDb);
+                    dbConnection = new SqliteConnection("Data Source=" + pathDb);
                     dbConnection.Open();
-                    SqliteCommand dbCommandRead = dbConnection.CreateCommand();
+                    dbCommandRead = dbConnection.CreateCommand();
                     dbCommandRead.CommandText = "SELECT INFO FROM eve_project" + " WHERE type='objects'";
-                    SqliteDataReader reader = dbCommandRead.ExecuteReader();
+                    reader = dbCommandRead.ExecuteReader();
 
                     while (reader.Read())
                     {
@@ -50,6 +53,12 @@ namespace syvelin.Storage
                 {
                     Console.WriteLine(e);
                 }
+                finally
+                {
+                    if (reader != null) reader.Close();
+                    if (dbCommandRead != null) dbCommandRead.Dispose();
+                    if (dbConnection != null) dbConnection.Close();
+                }
                 return strData;
             }
 
@@ -57,11 +66,14 @@ namespace syvelin.Storage
             public static byte[] LoadImage(string pathDb, string strInfo, bool bUseLike = true)
             {
                 Byte[] buf = null;
+                SqliteConnection dbConnection = null;
+                SqliteCommand dbCommandRead = null;
+                SqliteDataReader reader = null;
                 try
                 {
-                    SqliteConnection dbConnection = new SqliteConnection("Data Source=" + pathDb);
+                    dbConnection = new SqliteConnection("Data Source=" + pathDb);
                     dbConnection.Open();
-                    SqliteCommand dbCommandRead = dbConnection.CreateCommand();
+                    dbCommandRead = dbConnection.CreateCommand();
                     if (bUseLike)
                     {
                         dbCommandRead.CommandText = "SELECT DATA FROM eve_project" + " WHERE info like '%" + strInfo.Replace("'", "''") + "%' AND data <> ''";
@@ -71,7 +83,7 @@ namespace syvelin.Storage
                         dbCommandRead.CommandText = "SELECT DATA FROM eve_project" + " WHERE info='" + strInfo.Replace("'", "''") + "' AND data <> ''";
                     }
 
-                    SqliteDataReader reader = dbCommandRead.ExecuteReader();
+                    reader = dbCommandRead.ExecuteReader();
                     while (reader.Read())
                     {
                         buf = (byte[])reader.GetValue(0);
@@ -86,6 +98,12 @@ namespace syvelin.Storage
                 catch (Exception e)
                 {
                     Console.WriteLine(e);
+                }
+                finally
+                {
+                    if (reader != null) reader.Close();
+                    if (dbCommandRead != null) dbCommandRead.Dispose();
+                    if (dbConnection != null) dbConnection.Close();
                 }
                 return buf;
             }
@@ -128,12 +146,14 @@ namespace syvelin.Storage
            
             public static void Create()
             {
+                SqliteConnection dbConnection = null;
+                SqliteCommand dbCommand = null;
                 try
                 {
                     string connectionString = "Data Source=" + _S_PATH_DB;
-                    SqliteConnection dbConnection = new SqliteConnection(connectionString);
+                    dbConnection = new SqliteConnection(connectionString);
                     dbConnection.Open();
-                    SqliteCommand dbCommand = dbConnection.CreateCommand();
+                    dbCommand = dbConnection.CreateCommand();
                     dbCommand.CommandText = LocalDbMb5.SQL_CREATE;
                     dbCommand.ExecuteNonQuery();
                     dbCommand.Connection = null;
@@ -148,18 +168,25 @@ namespace syvelin.Storage
                 {
                     Console.WriteLine(e);
                 }
+                finally
+                {
+                    if (dbCommand != null) dbCommand.Dispose();
+                    if (dbConnection != null) dbConnection.Close();
+                }
             }
 
             //保存登陆用户
             public static void SaveLogin(Login login)
             {
+                SqliteConnection dbConnection = null;
+                SqliteCommand dbCommand = null;
                 try
                 {
                     string connectionString = "Data Source=" + _S_PATH_DB;
-                    SqliteConnection dbConnection = new SqliteConnection(connectionString);
+                    dbConnection = new SqliteConnection(connectionString);
                     dbConnection.Open();
 
-                    SqliteCommand dbCommand = dbConnection.CreateCommand();
+                    dbCommand = dbConnection.CreateCommand();
                     if (login.FAVORITE > 0)
                     {
                         dbCommand.CommandText = "UPDATE LOGIN SET FAVORITE=0";
@@ -183,18 +210,25 @@ namespace syvelin.Storage
                 {
                     Console.WriteLine(e);
                 }
+                finally
+                {
+                    if (dbCommand != null) dbCommand.Dispose();
+                    if (dbConnection != null) dbConnection.Close();
+                }
             }
 
             //删除登陆用户
             public static void DeleteLogin(string name)
             {
+                SqliteConnection dbConnection = null;
+                SqliteCommand dbCommand = null;
                 try
                 {
                     string connectionString = "Data Source=" + _S_PATH_DB;
 
-                    SqliteConnection dbConnection = new SqliteConnection(connectionString);
+                    dbConnection = new SqliteConnection(connectionString);
                     dbConnection.Open();
-                    SqliteCommand dbCommand = dbConnection.CreateCommand();
+                    dbCommand = dbConnection.CreateCommand();
 
                     dbCommand.CommandText = "DELETE FROM LOGIN WHERE NAME=@name";
                     dbCommand.Parameters.AddWithValue("@name", Utility.CryptString(name) ?? string.Empty);
@@ -207,18 +241,32 @@ namespace syvelin.Storage
                 {
                     Console.WriteLine(e);
                 }
+                finally
+                {
+                    if (dbCommand != null) dbCommand.Dispose();
+                    if (dbConnection != null) dbConnection.Close();
+                }
             }
 
             //登陆喜欢用户
             public static void FavoriteLogin(string name, bool bAbsolute = true)
             {
+                SqliteConnection dbConnection = null;
+                SqliteCommand dbCommand = null;
                 try
                 {
                     string connectionString = "Data Source=" + _S_PATH_DB;
 
-                    SqliteConnection dbConnection = new SqliteConnection(connectionString);
+                    dbConnection = new SqliteConnection(connectionString);
                     dbConnection.Open();
-                    SqliteCommand dbCommand = dbConnection.CreateCommand();
+                    dbCommand = dbConnection.CreateCommand();
+                    if (bAbsolute)
+                    {
+                        dbCommand.CommandText = "UPDATE LOGIN SET FAVORITE=0";
+                        dbCommand.ExecuteNonQuery();
+                        dbCommand.Connection = null;
+                    }
+                    dbCommand = dbConnection.CreateCommand();
 
                     dbCommand.CommandText = "UPDATE LOGIN SET FAVORITE=1 WHERE NAME=@name";
                     dbCommand.Parameters.AddWithValue("@name", Utility.CryptString(name) ?? string.Empty);
@@ -231,24 +279,32 @@ namespace syvelin.Storage
                 {
                     Console.WriteLine(e);
                 }
+                finally
+                {
+                    if (dbCommand != null) dbCommand.Dispose();
+                    if (dbConnection != null) dbConnection.Close();
+                }
             }
 
             //读取登陆指定名称用户的数据
             public static Login LoadLogin(string name)
             {
                 Login login = null;
+                SqliteConnection dbConnection = null;
+                SqliteCommand dbCommandRead = null;
+                SqliteDataReader reader = null;
                 try
                 {
                     bool bValid = false;
 
                     string connectionString = "Data Source=" + _S_PATH_DB;
-                    SqliteConnection dbConnection = new SqliteConnection(connectionString);
+                    dbConnection = new SqliteConnection(connectionString);
                     dbConnection.Open();
-                    SqliteCommand dbCommandRead = dbConnection.CreateCommand();
+                    dbCommandRead = dbConnection.CreateCommand();
                     dbCommandRead.CommandText = "SELECT HOST,USER,PASSWORD,FAVORITE" +
                         " FROM LOGIN " + "WHERE NAME=@name";
                     dbCommandRead.Parameters.AddWithValue("@name", Utility.CryptString(name) ?? string.Empty);
-                    SqliteDataReader reader = dbCommandRead.ExecuteReader();
+                    reader = dbCommandRead.ExecuteReader();
                     login = new Login();
                     while (reader.Read())
                     {
@@ -290,6 +346,12 @@ namespace syvelin.Storage
                 {
                     Console.WriteLine(e);
                 }
+                finally
+                {
+                    if (reader != null) reader.Close();
+                    if (dbCommandRead != null) dbCommandRead.Dispose();
+                    if (dbConnection != null) dbConnection.Close();
+                }
                 return login;
             }
 
@@ -297,16 +359,19 @@ namespace syvelin.Storage
             public static List<Login> LoadAllLogins()
             {
                 List<Login> listLogins = new List<Login>();
+                SqliteConnection dbConnection = null;
+                SqliteCommand dbCommandRead = null;
+                SqliteDataReader reader = null;
                 try
                 {
                     bool bValid = false;
 
                     string connectionString = "Data Source=" + _S_PATH_DB;
-                    SqliteConnection dbConnection = new SqliteConnection(connectionString);
+                    dbConnection = new SqliteConnection(connectionString);
                     dbConnection.Open();
-                    SqliteCommand dbCommandRead = dbConnection.CreateCommand();
+                    dbCommandRead = dbConnection.CreateCommand();
                     dbCommandRead.CommandText = "SELECT * FROM LOGIN ORDER BY FAVORITE DESC";
-                    SqliteDataReader reader = dbCommandRead.ExecuteReader();
+                    reader = dbCommandRead.ExecuteReader();
                     while (reader.Read())
                     {
                         Login login = new Login();
@@ -353,6 +418,12 @@ namespace syvelin.Storage
                 {
                     Console.WriteLine(e);
                 }
+                finally
+                {
+                    if (reader != null) reader.Close();
+                    if (dbCommandRead != null) dbCommandRead.Dispose();
+                    if (dbConnection != null) dbConnection.Close();
+                }
                 return listLogins;
             }
 
@@ -361,13 +432,15 @@ namespace syvelin.Storage
         /// </summary>
             public static void SaveLocalDbMd5(LocalDbMb5 localDbMd5)
             {
+                SqliteConnection dbConnection = null;
+                SqliteCommand dbCommand = null;
                 try
                 {
                     string connectionString = "Data Source=" + _S_PATH_DB;
-                    SqliteConnection dbConnection = new SqliteConnection(connectionString);
+                    dbConnection = new SqliteConnection(connectionString);
                     dbConnection.Open();
 
-                    SqliteCommand dbCommand = dbConnection.CreateCommand();
+                    dbCommand = dbConnection.CreateCommand();
                     dbCommand.CommandText = "INSERT OR REPLACE INTO LOCALDBMD5(SERVER,MD5) VALUES(@server,@md5)";
                     dbCommand.Parameters.AddWithValue("@server", localDbMd5.SERVER ?? string.Empty);
                     dbCommand.Parameters.AddWithValue("@md5", localDbMd5.MD5 ?? string.Empty);
@@ -380,24 +453,32 @@ namespace syvelin.Storage
                 {
                     Console.WriteLine(e);
                 }
+                finally
+                {
+                    if (dbCommand != null) dbCommand.Dispose();
+                    if (dbConnection != null) dbConnection.Close();
+                }
             }
 
             //读取 指定服务器md5
             public static LocalDbMb5 LoadLocalDbMd5(string strSerialServer)
             {
                 LocalDbMb5 localDbMd5 = null;
+                SqliteConnection dbConnection = null;
+                SqliteCommand dbCommandRead = null;
+                SqliteDataReader reader = null;
                 try
                 {
                     bool bValid = false;
 
                     string connectionString = "Data Source=" + _S_PATH_DB;
-                    SqliteConnection dbConnection = new SqliteConnection(connectionString);
+                    dbConnection = new SqliteConnection(connectionString);
                     dbConnection.Open();
-                    SqliteCommand dbCommandRead = dbConnection.CreateCommand();
+                    dbCommandRead = dbConnection.CreateCommand();
                     dbCommandRead.CommandText = "SELECT MD5" +
                         " FROM LOCALDBMD5 " + "WHERE SERVER=@server";
                     dbCommandRead.Parameters.AddWithValue("@server", strSerialServer ?? string.Empty);
-                    SqliteDataReader reader = dbCommandRead.ExecuteReader();
+                    reader = dbCommandRead.ExecuteReader();
                     localDbMd5 = new LocalDbMb5();
                     while (reader.Read())
                     {
@@ -421,19 +502,27 @@ namespace syvelin.Storage
                 {
                     Console.WriteLine(e);
                 }
+                finally
+                {
+                    if (reader != null) reader.Close();
+                    if (dbCommandRead != null) dbCommandRead.Dispose();
+                    if (dbConnection != null) dbConnection.Close();
+                }
                 return localDbMd5;
             }
 
             //删除指定服务器md5 缓存
             public static void DeleteLocalDbMd5(string strSerialServer)
             {
+                SqliteConnection dbConnection = null;
+                SqliteCommand dbCommand = null;
                 try
                 {
                     string connectionString = "Data Source=" + _S_PATH_DB;
-                    SqliteConnection dbConnection = new SqliteConnection(connectionString);
+                    dbConnection = new SqliteConnection(connectionString);
                     dbConnection.Open();
 
-                    SqliteCommand dbCommand = dbConnection.CreateCommand();
+                    dbCommand = dbConnection.CreateCommand();
                     dbCommand.CommandText = "DELETE FROM LOCALDBMD5 WHERE SERVER=@server";
                     dbCommand.Parameters.AddWithValue("@server", strSerialServer ?? string.Empty);
                     dbCommand.ExecuteNonQuery();
@@ -444,6 +533,11 @@ namespace syvelin.Storage
                 catch (Exception e)
                 {
                     Console.WriteLine(e);
+                }
+                finally
+                {
+                    if (dbCommand != null) dbCommand.Dispose();
+                    if (dbConnection != null) dbConnection.Close();
                 }
             }
         }

@@ -79,5 +79,19 @@ namespace Eden.Tests
 				Assert.Equal("", Stored());
 			}
 		}
+
+		[Fact]
+		public void IndexSetToNewEntrySlot_LoginTypedThereAddedBesideTheLast()
+		{
+			using (var s = new EdenSession(withGateway: false)) {
+				s.Find("m_loginView").GetComponent<syvelinGui3dLogin>().syvelinController.loginIndex = 1;
+				Assert.Equal("Name e.g. jalrovex Office", Shown(s, "_txtNameValue"));
+				Enter(s, "_txtNameValue", "Home");
+				Enter(s, "_txtHostValue", "127.0.0.1:2");
+				s.Do("click _btnPrev");
+				Assert.Equal("local", Shown(s, "_txtNameValue"));
+				Assert.Equal("Home|127.0.0.1:2||;local|127.0.0.1:1|admin|admin", Stored());
+			}
+		}
 	}
 }

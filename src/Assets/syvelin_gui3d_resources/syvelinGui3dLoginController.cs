@@ -104,10 +104,7 @@ public class syvelinGui3dLoginController : syvelinIGui3dBaseController, syvelinI
 				display = true;
 			}
 			if (this._loginIndex > (this._logins.Count - 1)) {
-				this._loginIndex = this._logins.Count - 1;
-				if (this._loginIndex < 0) {
-					this._loginIndex = 0;
-				}
+				this._loginIndex = this._logins.Count;
 				display = false;
 			}
 			if (display) {
@@ -497,7 +494,9 @@ public class syvelinGui3dLoginController : syvelinIGui3dBaseController, syvelinI
 			this.onDeleteLoginCallback(this, removed.name, removed.host, removed.user, removed.password);
 		}
 
-		this._loginIndex++;
+		if (removed == null) {
+			this._loginIndex++;
+		}
 		if (this._loginIndex >= this._logins.Count) {
 			this._loginIndex = this._logins.Count;
 			login_clear();
