@@ -1,4 +1,7 @@
 using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using EdenGateway;
@@ -39,6 +42,20 @@ namespace Eden.Tests
 			}
 		}
 
+		// The gateway turns the sample's camera from mjpeg to jpeg while it streams: the snapshots keep coming.
+		[Fact]
+		public void MjpegThenJpeg_KeepsShowingFrames()
+		{
+			Match box;
+			using (var s = new EdenSession()) {
+				Assert.True(s.WaitFor(() => Frames(s, out box) > 0, 20));
+				s.gateway.Set(121, GwType.CharString, "<url>" + s.gateway.camera.jpegUrl + "</url><format>jpeg</format>");
+				s.player.Wait(1);
+				int n = Frames(s, out box);
+				Assert.True(s.WaitFor(() => Frames(s, out box) > n + 2));
+			}
+		}
+
 		// format "jpeg": the widget shows single snapshots fetched through WWW.
 		[Fact]
 		public void Jpeg_ShowsSnapshot()
@@ -70,6 +87,62 @@ namespace Eden.Tests
 			finally {
 				mjpeg.Stop();
 				cam.Stop();
+			}
+		}
+
+		// A camera whose Content-Type header is followed by further header lines still streams.
+		[Fact]
+		public void MjpegStream_ContentTypeBeforeOtherHeaders()
+		{
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			var server = new Thread(() => {
+				try {
+					using (var so = listener.AcceptSocket()) {
+						so.Receive(new byte[4096]);
+						so.Send(Encoding.ASCII.GetBytes("HTTP/1.0 200 OK\r\nContent-Type: multipart/x-mixed-replace; boundary=" + Camera.Boundary + "\r\nCache-Control: no-cache\r\nServer: cam\r\n\r\n"));
+						for (int i = 0; i < 3; i++) {
+							byte[] jpg = new Camera().DrawFrame();
+							so.Send(Encoding.ASCII.GetBytes("--" + Camera.Boundary + "\r\nContent-Type: image/jpeg\r\nContent-Length: " + jpg.Length + "\r\n\r\n"));
+							so.Send(jpg);
+							so.Send(Encoding.ASCII.GetBytes("\r\n"));
+						}
+						Thread.Sleep(2000);
+					}
+				}
+				catch (Exception) {}
+			}) { IsBackground = true };
+			server.Start();
+			var mjpeg = new MjpegStream();
+			mjpeg.source = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/cam.mjpg";
+			try {
+				mjpeg.Start();
+				Next(mjpeg);
+			}
+			finally {
+				mjpeg.Stop();
+				listener.Stop();
+			}
+		}
+
+		// A camera that refuses the connection is reported through the error callback.
+		[Fact]
+		public void MjpegStream_RefusedConnection_ReportsError()
+		{
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			var reported = new ManualResetEvent(false);
+			var mjpeg = new MjpegStream();
+			mjpeg.onErrorCallback = (sender, info) => reported.Set();
+			mjpeg.source = "http://127.0.0.1:" + port + "/cam.mjpg";
+			try {
+				mjpeg.Start();
+				Assert.True(reported.WaitOne(5000));
+			}
+			finally {
+				mjpeg.Stop();
 			}
 		}
 

@@ -47,6 +47,7 @@ public class syvelinGui3dVideoStreamController : syvelinIGui3dBaseController, sy
 		if (_url == null) return;
 		if (_format == "jpeg")
 		{
+			_mjpeg = null;
 			if (_www == null)
 			{
 				_www = new WWW(_url);

@@ -112,6 +112,7 @@ namespace syvelin.Video {
 		}
 
 		public void Start() {
+			bool bAccquiredStream = this.m_safeAccess.WaitOne();
 			try {
 				try {
 					this.Stop();
@@ -128,15 +129,22 @@ namespace syvelin.Video {
 			}catch(Exception e) {
 				if (this.m_onErrorCallback != null)
 					this.m_onErrorCallback(this, Utility.SynthesizeException(e));
+			}finally {
+				if (bAccquiredStream == true)
+					this.m_safeAccess.ReleaseMutex();
 			}
 		}
 		
 		public void Stop() {
+			bool bAccquiredStream = this.m_safeAccess.WaitOne();
 			try {
 				try {
 					if (this.m_so != null){
-						this.m_so.Shutdown(SocketShutdown.Both);
-						this.m_so.Close();
+						try {
+							this.m_so.Shutdown(SocketShutdown.Both);
+						}finally {
+							this.m_so.Close();
+						}
 					}
 				}catch(SocketException e) {
 				}catch(ObjectDisposedException e) {
@@ -174,6 +182,8 @@ namespace syvelin.Video {
 			}finally {
 				this.m_buffer = null;
 				GC.Collect();
+				if (bAccquiredStream == true)
+					this.m_safeAccess.ReleaseMutex();
 			}
 		}
 		
@@ -236,6 +246,8 @@ namespace syvelin.Video {
 				var recbuf = Globals.encoding.GetBytes(oMjpeg.m_http_request);
 				oMjpeg.add_async_result(oMjpeg.m_so.BeginSend(recbuf, 0, recbuf.Length, SocketFlags.None, on_sent_http_request_callback, oMjpeg));
 			}catch(SocketException e) {
+				if (oMjpeg.m_onErrorCallback != null)
+					oMjpeg.m_onErrorCallback(oMjpeg, e);
 			}catch(ObjectDisposedException e) {
 			}catch (Exception e) {
 				Console.WriteLine(e);
@@ -265,6 +277,7 @@ namespace syvelin.Video {
 
 		private static void on_receive_http_response(IAsyncResult ar) {
 			MjpegStream oMjpeg = (MjpegStream)ar.AsyncState;
+			bool bAccquiredStream = oMjpeg.m_safeAccess.WaitOne();
 			try {
 				int bytesReceived = oMjpeg.m_so.EndReceive(ar);
 				if (bytesReceived > 0) {
@@ -293,11 +306,15 @@ namespace syvelin.Video {
 				Console.WriteLine(e);
 				if (oMjpeg.m_onErrorCallback != null)
 					oMjpeg.m_onErrorCallback(oMjpeg, e);
+			}finally {
+				if (bAccquiredStream == true)
+					oMjpeg.m_safeAccess.ReleaseMutex();
 			}
 		}
 
 		private static void on_receive_data(IAsyncResult ar) {
 			MjpegStream oMjpeg = (MjpegStream)ar.AsyncState;
+			bool bAccquiredStream = oMjpeg.m_safeAccess.WaitOne();
 			try {
 				int bytesReceived = oMjpeg.m_so.EndReceive(ar);
 				if (bytesReceived > 0) {
@@ -357,6 +374,9 @@ namespace syvelin.Video {
 				Console.WriteLine(e);
 				if (oMjpeg.m_onErrorCallback != null)
 					oMjpeg.m_onErrorCallback(oMjpeg, e);
+			}finally {
+				if (bAccquiredStream == true)
+					oMjpeg.m_safeAccess.ReleaseMutex();
 			}
 		}
 
@@ -398,7 +418,7 @@ namespace syvelin.Video {
 					return bRet;
 				}
 				
-				str = m_http_response.Substring(index + str.Length);
+				str = m_http_response.Substring(index + str.Length).Split(new String[]{"\r\n"}, StringSplitOptions.None)[0];
 				String[] contentType = str.Split('/');
 				if (contentType[0].Contains("application") && contentType[1].Contains("octet-stream")) {
 					m_boundary = new Byte[0];
