@@ -185,5 +185,21 @@ namespace Eden.Tests
 				Assert.True(s.WaitFor(() => Color(s, "Back door") == "FF0000FF" && s.Line("Back door/syvelinGui3dMeshText").Contains("text=\"Open\"")));
 			}
 		}
+
+		// Fetching a button through the box's getter leaves the selection: after the next pick only the picked button is lit.
+		[Fact]
+		public void Shutter_FetchedButtonLeavesTheSelectionToThePick()
+		{
+			using (var s = Start()) {
+				Ready(s, "Bedroom shutter");
+				s.Do("click Bedroom shutter");
+				UnityEngine.GameObject box = s.Find("Bedroom shutter/syvelinGui3dButtonsBox");
+				box.GetComponent<syvelinGui3dButtonsBox>().syvelinController.GetButton(2);
+				Pick(s, "Bedroom shutter", 1, 3);
+				WaitWrites(s, "102=2");
+				Assert.Equal(new[] { false, true, false }, Enumerable.Range(0, box.transform.childCount).Select(i => box.transform.GetChild(i))
+					.Where(t => t.name == "syvelinGui3dButton").Select(t => t.renderer.sharedMaterial.GetColor("_AlphaColor").a > 0f).ToArray());
+			}
+		}
 	}
 }

@@ -102,8 +102,6 @@ public class syvelinGui3dButtonsBoxController: syvelinIGui3dBaseController, syve
 			if (id < 0) id = 0;
 
 			oRet = _buttons[id];
-			deselect_button(oRet, id);
-			_selectedButton = id;
 		}
 
 		return oRet;

@@ -267,7 +267,7 @@ public class garvariaMeshBuilder
                 uv[1] = new Vector2(1f, 1f);
                 uv[2] = new Vector2(1f, 0f);
                 uv[3] = new Vector2(0f, 0f);
-                normals[0] = normals[1] = normals[2] = normals[3] = Vector3.zero;
+                normals[0] = normals[1] = normals[2] = normals[3] = -Vector3.forward;
                 colors[0] = colors[1] = colors[2] = colors[3] = Color.white;
                 // Inner vertices/uvs
                 vertices[4] = new Vector3(thickness, -thickness);
@@ -293,7 +293,7 @@ public class garvariaMeshBuilder
                 uv[1] = new Vector2(1f, 1f);
                 uv[2] = new Vector2(1f, 0f);
                 uv[3] = new Vector2(0f, 0f);
-                normals[0] = normals[1] = normals[2] = normals[3] = Vector3.zero;
+                normals[0] = normals[1] = normals[2] = normals[3] = -Vector3.forward;
                 colors[0] = colors[1] = colors[2] = colors[3] = Color.white;
                 // Inner vertices/uvs
                 vertices[4] = new Vector3(0, 0);
@@ -446,8 +446,8 @@ public class garvariaMeshBuilder
         int vertCount = 28;
         Vector2[] newUv = new Vector2[vertCount];
 
-        float width = w / 7;
-        float height = h / 7;
+        float width = w / 6;
+        float height = h / 3;
         Vector3[] vertices = new Vector3[vertCount];
         vertices[0] = new Vector3(width * 0, 0, 0);
         vertices[1] = new Vector3(width * 1, 0, 0);
@@ -574,10 +574,10 @@ public class garvariaMeshBuilder
             vertices[i + 1] = new Vector3(pos, 0f);
             vertices[i + 3] = new Vector3(pos, -h);
 
-            uv[i] = new Vector2((vertices[i].x / w), (vertices[i].y / h));
-            uv[i + 1] = new Vector2((vertices[i + 1].x / w), (vertices[i + 1].y / h));
-            uv[i + 2] = new Vector2((vertices[i + 2].x / w), (vertices[i + 2].y / h));
-            uv[i + 3] = new Vector2((vertices[i + 3].x / w), (vertices[i + 3].y / h));
+            uv[i] = new Vector2((vertices[i].x / w), 1f + (vertices[i].y / h));
+            uv[i + 1] = new Vector2((vertices[i + 1].x / w), 1f + (vertices[i + 1].y / h));
+            uv[i + 2] = new Vector2((vertices[i + 2].x / w), 1f + (vertices[i + 2].y / h));
+            uv[i + 3] = new Vector2((vertices[i + 3].x / w), 1f + (vertices[i + 3].y / h));
             count++;
         }
 

@@ -66,6 +66,12 @@ public class syvelinGui3dMesh : syvelinIGui3dMesh
 		m_oFilter.mesh = m_oMesh;
 	}
 
+	public void Term()
+	{
+		Object.Destroy(m_oMaterial);
+		Object.Destroy(m_oMesh);
+	}
+
 	public void Update()
 	{
 		garvariaMeshBuilder.Rectangle(m_v3Size.x, m_v3Size.y, m_fCornerRadius, m_iCornerResolution, m_iCornerMask, m_oMesh);

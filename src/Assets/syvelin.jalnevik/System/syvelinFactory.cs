@@ -120,7 +120,7 @@ public class syvelinFactory
 		int index = 0;
 		for(int i = 0 ; i < verticesOut.Length ; i++){
 			vertices[index] = verticesOut[i];
-			normals[index] = UnityEngine.Vector3.zero;
+			normals[index] = -UnityEngine.Vector3.forward;
 			colors[index] = UnityEngine.Color.white;
 			index++;
 		}

@@ -154,6 +154,7 @@ public class syvelinGui3dItem : syvelinIGui3dItem
 	public void Term()
 	{
 		syvelinSystem.onScreenChangedCallback -= onScreenChanged;
+		_mesh.Term();
 	}
 
 	public void AlignToScreen(syvelinAlignUtility.EMode eMode)

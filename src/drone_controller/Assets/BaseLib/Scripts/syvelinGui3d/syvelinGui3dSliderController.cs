@@ -44,8 +44,7 @@ public class syvelinGui3dSliderController : syvelinIGui3dBaseController, syvelin
         set {
             _min = value;
             if (_value < _min) {
-                _value = _min;
-                updateSliderFromValue(_value);
+                updateSliderFromValue(_min);
             }
         }
     }
@@ -54,8 +53,7 @@ public class syvelinGui3dSliderController : syvelinIGui3dBaseController, syvelin
         set {
             _max = value;
             if (_value > _max) {
-                _value = _max;
-                updateSliderFromValue(_value);
+                updateSliderFromValue(_max);
             }
         }
     }
@@ -63,10 +61,10 @@ public class syvelinGui3dSliderController : syvelinIGui3dBaseController, syvelin
         get { return _value; }
         set {
             if (value > _max) {
-                _value = _max;
+                value = _max;
             }
             if (value < _min) {
-                _value = _min;
+                value = _min;
             }
             updateSliderFromValue(value);
         }
