@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -42,6 +43,24 @@ namespace Eden.Tests
 				s.Do("click item2");
 				Assert.Equal(new[] { "item2" }, selected);
 				Assert.NotNull(s.Line("item2/cursor"));
+			}
+		}
+
+		[Fact]
+		public void List_LargerThanTheScreen_StillShowsAndSelects()
+		{
+			using (var s = new EdenSession(withGateway: false, seedLogin: false)) {
+				syvelinGui3dList list = syvelinGui3dSystem.Create3dList(true);
+				list.transform.position = new Vector3(-3f, 3f, 0f);
+				syvelinIGui3dListController lc = list.syvelinIGui3dListController;
+				lc.size = new Vector3(6f, 6f, 0f);
+				List<string> selected = new List<string>();
+				lc.onSelectionChangeCallback += (n, l) => selected.Add(n.gameObject.name);
+				lc.AddGui3dItem(Button("whole", 6f, 6f), Vector3.zero, new Vector3(6f, 6f, 0f));
+				lc.ForceUpdate();
+
+				s.Do("click whole");
+				Assert.Equal(new[] { "whole" }, selected);
 			}
 		}
 
@@ -103,18 +122,52 @@ namespace Eden.Tests
 				// under the GUI: the GUI's own backdrop must not take the 3D view's input, its buttons still do
 				syvelinGui3dPerspectiveCamera cam = syvelinGui3dSystem.Create3dPerspectiveCamera();
 				const string bg = "syvelinGui3dPerspectiveCameraBackground";
+				int ends = 0;
+				cam.garvariaManipulator.onEndCallback += () => ends++;
 				s.Do("drag " + bg + " 0.1 0.5 0.1 0.8");
 				Assert.True(cam.transform.position.y > 1f);
 				int clicks = 0;
 				Button("overView", 0.2f, 0.2f).selectionCallbacks.onClickedCallback += d => clicks++;
 				s.Do("click overView");
 				Assert.Equal(1, clicks);
+				Assert.Equal(1, ends);
 				List<int> taps = new List<int>();
 				cam.garvariaManipulator.onTapCallback += n => taps.Add(n);
 				s.Do("wait 0.6");
 				s.Do("click " + bg);
 				s.Do("click " + bg);
 				Assert.True(s.WaitFor(() => (cam.transform.position - cam.garvariaManipulator.resetPosePosition).magnitude < 0.05f, 3), string.Join(",", taps) + " " + cam.transform.position);
+			}
+		}
+
+		[Fact]
+		public void SelectionManager_PressOnAnotherObjectReportsLostFocusOnce()
+		{
+			using (var s = new EdenSession(withGateway: false, seedLogin: false)) {
+				Button("first", 0.2f, 0.2f);
+				Button("second", 0.2f, 0.2f, -0.8f);
+				s.Do("click first");
+				List<syvelinSelectionManager.EState> states = new List<syvelinSelectionManager.EState>();
+				syvelinGui3dSystem.mainSelectionManager.onSelectionManageCallBack += d => states.Add(d.eState);
+				s.Do("click second");
+				Assert.Equal(syvelinSelectionManager.EState.LostFocus, states[0]);
+				Assert.Equal(syvelinSelectionManager.EState.Down, states[1]);
+				Assert.NotEqual(syvelinSelectionManager.EState.Down, states[2]);
+			}
+		}
+
+		[Fact]
+		public void Text_CursorStaysOnTheEditedFieldWhenAnotherIsUpdated()
+		{
+			// the cursor is shared by the process's text fields: this run's login dialog makes its own, as a fresh start does
+			typeof(syvelinGui3dTextController).GetField("_cursor", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			using (var s = new EdenSession(withGateway: false, seedLogin: false)) {
+				s.Do("click _txtHostValue");
+				s.Do("type abc");
+				syvelinIGui3dTextController password = s.Find("_txtPasswordValue").GetComponent<syvelinGui3dText>().syvelinController;
+				password.text.text = "secret";
+				password.Update();
+				Assert.Equal(s.Find("_txtHostValue").transform.position.y, s.Find("text_cursor").transform.position.y, 3);
 			}
 		}
 
@@ -169,6 +222,10 @@ namespace Eden.Tests
 				item.selectionCallbacks.onClickedCallback += d => clicks++;
 				s.Do("click inViewport");
 				Assert.Equal(1, clicks);
+				// a region that covers the whole screen shows the whole screen
+				viewport.syvelinUpdateViewport(new Vector3(-5f, -5f, 0f), new Vector3(5f, 5f, 0f), -10f);
+				s.Do("click inViewport");
+				Assert.Equal(2, clicks);
 
 				syvelinBuilder.BuildQuad(0.2f, 0.2f, Color.red).name = "red";
 				syvelinBuilder.BuildQuad(0.2f, 0.2f, Color.blue).name = "blue";

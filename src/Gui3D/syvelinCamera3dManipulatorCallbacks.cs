@@ -201,11 +201,10 @@ public class syvelinCamera3dManipulatorCallbacks
 								_lastDeltaPan = v2Center;
 								float fX = (_deltaPan.x / syvelinSystem.width);
 								float fY = (_deltaPan.y / syvelinSystem.height);
-								fX *= _verticalPanSpeed * _norDistance;
-								fY *= _horizontalPanSpeed * _norDistance;
+								fX *= _horizontalPanSpeed * _norDistance;
+								fY *= _verticalPanSpeed * _norDistance;
 								_camera.transform.Translate(fX, fY, 0);
-								_interest.x += fX;
-								_interest.y += fY;
+								_interest += _camera.transform.TransformDirection(new Vector3(fX, fY, 0));
 								onPan();
 							}
 						break;
@@ -214,6 +213,8 @@ public class syvelinCamera3dManipulatorCallbacks
 			}
 		}
 		
+		if (_lastTouchCount != 0 && syvelinHIDManager.touchCount == 0)
+			onEnd();
 		_lastTouchCount = syvelinHIDManager.touchCount;
 	}
 	

@@ -68,6 +68,8 @@ public class syvelinGuiViewport : MonoBehaviour
 			flagRect |= (1<<3);	// has min
 			flagRect &= ~(1<<13|1<<14);
 		}
+		if (new_min.y < 0.0f && new_max.y > 1.0f && new_min.x < 0.0f && new_max.x > 1.0f)
+			flagRect &= ~(1<<13|1<<14);	// covers the whole view
      		
      	//--------------	
 		if ((flagRect & (1<<0|1<<1)) == (1<<0|1<<1))

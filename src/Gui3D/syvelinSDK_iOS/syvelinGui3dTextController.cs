@@ -377,7 +377,7 @@ public class syvelinGui3dTextController : syvelinIGui3dBaseController, syvelinIG
 
     private void update_cursor()
     {
-        if (_cursor.item.gameObject.activeSelf == false) { return; }
+        if (_cursor.item.gameObject.activeSelf == false || _currentCursorTextObject != this) { return; }
 
         int iTrailingSpaces = 0;
         if (_textItem.text.EndsWith(" "))

@@ -177,7 +177,7 @@ public class syvelinGui3dPerspectiveCamera : MonoBehaviour
 
 			_manipulator.interest = Vector3.Slerp(_manipulator.interest, _manipulator.resetInterestPosePosition, delta);
 
-			currentTime += Time.deltaTime * duration;
+			currentTime += Time.deltaTime;
 			yield return null;
 		}
 

@@ -263,10 +263,11 @@ public class syvelinSelectionManager : MonoBehaviour
 				{
 					if(_previousObject!=null)
 					{
-						_previousObject.GetComponent<syvelinSelectable>().syvelinOnSelctionManager(new SelectionData(this,camera,EState.LostFocus,_overObject));
+						SelectionData lostFocus=new SelectionData(this,camera,EState.LostFocus,_overObject);
+						_previousObject.GetComponent<syvelinSelectable>().syvelinOnSelctionManager(lostFocus);
 
 						if(_onSelectionManageCallBack!=null)
-							_onSelectionManageCallBack(data);
+							_onSelectionManageCallBack(lostFocus);
 					}
 
 					_previousObject=_currObject;

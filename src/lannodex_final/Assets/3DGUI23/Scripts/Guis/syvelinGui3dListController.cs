@@ -716,6 +716,7 @@ public class syvelinGui3dListController : syvelinIGui3dBaseController, syvelinIG
 		if (vMin.y>=0.0f && vMin.y<=1.0f)   { debug |= 0x0002; debug &= ~(0x6000); }
 		if (vMax.x>=0.0f && vMax.x<=1.0f)   { debug |= 0x0004; debug &= ~(0x6000); }
 		if (vMin.x>=0.0f && vMin.x<=1.0f)   { debug |= 0x0008; debug &= ~(0x6000); }
+		if (vMin.y<0.0f && vMax.y>1.0f && vMin.x<0.0f && vMax.x>1.0f)   { debug &= ~(0x6000); }
         #endregion
 
         #region Y
