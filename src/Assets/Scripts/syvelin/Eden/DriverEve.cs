@@ -35,7 +35,7 @@ namespace syvelin.Eden
 		private string						m_strClientDbMd5			= string.Empty;
 		private TcpClientEve					m_eve						=  null;
 		private bool						m_bNextIsARefresh			=  false;
-		private EPriorityLevel				m_eClientLevel				= 0;
+		private EPriorityLevel				m_eClientLevel				= EPriorityLevel.Level_UnKnown;
 		private ushort						m_usMaxMessagePerFrame		= 5;
 
 		public DriverEve(bool useQueueEvents = false, bool useRelations = true)
@@ -267,35 +267,35 @@ namespace syvelin.Eden
 			{
 				switch(iFrame.parameterID)
 				{
-				case 1010009:
+				case (uint)EEveCommand.CmdQueryClientLevel:
 					if(iFrame.scope == EProtocolDataFrameScope.Response)
 					{
 						m_eClientLevel = (EPriorityLevel)iFrame.GetAsUChar();
 					}
 					break;
 					
-				case 1010028:
+				case (uint)EEveCommand.CmdQueryServerVersion:
 					if (iFrame.scope == EProtocolDataFrameScope.Response)
 					{
 						m_strServerVersion = iFrame.GetAsString();
 					}
 					break;
 					
-				case 1010021:
+				case (uint)EEveCommand.CmdQueryServerTimeStamp:
 					if (iFrame.scope == EProtocolDataFrameScope.Response)
 					{
 						m_strServerTimeStamp = iFrame.GetAsString();
 					}
 					break;
 					
-				case 1010017:
+				case (uint)EEveCommand.CmdQueryServerSerial:
 					if (iFrame.scope == EProtocolDataFrameScope.Response)
 					{
 						m_strServerSerial = iFrame.GetAsString();
 					}
 					break;
 					
-				case 1010007:
+				case (uint)EEveCommand.CmdQueryDbMd5:
 					if (iFrame.scope == EProtocolDataFrameScope.Response)
 					{
 						m_strServerDbMd5			= iFrame.GetAsString();
@@ -334,7 +334,7 @@ namespace syvelin.Eden
 					}
 					break;
 					
-				case 1010003:
+				case (uint)EEveCommand.CmdSystemReload:
 					m_eve.QueryDbMd5();
 					break;
 				}

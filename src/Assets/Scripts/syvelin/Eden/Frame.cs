@@ -61,9 +61,9 @@ namespace syvelin.Eden {
             string dump_string = "[" + (this.isSmall ? "Small" : "Big") + "]"
                             + "[" + this.scope + "]"
                             + "[" + this.typeValue + "]";
-            if(this.parameterID > 1000000 && this.parameterID < 1010000) {
+            if(this.parameterID > (uint)EEdenSystemParameters.Application && this.parameterID < (uint)EEdenSystemParameters.UserData) {
                 dump_string += "[" + (EEdenSystemParameters)this.parameterID + "]"; // 시스템 Parameter ID
-            } else if (this.parameterID > 1010000) {
+            } else if (this.parameterID > (uint)EEdenSystemParameters.UserData) {
                 dump_string += "[" + (EEveCommand)this.parameterID + "]"; // 유저정의 Command ID
             } else {
                 dump_string += "[id][" + this.parameterID + "]"; // 유저정의 값.

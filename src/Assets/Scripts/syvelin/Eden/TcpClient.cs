@@ -338,7 +338,7 @@ namespace syvelin.Eden {
 						if(oObj.m_eState == EState.Opened)
 						{
 							if(oObj.m_eType != EType.Monitor) { oObj.m_receivedBytes = 0; oObj.m_recvFrame = new Frame(); }
-							else if(oObj.m_recvFrame.parameterID == 1000001u) oObj.start_monitor();
+							else if(oObj.m_recvFrame.parameterID == (uint)EEdenSystemParameters.Monitor) oObj.start_monitor();
 							else
 							{
 								oObj.m_receivedBytes = 0; oObj.m_recvFrame = new Frame();
