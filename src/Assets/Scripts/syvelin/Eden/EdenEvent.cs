@@ -21,7 +21,7 @@ namespace syvelin.Eden
 		public virtual EdenEventCompleted			eventCompleted				{ get { return null; } }
 		public virtual EdenEventError				eventError					{ get { return null; } }
 		public virtual EdenEventFrame				eventFrame					{ get { return null; } }
-		public virtual EdenEventDownloadConfiguration	eventDownloadConfiguration	{ get { return null as EdenEventDownloadConfiguration; } }
+		public virtual EdenEventDownloadConfiguration	eventDownloadConfiguration	{ get { return null; } }
 		
 		public override string ToString()
 		{

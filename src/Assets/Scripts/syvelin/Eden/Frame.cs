@@ -25,7 +25,7 @@ namespace syvelin.Eden {
         }
         static public uint GetParameterID(byte byte1, byte byte2, byte byte3) {
             // Parameter ID.
-            return (uint)((((uint)Globals.MakeWord(byte2, byte3) << 4) | (uint)(byte1 >> 4)) & 0x0fffff);
+            return (((uint)Globals.MakeWord(byte2, byte3) << 4) | (uint)(byte1 >> 4)) & 0x0fffff;
         }
         static public uint GetDataSize(byte byte4, byte byte5, byte byte6, byte byte7) {
             return Globals.MakeDWord(Globals.MakeWord(byte4, byte5), Globals.MakeWord(byte6, byte7));
@@ -130,7 +130,7 @@ namespace syvelin.Eden {
             return (char)m_pBuffer[4];
         }
         public byte GetAsUChar() {
-            return (byte)m_pBuffer[4];
+            return m_pBuffer[4];
         }
         public short GetAsShort() {
             return BitConverter.ToInt16(m_pBuffer, (int)dataPtrIndex);
@@ -293,7 +293,7 @@ namespace syvelin.Eden {
         }
 
         public void SetParameterID(uint prmID) {
-            byte[] byte0 = BitConverter.GetBytes((uint)prmID);
+            byte[] byte0 = BitConverter.GetBytes(prmID);
             m_pBuffer[1] =  (byte)((m_pBuffer[1] & 0x0f) | (byte0[0] << 4));
             m_pBuffer[2] = (byte)((byte0[0]>>4) | (byte0[1] << 4));
             m_pBuffer[3] = (byte)((byte0[1]>> 4) | (byte0[2] << 4));
