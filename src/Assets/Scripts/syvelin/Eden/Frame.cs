@@ -293,10 +293,10 @@ namespace syvelin.Eden {
         }
 
         public void SetParameterID(uint prmID) {
-            byte[] byte0 = BitConverter.GetBytes(prmID);
-            m_pBuffer[1] =  (byte)((m_pBuffer[1] & 0x0f) | (byte0[0] << 4));
-            m_pBuffer[2] = (byte)((byte0[0]>>4) | (byte0[1] << 4));
-            m_pBuffer[3] = (byte)((byte0[1]>> 4) | (byte0[2] << 4));
+            byte[] prmIDBytes = BitConverter.GetBytes(prmID);
+            m_pBuffer[1] =  (byte)((m_pBuffer[1] & 0x0f) | (prmIDBytes[0] << 4));
+            m_pBuffer[2] = (byte)((prmIDBytes[0]>>4) | (prmIDBytes[1] << 4));
+            m_pBuffer[3] = (byte)((prmIDBytes[1]>> 4) | (prmIDBytes[2] << 4));
             m_pBuffer[8] = Frame.GetChk(m_pBuffer);
         }
 

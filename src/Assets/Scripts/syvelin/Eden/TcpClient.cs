@@ -452,10 +452,10 @@ namespace syvelin.Eden {
 				t.SetFrameScope(EProtocolDataFrameScope.Write);
 				if(oObj.m_eType == EType.Monitor)	t.SetParameterID(EEdenSystemParameters.Monitor);
 				else								t.SetParameterID(EEdenSystemParameters.Command);
-				var baData = oObj.m_strUser + "|" + oObj.m_strPassword;
-				var baData_ = Globals.encoding.GetBytes(baData);
-				unchecked { for (var i = 0;i < baData_.Length;i++) baData_[i] ^= (byte) 55; }
-				t.SetAsData(baData_);
+				var strCredentials = oObj.m_strUser + "|" + oObj.m_strPassword;
+				var baCredentials = Globals.encoding.GetBytes(strCredentials);
+				unchecked { for (var i = 0;i < baCredentials.Length;i++) baCredentials[i] ^= (byte) 55; }
+				t.SetAsData(baCredentials);
 				return t;
 			}catch(Exception e){ Console.WriteLine(e); }
 			return t;
