@@ -312,15 +312,15 @@ namespace syvelin.Storage
                         {
                             if (reader.GetName(i) == "HOST")
                             {
-                                login.HOST = Utility.EncryptString((string)reader.GetValue(i));
+                                login.HOST = Utility.DecryptString((string)reader.GetValue(i));
                             }
                             else if (reader.GetName(i) == "USER")
                             {
-                                login.USER = Utility.EncryptString((string)reader.GetValue(i));
+                                login.USER = Utility.DecryptString((string)reader.GetValue(i));
                             }
                             else if (reader.GetName(i) == "PASSWORD")
                             {
-                                login.PASSWORD = Utility.EncryptString((string)reader.GetValue(i));
+                                login.PASSWORD = Utility.DecryptString((string)reader.GetValue(i));
                             }
                             else if (reader.GetName(i) == "FAVORITE")
                             {
@@ -380,19 +380,19 @@ namespace syvelin.Storage
                         {
                             if (reader.GetName(i) == "NAME")
                             {
-                                login.NAME = Utility.EncryptString((string)reader.GetValue(i));
+                                login.NAME = Utility.DecryptString((string)reader.GetValue(i));
                             }
                             else if (reader.GetName(i) == "HOST")
                             {
-                                login.HOST = Utility.EncryptString((string)reader.GetValue(i));
+                                login.HOST = Utility.DecryptString((string)reader.GetValue(i));
                             }
                             else if (reader.GetName(i) == "USER")
                             {
-                                login.USER = Utility.EncryptString((string)reader.GetValue(i));
+                                login.USER = Utility.DecryptString((string)reader.GetValue(i));
                             }
                             else if (reader.GetName(i) == "PASSWORD")
                             {
-                                login.PASSWORD = Utility.EncryptString((string)reader.GetValue(i));
+                                login.PASSWORD = Utility.DecryptString((string)reader.GetValue(i));
                             }
                             else if (reader.GetName(i) == "FAVORITE")
                             {

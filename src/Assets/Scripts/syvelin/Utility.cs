@@ -14,7 +14,7 @@ namespace syvelin {
 			return Convert.ToBase64String(data);
 		}
 
-		public static String EncryptString(String str) {
+		public static String DecryptString(String str) {
 			if (str == null) return null;
 			byte[] data = Convert.FromBase64String(str);
 			for (int i = 0; i < data.Length; i++) data[i] ^= (byte)_S_KEY[i % _S_KEY.Length];
