@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using System.Xml.XPath;
 
 namespace syvelin.Eden
 {

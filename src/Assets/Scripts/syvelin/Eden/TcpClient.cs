@@ -1,16 +1,10 @@
-#pragma warning disable CS0168
-#pragma warning disable CS0219
 #pragma warning disable CS1591
-#pragma warning restore CS0168
-#pragma warning restore CS0219
 
 using System;
 using System.Collections.Generic;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
-using System.Timers;
-using System.Xml.Schema;
 
 namespace syvelin.Eden {
 	public class TcpClient : ITcpClient
