@@ -1,16 +1,10 @@
-#pragma warning disable CS0168
-#pragma warning disable CS0219
 #pragma warning disable CS1591
-#pragma warning restore CS0168
-#pragma warning restore CS0219
 
 using System;
 using System.Collections.Generic;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
-using System.Timers;
-using System.Xml.Schema;
 
 namespace syvelin.Eden {
 	public class TcpClient : ITcpClient
@@ -338,7 +332,7 @@ namespace syvelin.Eden {
 						if(oObj.m_eState == EState.Opened)
 						{
 							if(oObj.m_eType != EType.Monitor) { oObj.m_receivedBytes = 0; oObj.m_recvFrame = new Frame(); }
-							else if(oObj.m_recvFrame.parameterID == 1000001u) oObj.start_monitor();
+							else if(oObj.m_recvFrame.parameterID == (uint)EEdenSystemParameters.Monitor) oObj.start_monitor();
 							else
 							{
 								oObj.m_receivedBytes = 0; oObj.m_recvFrame = new Frame();
@@ -452,10 +446,10 @@ namespace syvelin.Eden {
 				t.SetFrameScope(EProtocolDataFrameScope.Write);
 				if(oObj.m_eType == EType.Monitor)	t.SetParameterID(EEdenSystemParameters.Monitor);
 				else								t.SetParameterID(EEdenSystemParameters.Command);
-				var baData = oObj.m_strUser + "|" + oObj.m_strPassword;
-				var baData_ = Globals.encoding.GetBytes(baData);
-				unchecked { for (var i = 0;i < baData_.Length;i++) baData_[i] ^= (byte) 55; }
-				t.SetAsData(baData_);
+				var strCredentials = oObj.m_strUser + "|" + oObj.m_strPassword;
+				var baCredentials = Globals.encoding.GetBytes(strCredentials);
+				unchecked { for (var i = 0;i < baCredentials.Length;i++) baCredentials[i] ^= (byte) 55; }
+				t.SetAsData(baCredentials);
 				return t;
 			}catch(Exception e){ Console.WriteLine(e); }
 			return t;
