@@ -334,22 +334,19 @@ public class syvelinGui3dLoginController : syvelinIGui3dBaseController, syvelinI
 
 
 	private void onLayerChanged(GameObject oObj, int previousLayer) {
-		GameObject oActiveBackground = this._textItem.gameObject;
-		int layer;
-
-		layer = this._btnNext.item.layer = oObj.layer;
-		layer = this._btnPrev.item.layer = oObj.layer;
-		layer = this._btnCancel.item.layer = oObj.layer;
-		layer = this._btnOk.item.layer = oObj.layer;
-		layer = this._txtPasswordValue.item.layer = oObj.layer;
-		layer = this._txtUserValue.item.layer = oObj.layer;
-		layer = this._txtHostValue.item.layer = oObj.layer;
-		layer = this._txtNameValue.item.layer = oObj.layer;
-		layer = this._txtPassword.item.layer = oObj.layer;
-		layer = this._txtUser.item.layer = oObj.layer;
-		layer = this._txtHost.item.layer = oObj.layer;
-		layer = this._txtName.item.layer = oObj.layer;
-		oActiveBackground.layer = oObj.layer;
+		this._btnNext.item.layer = oObj.layer;
+		this._btnPrev.item.layer = oObj.layer;
+		this._btnCancel.item.layer = oObj.layer;
+		this._btnOk.item.layer = oObj.layer;
+		this._txtPasswordValue.item.layer = oObj.layer;
+		this._txtUserValue.item.layer = oObj.layer;
+		this._txtHostValue.item.layer = oObj.layer;
+		this._txtNameValue.item.layer = oObj.layer;
+		this._txtPassword.item.layer = oObj.layer;
+		this._txtUser.item.layer = oObj.layer;
+		this._txtHost.item.layer = oObj.layer;
+		this._txtName.item.layer = oObj.layer;
+		this._textItem.gameObject.layer = oObj.layer;
 	}
 
 	private void onSizeChanged(syvelinIGui3dItem oObj, Vector3 newSize, Vector3 previousSize) {
