@@ -15,7 +15,7 @@ public class syvelinGui3dVideoStreamController : syvelinIGui3dBaseController, sy
 	private syvelinVideoStreamOnFirstFrameCallback _onFirstFrameCallback = null;
 	
 	public syvelinIGui3dItem item { get { return _baseItem; } }
-	public syvelinIGui3dMeshText text { get { return _textItem as syvelinIGui3dMeshText; } }
+	public syvelinIGui3dMeshText text { get { return _textItem; } }
 	public syvelinIGui3dBackgroundController syvelinIGui3dBackgroundController { get { return null; } }
 	public syvelinIGui3dBarGraphController syvelinIGui3dBarGraphController { get { return null; } }
 	public syvelinIGui3dNodeController syvelinIGui3dNodeController { get { return null; } }
