@@ -173,10 +173,10 @@ public class syvelinGui3dVideoStreamController : syvelinIGui3dBaseController, sy
 	
 	private void onLayerChanged(GameObject oObj, int previousLayer)
 	{
-		GameObject oImage = _textItem.gameObject;
+		GameObject oText = _textItem.gameObject;
 		int iLayer = oObj.layer;
 		_image.item.layer = iLayer;
-		oImage.layer = iLayer;
+		oText.layer = iLayer;
 	}
 	
 	private void onSizeChanged(syvelinIGui3dItem oObj, Vector3 newSize, Vector3 previousSize)
