@@ -82,7 +82,7 @@ namespace syvelin.Video {
 		private Queue<byte[]> m_queueFrames = new Queue<byte[]>();
 		private System.Threading.Mutex m_safeAccess = new System.Threading.Mutex(false);
 		
-		private static byte[] _http_field = new byte[] { 0x0D, 0x0A, 0x0D, 0x0A };
+		private static byte[] _http_header_end = new byte[] { 0x0D, 0x0A, 0x0D, 0x0A };
 
 		private static byte[] _jpeg_magic = new byte[] { 0xFF, 0xD8, 0xFF };
 
@@ -243,8 +243,8 @@ namespace syvelin.Video {
 			MjpegStream oMjpeg = (MjpegStream)ar.AsyncState;
 			try {
 				oMjpeg.m_so.EndConnect(ar);
-				var recbuf = Globals.encoding.GetBytes(oMjpeg.m_http_request);
-				oMjpeg.add_async_result(oMjpeg.m_so.BeginSend(recbuf, 0, recbuf.Length, SocketFlags.None, on_sent_http_request_callback, oMjpeg));
+				var request = Globals.encoding.GetBytes(oMjpeg.m_http_request);
+				oMjpeg.add_async_result(oMjpeg.m_so.BeginSend(request, 0, request.Length, SocketFlags.None, on_sent_http_request_callback, oMjpeg));
 			}catch(SocketException e) {
 				if (oMjpeg.m_onErrorCallback != null)
 					oMjpeg.m_onErrorCallback(oMjpeg, e);
@@ -282,7 +282,7 @@ namespace syvelin.Video {
 				int bytesReceived = oMjpeg.m_so.EndReceive(ar);
 				if (bytesReceived > 0) {
 					oMjpeg.m_bufferEnd += bytesReceived;
-					int index = Utility.Find(oMjpeg.m_buffer, _http_field, 0, oMjpeg.m_bufferEnd);
+					int index = Utility.Find(oMjpeg.m_buffer, _http_header_end, 0, oMjpeg.m_bufferEnd);
 					if (index == -1) {
 						oMjpeg.add_async_result(oMjpeg.m_so.BeginReceive(oMjpeg.m_buffer, oMjpeg.m_bufferEnd, oMjpeg.m_bufferChunkSize, SocketFlags.None, on_receive_http_response, oMjpeg));
 					}else {
@@ -293,7 +293,7 @@ namespace syvelin.Video {
 								oMjpeg.m_onErrorCallback(oMjpeg, "Invalid content Type");
 							return;
 						}else {
-							oMjpeg.m_bufferBegin = index + _http_field.Length;
+							oMjpeg.m_bufferBegin = index + _http_header_end.Length;
 							oMjpeg.add_async_result(oMjpeg.m_so.BeginReceive(oMjpeg.m_buffer, oMjpeg.m_bufferEnd, oMjpeg.m_bufferChunkSize, SocketFlags.None, on_receive_data, oMjpeg));
 						}
 					}
@@ -320,15 +320,15 @@ namespace syvelin.Video {
 				if (bytesReceived > 0) {
 					oMjpeg.m_bufferEnd += bytesReceived;
 					if (oMjpeg.m_boundaryChecked == false) {
-						int index = Utility.Find(oMjpeg.m_buffer, _http_field, oMjpeg.m_bufferBegin, oMjpeg.m_bufferEnd);
+						int index = Utility.Find(oMjpeg.m_buffer, _http_header_end, oMjpeg.m_bufferBegin, oMjpeg.m_bufferEnd);
 						if (index == -1) {
 							oMjpeg.add_async_result(oMjpeg.m_so.BeginReceive(oMjpeg.m_buffer, oMjpeg.m_bufferEnd, oMjpeg.m_bufferChunkSize, SocketFlags.None, on_receive_data, oMjpeg));
 						}else {
 							String strChunkHeader = Globals.encoding.GetString(oMjpeg.m_buffer, oMjpeg.m_bufferBegin, index - oMjpeg.m_bufferBegin);
 							oMjpeg.m_frameSize = oMjpeg.get_content_length(strChunkHeader);
-							if (oMjpeg.m_frameSize > 0 && oMjpeg.m_frameSize <= oMjpeg.m_buffer.Length - (index + _http_field.Length)) {
+							if (oMjpeg.m_frameSize > 0 && oMjpeg.m_frameSize <= oMjpeg.m_buffer.Length - (index + _http_header_end.Length)) {
 								oMjpeg.m_boundaryChecked = true;
-								oMjpeg.m_bufferBegin = index + _http_field.Length;
+								oMjpeg.m_bufferBegin = index + _http_header_end.Length;
 								oMjpeg.m_receivedBytes += oMjpeg.m_bufferEnd - oMjpeg.m_bufferBegin;
 								oMjpeg.m_remainingBytes = oMjpeg.m_frameSize - oMjpeg.m_receivedBytes;
 								oMjpeg.add_async_result(oMjpeg.m_so.BeginReceive(oMjpeg.m_buffer, oMjpeg.m_bufferEnd, oMjpeg.m_remainingBytes, SocketFlags.None, on_receive_data, oMjpeg));
