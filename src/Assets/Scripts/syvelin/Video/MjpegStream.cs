@@ -475,10 +475,8 @@ namespace syvelin.Video {
 				index = this.m_strHost.IndexOf('@');
 				if (index != -1) {
 					var i = this.m_strHost.IndexOf(':', 0, index);
-					var user = (i == -1) ? this.m_strHost.Substring(0, index) : this.m_strHost.Substring(0, i);
-					var p = (i == -1) ? String.Empty : this.m_strHost.Substring(i + 1, index - i - 1);
-					this.m_strUser = user;
-					this.m_strPassword = p;
+					this.m_strUser = (i == -1) ? this.m_strHost.Substring(0, index) : this.m_strHost.Substring(0, i);
+					this.m_strPassword = (i == -1) ? String.Empty : this.m_strHost.Substring(i + 1, index - i - 1);
 					this.m_strHost = this.m_strHost.Substring(index + 1);
 				}
 
