@@ -170,7 +170,7 @@ public class syvelinEdenCombo : MonoBehaviour
         _value = newValue;
 
         _controller.onSelectCallback -= syvelin_onSelected;
-        _controller.SelectButton((int)_value);
+        _controller.SelectButton(_value);
         _controller.onSelectCallback += syvelin_onSelected;
 
         refresh_status();

@@ -235,7 +235,7 @@ public class syvelinEdenLock : MonoBehaviour
 			_textBox.item.transform.localScale=txtBtnScale;			
 			///---------
 			_textBox.item.size=new Vector3(1,0.2f,0);
-			Vector3 vPos=((Renderer)_btn.renderer).bounds.center;
+			Vector3 vPos=_btn.renderer.bounds.center;
 			_textBox.item.transform.position=new Vector3(vPos.x-_textBox.item.size.x*0.5f,vPos.y+_textBox.item.size.y*0.5f,_textBox.item.transform.position.z);
 			///---------
 			_textBox.item.MoveInsideScreen();

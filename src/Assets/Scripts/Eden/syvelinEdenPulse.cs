@@ -129,7 +129,7 @@ public class syvelinEdenPulse : MonoBehaviour
 		{
 		case syvelinEEdenConponentGuiViewMode.Classic:
 		case syvelinEEdenConponentGuiViewMode.Hidden:
-			set_value((byte)0);
+			set_value(0);
 			break;
 		}
 	}
@@ -161,7 +161,7 @@ public class syvelinEdenPulse : MonoBehaviour
 			_btnBox.item.transform.localScale=btnBoxScale;
 			///-----------
 			_btnBox.item.AlignToScreen(syvelinAlignUtility.EMode.Center);
-			Vector3 vPos=((Renderer)_btn.renderer).bounds.center;
+			Vector3 vPos=_btn.renderer.bounds.center;
 			_btnBox.item.transform.position=new Vector3(vPos.x-_btnBox.item.size.x*0.5f,vPos.y+_btnBox.item.size.y*0.5f,0);
 			_btnBox.item.AlignToScreen(syvelinAlignUtility.EMode.Center);
 			///-----------------

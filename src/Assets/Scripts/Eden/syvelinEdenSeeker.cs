@@ -113,7 +113,7 @@ public class syvelinEdenSeeker : MonoBehaviour
 			btnBoxScale.z/=btnBoxLocalScale.z;
 			_btnBox.item.transform.localScale=btnBoxScale;
 			///--------
-			Vector3 vPos=((Renderer)_btn.renderer).bounds.center;
+			Vector3 vPos=_btn.renderer.bounds.center;
 			_btnBox.item.transform.position=new Vector3(vPos.x-_btnBox.item.size.x*0.5f,vPos.y+_btnBox.item.size.y*0.5f,0);
 			_btnBox.item.MoveInsideScreen();
 			///--------

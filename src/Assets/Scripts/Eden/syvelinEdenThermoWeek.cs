@@ -168,7 +168,7 @@ public class syvelinEdenThermoWeek : MonoBehaviour {
 			int dataCount = (int)iFrame.dataSize - 1;
 			if(iFrame.bufferPtr == null || dataCount < 0 || dataIndex < 0 || dataIndex >= iFrame.bufferPtr.Length)
 				break;
-			_tunerWeek.syvelinController.manual = ((byte)(iFrame.bufferPtr[iFrame.dataPtrIndex])) == 0 ? true : false;	
+			_tunerWeek.syvelinController.manual = iFrame.bufferPtr[iFrame.dataPtrIndex] == 0 ? true : false;	
 			float [] vals = new float[168];
 			dataCount = Mathf.Min(dataCount, vals.Length * 4, iFrame.bufferPtr.Length - dataIndex - 1);
 			System.Buffer.BlockCopy(iFrame.bufferPtr, dataIndex + 1, vals, 0, dataCount);
