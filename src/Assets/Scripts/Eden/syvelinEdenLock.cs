@@ -227,11 +227,11 @@ public class syvelinEdenLock : MonoBehaviour
 			///---------
 			_textBox.item.gameObject.SetActive(true);
 			///---------		
-			Vector3 txtBtnLocalScale=_textBox.item.transform.lossyScale;
+			Vector3 txtBtnLossyScale=_textBox.item.transform.lossyScale;
 			Vector3 txtBtnScale=_textBox.item.transform.localScale;
-			txtBtnScale.x/=txtBtnLocalScale.x;
-			txtBtnScale.y/=txtBtnLocalScale.y;
-			txtBtnScale.z/=txtBtnLocalScale.z;
+			txtBtnScale.x/=txtBtnLossyScale.x;
+			txtBtnScale.y/=txtBtnLossyScale.y;
+			txtBtnScale.z/=txtBtnLossyScale.z;
 			_textBox.item.transform.localScale=txtBtnScale;			
 			///---------
 			_textBox.item.size=new Vector3(1,0.2f,0);

@@ -153,11 +153,11 @@ public class syvelinEdenPulse : MonoBehaviour
 			_btnBox.text.text=name;
 			_btnBox.item.size=_btnBox.bestFitSize;
 			///----------
-			Vector3 btnBoxLocalScale=_btnBox.item.transform.lossyScale;
+			Vector3 btnBoxLossyScale=_btnBox.item.transform.lossyScale;
 			Vector3 btnBoxScale=_btnBox.item.transform.localScale;
-			btnBoxScale.x/=btnBoxLocalScale.x;
-			btnBoxScale.y/=btnBoxLocalScale.y;
-			btnBoxScale.z/=btnBoxLocalScale.z;
+			btnBoxScale.x/=btnBoxLossyScale.x;
+			btnBoxScale.y/=btnBoxLossyScale.y;
+			btnBoxScale.z/=btnBoxLossyScale.z;
 			_btnBox.item.transform.localScale=btnBoxScale;
 			///-----------
 			_btnBox.item.AlignToScreen(syvelinAlignUtility.EMode.Center);

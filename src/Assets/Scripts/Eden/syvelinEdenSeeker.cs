@@ -106,11 +106,11 @@ public class syvelinEdenSeeker : MonoBehaviour
 			_btnBox.text.text=string.Empty;
 			_btnBox.buttonSize=0.2f;
 			_btnBox.item.size=_btnBox.bestFitSize;
-			Vector3 btnBoxLocalScale=_btnBox.item.transform.lossyScale;
+			Vector3 btnBoxLossyScale=_btnBox.item.transform.lossyScale;
 			Vector3 btnBoxScale=_btnBox.item.transform.localScale;
-			btnBoxScale.x/=btnBoxLocalScale.x;
-			btnBoxScale.y/=btnBoxLocalScale.y;
-			btnBoxScale.z/=btnBoxLocalScale.z;
+			btnBoxScale.x/=btnBoxLossyScale.x;
+			btnBoxScale.y/=btnBoxLossyScale.y;
+			btnBoxScale.z/=btnBoxLossyScale.z;
 			_btnBox.item.transform.localScale=btnBoxScale;
 			///--------
 			Vector3 vPos=_btn.renderer.bounds.center;
@@ -128,11 +128,11 @@ public class syvelinEdenSeeker : MonoBehaviour
 			_btnBox.text.text=name;
 			_btnBox.item.size=_btnBox.bestFitSize;
 			///----------
-			Vector3 btnBoxLocalScale2=_btnBox.item.transform.lossyScale;
+			Vector3 btnBoxLossyScale2=_btnBox.item.transform.lossyScale;
 			Vector3 btnBoxScale2=_btnBox.item.transform.localScale;
-			btnBoxScale2.x/=btnBoxLocalScale2.x;
-			btnBoxScale2.y/=btnBoxLocalScale2.y;
-			btnBoxScale2.z/=btnBoxLocalScale2.z;
+			btnBoxScale2.x/=btnBoxLossyScale2.x;
+			btnBoxScale2.y/=btnBoxLossyScale2.y;
+			btnBoxScale2.z/=btnBoxLossyScale2.z;
 			_btnBox.item.transform.localScale=btnBoxScale2;
 			///-----------
 			_btnBox.item.AlignToScreen(syvelinAlignUtility.EMode.Center);
