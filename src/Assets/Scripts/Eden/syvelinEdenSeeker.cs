@@ -230,9 +230,9 @@ public class syvelinEdenSeeker : MonoBehaviour
 				_btn.syvelinController.text.color              =oState.textColor;
 			}
 			///--------------
-			Color Color=_btn.syvelinController.item.mesh.color;
-			Color.a=1;
-			_btn.syvelinController.item.mesh.color=Color;
+			Color oMeshColor=_btn.syvelinController.item.mesh.color;
+			oMeshColor.a=1;
+			_btn.syvelinController.item.mesh.color=oMeshColor;
 		}
 	}
 	
