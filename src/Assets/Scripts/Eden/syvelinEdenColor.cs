@@ -137,8 +137,7 @@ public class syvelinEdenColor : MonoBehaviour {
 
 	private void syvelin_eden_OnData(IFrame iFrame) {
 		_interactTime = Time.realtimeSinceStartup;
-		uint value = iFrame.GetAsUInt();
-		_value = value;
+		_value = iFrame.GetAsUInt();
 		Color c = syvelinMathUtility.ColorFromUint32(_value);
 		c.a = 1;
 		_controller.SetColor(c);

@@ -166,8 +166,7 @@ public class syvelinEdenCombo : MonoBehaviour
 
     private void syvelin_eden_OnData(IFrame iFrame)
     {
-        byte newValue = iFrame.GetAsUChar();
-        _value = newValue;
+        _value = iFrame.GetAsUChar();
 
         _controller.onSelectCallback -= syvelin_onSelected;
         _controller.SelectButton(_value);

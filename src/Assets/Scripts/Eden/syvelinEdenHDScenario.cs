@@ -149,8 +149,7 @@ public class syvelinEdenHDScenario : MonoBehaviour
     #region Rete Eden e Status
     private void syvelin_eden_OnData(IFrame iFrame)
     {
-        byte newValue = iFrame.GetAsUChar();
-        _value = newValue;
+        _value = iFrame.GetAsUChar();
         refresh_status();
     }
 

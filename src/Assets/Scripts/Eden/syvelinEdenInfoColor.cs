@@ -73,8 +73,7 @@ public class syvelinEdenInfoColor : MonoBehaviour
 
     private void syvelin_eden_OnData(IFrame iFrame)
     {
-        byte newValue = iFrame.GetAsUChar();
-        _value = newValue;
+        _value = iFrame.GetAsUChar();
         refresh_status();
     }
 

@@ -34,8 +34,7 @@ public class syvelinEdenInfoText : MonoBehaviour
 	// Use this for initialization
 	void Start () 
     {
-        syvelinEEdenConponentGuiViewMode vm = _componentGui.viewMode;
-        switch (vm)
+        switch (_componentGui.viewMode)
         {
             case syvelinEEdenConponentGuiViewMode.TextOnly:
                 {

@@ -72,8 +72,7 @@ public class syvelinEdenInfoTextColor : MonoBehaviour
     #region Rete Eden e Status
     private void syvelin_eden_OnData(IFrame iFrame)
     {
-        byte newValue = iFrame.GetAsUChar();
-        _value = newValue;
+        _value = iFrame.GetAsUChar();
         refresh_status();
     }
 

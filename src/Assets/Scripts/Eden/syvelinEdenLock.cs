@@ -260,8 +260,7 @@ public class syvelinEdenLock : MonoBehaviour
 
 	void syvelin_eden_OnData(syvelin.Eden.IFrame iFrame)
 	{
-		byte value=iFrame.GetAsUChar();
-		_value=value;
+		_value=iFrame.GetAsUChar();
 		refresh_status();
 	}	
 

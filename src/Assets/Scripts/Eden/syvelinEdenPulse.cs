@@ -179,8 +179,7 @@ public class syvelinEdenPulse : MonoBehaviour
 
 	void syvelin_eden_OnData(syvelin.Eden.IFrame iFrame)
 	{
-		byte value=iFrame.GetAsUChar();
-		_value=value;
+		_value=iFrame.GetAsUChar();
 		_btnBox.onSelectCallback-=syvelin_OnBox_Select;
 		_btnBox.SelectButton(_value);
 		_btnBox.onSelectCallback+=syvelin_OnBox_Select;

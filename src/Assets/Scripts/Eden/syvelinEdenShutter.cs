@@ -140,8 +140,7 @@ public class syvelinEdenShutter : MonoBehaviour {
 	}
 	//----------------------------------------------
 	private void syvelin_eden_OnData(syvelin.Eden.IFrame iFrame){
-		byte newValue = iFrame.GetAsUChar();
-		_value = newValue;	
+		_value = iFrame.GetAsUChar();	
 		_controller.onSelectCallback -= syvelin_onSelected;
 		_controller.SelectButton(_value - 1);
 		_controller.onSelectCallback += syvelin_onSelected;

@@ -125,8 +125,7 @@ public class syvelinEdenSwitch : MonoBehaviour {
 	}
 	//----------------------------------------------
 	private void syvelin_eden_OnData(syvelin.Eden.IFrame iFrame){
-		byte newValue = iFrame.GetAsUChar();
-		_value = newValue;	
+		_value = iFrame.GetAsUChar();	
 		//----
 		refresh_status();
 	}

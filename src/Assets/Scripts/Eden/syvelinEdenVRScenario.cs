@@ -161,8 +161,7 @@ public class syvelinEdenVRScenario : MonoBehaviour
 	
 	private void syvelin_eden_OnData(syvelin.Eden.IFrame iFrame)
 	{
-		byte l_uValue			= iFrame.GetAsUChar();
-		_value					= l_uValue;
+		_value					= iFrame.GetAsUChar();
 		refresh_status();
 	}
 	
