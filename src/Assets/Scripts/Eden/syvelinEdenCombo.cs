@@ -1,8 +1,7 @@
-using UnityEngine;
-using System.Collections;
 using syvelin.Eden;
+using UnityEngine;
 
-public class syvelinEdenHDScenario : MonoBehaviour
+public class syvelinEdenCombo : MonoBehaviour
 {
     public class State
     {
@@ -14,12 +13,12 @@ public class syvelinEdenHDScenario : MonoBehaviour
     };
 
     syvelinGui3dButton _btn = null;
-    byte _value = 0;
     syvelinIGui3dButtonsBoxController _controller;
+    byte _value = 0;
     syvelinEdenParameterController _edenController = new syvelinEdenParameterController();
     syvelinEdenConponentGui _componentGui = new syvelinEdenConponentGui();
 
-    public syvelinIEdenParameterController syvelinIEdenParameterController { get { return _edenController; } }
+    public syvelinIEdenParameterController syvelinIEdenParameterController { get{ return _edenController; } }
     public syvelinIEdenConponentGui syvelinIEdenConponentGui { get { return _componentGui; } }
 
     // Use this for initialization
@@ -37,22 +36,23 @@ public class syvelinEdenHDScenario : MonoBehaviour
         _box.transform.parent = this.transform;
         _box.transform.position = new Vector3(0, 0, syvelinGui3dSystem.mainCamera.transform.position.z + 1f);
         _controller = _box.syvelinController;
-        _controller.onSelectCallback += syvelin_OnBox_Select;
+        _controller.onSelectCallback += syvelin_onSelected;
+        _controller.onDeselectCallback += syvelin_onDeselect;
         _controller.text.text = this.name;
         _controller.item.layer = _btn.syvelinController.item.layer;
     }
-    // Use this for initialization
-    void Start()
+	// Use this for initialization
+	void Start () 
     {
         _controller.item.size = _controller.bestFitSize;
         _controller.item.gameObject.SetActive(false);
-    }
-
-    // Update is called once per frame
-    void Update()
+	}
+	
+	// Update is called once per frame
+	void Update () 
     {
-
-    }
+	
+	}
 
     void OnEnable()
     {
@@ -63,17 +63,18 @@ public class syvelinEdenHDScenario : MonoBehaviour
     {
 
     }
+
     #region Componenti GUI
 
-    private syvelinEdenHDScenario.State syvelin_OnSaveCurrentState(int id)
+    private syvelinEdenCombo.State syvelin_OnSaveCurrentState(int id)
     {
-        syvelinEdenHDScenario.State _toReturn = new State();
+        syvelinEdenCombo.State _toReturn = new State();
         _toReturn.textureOffset = _btn.syvelinController.item.mesh.textureOffset;
         _toReturn.textureSize = _btn.syvelinController.item.mesh.textureSize;
         _toReturn.texture = _btn.syvelinController.item.mesh.texture;
         _toReturn.color = _btn.syvelinController.item.mesh.color;
         _toReturn.textColor = _btn.syvelinController.text.color;
-            
+
         syvelinIGui3dButtonController _bbCtrl = _controller.CreateButton();
         _bbCtrl.item.mesh.textureOffset = _btn.syvelinController.item.mesh.textureOffset;
         _bbCtrl.item.mesh.textureSize = _btn.syvelinController.item.mesh.textureSize;
@@ -83,30 +84,44 @@ public class syvelinEdenHDScenario : MonoBehaviour
         return _toReturn;
     }
 
-    #endregion
-
-    #region Componenti BOX
-    private void syvelin_OnBox_Select(syvelinIGui3dButtonController oBtn, int id)
+    private void syvelin_OnLostFocus()
     {
-        set_value((byte)id);
-        this.StopAllCoroutines();
-        StartCoroutine("co_fade_out", oBtn);
+        _controller.item.gameObject.SetActive(false);
+        _btn.syvelinController.item.mesh.isTrasparent = false;
     }
-    #endregion
 
-    #region Componenti Gui
     private void syvelin_OnClicked(syvelinSelectionManager.SelectionData oData)
     {
-        _controller.DeselectAll();
+        if (_btn.syvelinController.item.readOnly) return;
 
         switch (_componentGui.viewMode)
         {
             case syvelinEEdenConponentGuiViewMode.Hidden:
             case syvelinEEdenConponentGuiViewMode.Classic:
                 {
-                    set_value(1);
-                }
-                break;
+                    _btn.syvelinController.item.mesh.isTrasparent = true;
+                    _controller.item.gameObject.SetActive(true);
+                    _controller.text.text = "";
+                    _controller.buttonSize = 0.2f;
+                    _controller.item.size = _controller.bestFitSize;
+                    Vector3 oScale = _controller.item.transform.lossyScale;
+                    Vector3 oLocalScale = _controller.item.transform.localScale;
+
+                    oLocalScale.x /= oScale.x;
+                    oLocalScale.y /= oScale.y;
+                    oLocalScale.z /= oScale.z;
+                    _controller.item.transform.localScale = oLocalScale;
+                    
+                    Vector3 dstPosition = _btn.renderer.bounds.center;
+                    _controller.item.transform.position = 
+                        new Vector3(dstPosition.x - _controller.item.size.x * 0.5f,
+                                    dstPosition.y + _controller.item.size.y * 0.5f,
+                      0f);
+
+                    _controller.item.MoveInsideScreen();
+                    syvelinGui3dSystem.ShowModalRegionUnder(_controller.item, true, true, syvelin_OnLostFocus);
+                    
+                } break;
             case syvelinEEdenConponentGuiViewMode.Modal:
                 {
                     _controller.item.gameObject.SetActive(true);
@@ -121,51 +136,71 @@ public class syvelinEdenHDScenario : MonoBehaviour
                     _controller.item.transform.localScale = oLocalScale;
                     
                     _controller.item.AlignToScreen(syvelinAlignUtility.EMode.Center);
-
-                    Vector3 dstPosition = _btn.renderer.bounds.center;
-                    _controller.item.transform.position =
-                        new Vector3(dstPosition.x - _controller.item.size.x * 0.5f,
-                                    dstPosition.y + _controller.item.size.y * 0.5f,
-                      0f);
-
-                    _controller.item.AlignToScreen(syvelinAlignUtility.EMode.Center);
                     Vector3 pos = _controller.item.transform.position;
                     pos.z = 0; // come se fosse sul piano 0
                     _controller.item.transform.position = pos;
+
                     syvelinGui3dSystem.ShowModalRegionUnder(_controller.item, true, false, syvelin_OnLostFocus);
-                }
-                break;
+                } break;
         }
 
     }
 
-    private void syvelin_OnLostFocus()
+    #endregion
+
+    #region Componenti BOX
+
+    private void syvelin_onSelected(syvelinIGui3dButtonController oBtn, int id)
     {
-        _controller.item.gameObject.SetActive(false);
+        set_value((byte)id);
+    }
+
+    private void syvelin_onDeselect(syvelinIGui3dButtonController oBtn, int id)
+    {
+
     }
 
     #endregion
 
-    #region Rete Eden e Status
+    #region Eden and status
+
     private void syvelin_eden_OnData(IFrame iFrame)
     {
-        byte newValue = iFrame.GetAsUChar();
-        _value = newValue;
+        _value = iFrame.GetAsUChar();
+
+        _controller.onSelectCallback -= syvelin_onSelected;
+        _controller.SelectButton(_value);
+        _controller.onSelectCallback += syvelin_onSelected;
+
         refresh_status();
     }
 
     private void set_value(byte value)
     {
-        _value = value;
-        _edenController.SendValue(_value);
-        refresh_status();
+        if (_edenController.withoutCache)
+        {
+            _value = value;
+            _edenController.SendValue(_value);
+            refresh_status();
+        }
+        else
+        {
+            if (value != _value)
+            {
+                _value = value;
+                _edenController.SendValue(_value);
+                refresh_status();
+            }
+        }
     }
 
     private void waiting_state()
     {
         Color oMesh = _btn.syvelinController.item.mesh.color;
-        oMesh.a = 0.25f;
+        Color oText = _btn.syvelinController.text.color;
+        oMesh.a = oText.a = 0.25f;
         _btn.syvelinController.item.mesh.color = oMesh;
+        _btn.syvelinController.text.color = oText;
     }
 
     private void refresh_status()
@@ -185,26 +220,63 @@ public class syvelinEdenHDScenario : MonoBehaviour
             _btn.syvelinController.item.mesh.color = state.color;
             _btn.syvelinController.text.color = state.textColor;
         }
-        Color mesh = _btn.syvelinController.item.mesh.color;
-        mesh.a = 1;
-        _btn.syvelinController.item.mesh.color = mesh;
     }
-
     #endregion
 
-    #region Effetti
-    private IEnumerator co_fade_out(syvelinIGui3dButtonController oBtn)
+}
+
+public class syvelinEdenConponentGui : syvelinIEdenConponentGui
+{
+    public delegate object syvelinOnSaveCurrentStateCallback(int id);
+    private syvelinOnSaveCurrentStateCallback _onSaveCurrentStateCallback = null;
+
+    private syvelinEEdenConponentGuiViewMode _viewMode = syvelinEEdenConponentGuiViewMode.Widget;
+
+    private System.Collections.Generic.Dictionary<int, object> _states = new System.Collections.Generic.Dictionary<int, object>();
+    public System.Collections.Generic.Dictionary<string, GameObject> _components = new System.Collections.Generic.Dictionary<string,GameObject>();
+
+    #region Componenti GUI
+
+    public syvelinOnSaveCurrentStateCallback onSaveCurrentStateCallback { get { return _onSaveCurrentStateCallback; } set { _onSaveCurrentStateCallback = value; } }
+    public syvelinEEdenConponentGuiViewMode viewMode { get { return _viewMode; } set { _viewMode = value; } }
+
+    public object GetState(int id)
     {
-        Color oColorMesh = oBtn.item.mesh.alphaColor;
-        float alpha = 1;
-        float speed = 3f;
-        while (alpha > 0)
+        if (_states.ContainsKey(id))
+            return _states[id];
+        return null;
+    }
+
+    public void AddState(int id, object oState)
+    {
+        if (!_states.ContainsKey(id))
+            _states.Add(id, oState);
+        else
+            _states[id] = oState;
+    }
+
+    public void AddCurrentStateAs(int id)
+    {
+        if (_onSaveCurrentStateCallback != null)
         {
-            alpha -= Time.deltaTime * speed;
-            oColorMesh.a = alpha;
-            oBtn.item.mesh.alphaColor = oColorMesh;
-            yield return null;
+            object oState = _onSaveCurrentStateCallback(id);
+            AddState(id, oState);
         }
+    }
+
+    public GameObject GetComponent(string strId)
+    {
+        if (_components.ContainsKey(strId))
+            return _components[strId];
+        return null;
+    }
+
+    public void AddComponent(string strId, GameObject component) 
+    {
+        if (!_components.ContainsKey(strId))
+            _components.Add(strId, component);
+        else
+            _components[strId] = component;
     }
     #endregion
 }

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class syvelinEdenSwitch : MonoBehaviour {
+public class syvelinEdenShutter : MonoBehaviour {
 	//##################################################################
 	public class State {
 		public Texture2D texture;
@@ -11,11 +11,9 @@ public class syvelinEdenSwitch : MonoBehaviour {
 	}
 
 	//##################################################################
-	private syvelinGui3dButton				_background;
-	private syvelinGui3dButton				_btn;
-	private byte						_value;
-	//----------------------------------------------------    
-	private syvelinIGui3dButtonsBoxController _btnBox = null;
+	private syvelinGui3dButton	_btn;
+	private syvelinIGui3dButtonsBoxController _controller;
+	private byte _value;
 	//----------------------------------------------------    
 	private syvelinEdenParameterController	_edenController		= new syvelinEdenParameterController();
 	private syvelinEdenConponentGui			_componentGui		= new syvelinEdenConponentGui();
@@ -23,45 +21,42 @@ public class syvelinEdenSwitch : MonoBehaviour {
 	public syvelinIEdenParameterController syvelinIEdenParameterController{
 		get{return _edenController;}
 	}
+	//------------------------------------------------------
 	public syvelinIEdenConponentGui syvelinIEdenConponentGui{
 		get{return _componentGui;}
 	}
 	//------------------------------------------------------
 	void Awake() {
 		useGUILayout = false;
-
-		//----------------------------------------------
+		//----------------------------------------------------    
 		_edenController.onDataCallback	+= syvelin_eden_OnData; 
-		//----------------------------------------------
-		_btn = GetComponent<syvelinGui3dButton>();
+		//----------------------------------------------------    
+		_btn		= GetComponent<syvelinGui3dButton>();
 		_btn.syvelinController.item.selectionCallbacks.onClickedCallback += syvelin_OnClicked;
-		//----------------------------------------------
+		//----------------------------------------------------    
 		_componentGui.onSaveCurrentStateCallback += syvelin_OnSaveCurrentState;
-
-		//----------------------------------------------
+		//----------------------------------------------------
 		syvelinGui3dButtonsBox oGui3dButtonsBox = syvelinGui3dSystem.Create3dButtonsBox();
 		oGui3dButtonsBox.transform.parent = transform;	
 		oGui3dButtonsBox.transform.position =  new Vector3(0f, 0f, syvelinGui3dSystem.mainCamera.transform.position.z + 1.0f);
-		//----------------------------------------------
-		_btnBox = oGui3dButtonsBox.syvelinController;
-		_btnBox.onSelectCallback += syvelin_OnBox_Select;
-		_btnBox.text.text = this.name;
-		_btnBox.item.layer = _btn.syvelinController.item.layer;
-		//----------------------------------------------
+		//----------------------------------------------------
+		_controller = oGui3dButtonsBox.syvelinController;
+		_controller.onSelectCallback += syvelin_onSelected;
+		_controller.onDeselectCallback += syvelin_onDeselect;
+		_controller.text.text = this.name;
+		_controller.item.layer = _btn.syvelinController.item.layer;
+		//----------------------------------------------------
 	}
-	//----------------------------------------------
 	// Use this for initialization
-	void Start () 
-	{
-		_btnBox.item.size = _btnBox.bestFitSize;
-		_btnBox.item.gameObject.SetActive(false);
+	void Start () {
+		_controller.item.size = _controller.bestFitSize;
+		_controller.item.gameObject.SetActive(false);
 	}	
-	//----------------------------------------------
-	void Update() 
-	{
+	//---------------------------------------------------------------------
+	void Update() {
 		
 	}
-	//----------------------------------------------
+
 	//---------------------------------------------------------------------
 	void OnEnable() {
 		refresh_status();
@@ -77,7 +72,7 @@ public class syvelinEdenSwitch : MonoBehaviour {
 		oState.texture = _btn.syvelinController.item.mesh.texture; 
 		oState.color = _btn.syvelinController.item.mesh.color;
 		oState.textColor = _btn.syvelinController.text.color;
-		syvelinIGui3dButtonController btn = _btnBox.CreateButton();
+		syvelinIGui3dButtonController btn = _controller.CreateButton();
 		btn.item.mesh.textureOffset = _btn.syvelinController.item.mesh.textureOffset; 
 		btn.item.mesh.textureSize = _btn.syvelinController.item.mesh.textureSize; 
 		btn.item.mesh.texture = _btn.syvelinController.item.mesh.texture; 
@@ -86,8 +81,9 @@ public class syvelinEdenSwitch : MonoBehaviour {
 		return oState;
 	}
 	//---------------------------------------------------------------------
-	private void syvelin_OnBox_Select(syvelinIGui3dButtonController oBtn, int id){
-		set_value((byte)id);
+	private void syvelin_OnLostFocus(){
+		_controller.item.gameObject.SetActive(false);
+		_btn.syvelinController.item.mesh.isTrasparent = false;
 	}
 
 	//---------------------------------------------------------------------
@@ -95,38 +91,59 @@ public class syvelinEdenSwitch : MonoBehaviour {
 		switch(_componentGui.viewMode){
 		case syvelinEEdenConponentGuiViewMode.Hidden:
 		case syvelinEEdenConponentGuiViewMode.Classic:
-			set_value(_value == 0 ? (byte)1 : (byte)0);
-			break;
-		case syvelinEEdenConponentGuiViewMode.Modal:
-			//----
-			_btnBox.item.gameObject.SetActive(true);
-			_btnBox.SelectButton(_value);
-			_btnBox.text.text = this.name;
-			_btnBox.item.size				= _btnBox.bestFitSize ;
+			_btn.syvelinController.item.mesh.isTrasparent = true;
+			_controller.item.gameObject.SetActive(true);
+			_controller.text.text				= string.Empty;
+			_controller.buttonSize = 0.2f;
+			_controller.item.size				= _controller.bestFitSize ;
 			//--- Remove lossyScale
-			Vector3 scale = _btnBox.item.transform.lossyScale;
-			Vector3 localScale = _btnBox.item.transform.localScale;
+			Vector3 scale = _controller.item.transform.lossyScale;
+			Vector3 localScale = _controller.item.transform.localScale;
 			localScale.x /= scale.x;
 			localScale.y /= scale.y;
 			localScale.z /= scale.z;
-			_btnBox.item.transform.localScale = localScale;
+			_controller.item.transform.localScale = localScale;
 			//-----
-			_btnBox.item.AlignToScreen(syvelinAlignUtility.EMode.Center);
 			Vector3 centerBtn = _btn.renderer.bounds.center;
-			_btnBox.item.transform.position = new Vector3(centerBtn.x - _btnBox.item.size.x * 0.5f, centerBtn.y + _btnBox.item.size.y * 0.5f, 0f);
-			_btnBox.item.AlignToScreen(syvelinAlignUtility.EMode.Center);
-			syvelinGui3dSystem.ShowModalRegionUnder(_btnBox.item, true, false, syvelin_OnLostFocus);
+			_controller.item.transform.position = new Vector3(centerBtn.x - _controller.item.size.x * 0.5f, centerBtn.y + _controller.item.size.y * 0.5f, 0f);
+			_controller.item.MoveInsideScreen();
+			syvelinGui3dSystem.ShowModalRegionUnder(_controller.item, true, true, syvelin_OnLostFocus);
+			break;
+		case syvelinEEdenConponentGuiViewMode.Modal:
+			_controller.item.gameObject.SetActive(true);
+			_controller.text.text				= name;
+			_controller.item.size				= _controller.bestFitSize ;
+			//--- Remove lossyScale
+			scale = _controller.item.transform.lossyScale;
+			localScale = _controller.item.transform.localScale;
+			localScale.x /= scale.x;
+			localScale.y /= scale.y;
+			localScale.z /= scale.z;
+			_controller.item.transform.localScale = localScale;
+			//-----
+			_controller.item.AlignToScreen(syvelinAlignUtility.EMode.Center);
+			Vector3 v = _controller.item.transform.position;
+			v.z = 0f;
+			_controller.item.transform.position = v;
+			syvelinGui3dSystem.ShowModalRegionUnder(_controller.item, true, false, syvelin_OnLostFocus);
 			break;
 		}
+
 	}
 	//---------------------------------------------------------------------
-	private void syvelin_OnLostFocus(){
-		_btnBox.item.gameObject.SetActive(false);
+	private void syvelin_onSelected(syvelinIGui3dButtonController oBtn, int id){
+		set_value((byte)(id + 1));
+	}
+	//---------------------------------------------------------------------
+	private void syvelin_onDeselect(syvelinIGui3dButtonController oBtn, int id){
+
 	}
 	//----------------------------------------------
 	private void syvelin_eden_OnData(syvelin.Eden.IFrame iFrame){
-		byte newValue = iFrame.GetAsUChar();
-		_value = newValue;	
+		_value = iFrame.GetAsUChar();	
+		_controller.onSelectCallback -= syvelin_onSelected;
+		_controller.SelectButton(_value - 1);
+		_controller.onSelectCallback += syvelin_onSelected;
 		//----
 		refresh_status();
 	}
@@ -153,8 +170,8 @@ public class syvelinEdenSwitch : MonoBehaviour {
 			waiting_state();
 			return;
 		}
-		//---------
-		State oState = (State)_componentGui.GetState(_value);
+		//--------
+		State oState = (State)_componentGui.GetState(_value - 1);
 		if(oState != null){
 			_btn.syvelinController.item.mesh.textureOffset = oState.textureOffset; 
 			_btn.syvelinController.item.mesh.textureSize = oState.textureSize; 
@@ -163,4 +180,4 @@ public class syvelinEdenSwitch : MonoBehaviour {
 			_btn.syvelinController.text.color = oState.textColor;
 		}
 	}
-} //End syvelinEdenSwitch class
+} //End syvelinEdenShutter class

@@ -227,15 +227,15 @@ public class syvelinEdenLock : MonoBehaviour
 			///---------
 			_textBox.item.gameObject.SetActive(true);
 			///---------		
-			Vector3 txtBtnLocalScale=_textBox.item.transform.lossyScale;
+			Vector3 txtBtnLossyScale=_textBox.item.transform.lossyScale;
 			Vector3 txtBtnScale=_textBox.item.transform.localScale;
-			txtBtnScale.x/=txtBtnLocalScale.x;
-			txtBtnScale.y/=txtBtnLocalScale.y;
-			txtBtnScale.z/=txtBtnLocalScale.z;
+			txtBtnScale.x/=txtBtnLossyScale.x;
+			txtBtnScale.y/=txtBtnLossyScale.y;
+			txtBtnScale.z/=txtBtnLossyScale.z;
 			_textBox.item.transform.localScale=txtBtnScale;			
 			///---------
 			_textBox.item.size=new Vector3(1,0.2f,0);
-			Vector3 vPos=((Renderer)_btn.renderer).bounds.center;
+			Vector3 vPos=_btn.renderer.bounds.center;
 			_textBox.item.transform.position=new Vector3(vPos.x-_textBox.item.size.x*0.5f,vPos.y+_textBox.item.size.y*0.5f,_textBox.item.transform.position.z);
 			///---------
 			_textBox.item.MoveInsideScreen();
@@ -260,8 +260,7 @@ public class syvelinEdenLock : MonoBehaviour
 
 	void syvelin_eden_OnData(syvelin.Eden.IFrame iFrame)
 	{
-		byte value=iFrame.GetAsUChar();
-		_value=value;
+		_value=iFrame.GetAsUChar();
 		refresh_status();
 	}	
 

@@ -1,7 +1,8 @@
-using syvelin.Eden;
 using UnityEngine;
+using System.Collections;
+using syvelin.Eden;
 
-public class syvelinEdenCombo : MonoBehaviour
+public class syvelinEdenHDScenario : MonoBehaviour
 {
     public class State
     {
@@ -13,12 +14,12 @@ public class syvelinEdenCombo : MonoBehaviour
     };
 
     syvelinGui3dButton _btn = null;
-    syvelinIGui3dButtonsBoxController _controller;
     byte _value = 0;
+    syvelinIGui3dButtonsBoxController _controller;
     syvelinEdenParameterController _edenController = new syvelinEdenParameterController();
     syvelinEdenConponentGui _componentGui = new syvelinEdenConponentGui();
 
-    public syvelinIEdenParameterController syvelinIEdenParameterController { get{ return _edenController; } }
+    public syvelinIEdenParameterController syvelinIEdenParameterController { get { return _edenController; } }
     public syvelinIEdenConponentGui syvelinIEdenConponentGui { get { return _componentGui; } }
 
     // Use this for initialization
@@ -36,23 +37,22 @@ public class syvelinEdenCombo : MonoBehaviour
         _box.transform.parent = this.transform;
         _box.transform.position = new Vector3(0, 0, syvelinGui3dSystem.mainCamera.transform.position.z + 1f);
         _controller = _box.syvelinController;
-        _controller.onSelectCallback += syvelin_onSelected;
-        _controller.onDeselectCallback += syvelin_onDeselect;
+        _controller.onSelectCallback += syvelin_OnBox_Select;
         _controller.text.text = this.name;
         _controller.item.layer = _btn.syvelinController.item.layer;
     }
-	// Use this for initialization
-	void Start () 
+    // Use this for initialization
+    void Start()
     {
         _controller.item.size = _controller.bestFitSize;
         _controller.item.gameObject.SetActive(false);
-	}
-	
-	// Update is called once per frame
-	void Update () 
+    }
+
+    // Update is called once per frame
+    void Update()
     {
-	
-	}
+
+    }
 
     void OnEnable()
     {
@@ -63,18 +63,17 @@ public class syvelinEdenCombo : MonoBehaviour
     {
 
     }
-
     #region Componenti GUI
 
-    private syvelinEdenCombo.State syvelin_OnSaveCurrentState(int id)
+    private syvelinEdenHDScenario.State syvelin_OnSaveCurrentState(int id)
     {
-        syvelinEdenCombo.State _toReturn = new State();
+        syvelinEdenHDScenario.State _toReturn = new State();
         _toReturn.textureOffset = _btn.syvelinController.item.mesh.textureOffset;
         _toReturn.textureSize = _btn.syvelinController.item.mesh.textureSize;
         _toReturn.texture = _btn.syvelinController.item.mesh.texture;
         _toReturn.color = _btn.syvelinController.item.mesh.color;
         _toReturn.textColor = _btn.syvelinController.text.color;
-
+            
         syvelinIGui3dButtonController _bbCtrl = _controller.CreateButton();
         _bbCtrl.item.mesh.textureOffset = _btn.syvelinController.item.mesh.textureOffset;
         _bbCtrl.item.mesh.textureSize = _btn.syvelinController.item.mesh.textureSize;
@@ -84,44 +83,30 @@ public class syvelinEdenCombo : MonoBehaviour
         return _toReturn;
     }
 
-    private void syvelin_OnLostFocus()
-    {
-        _controller.item.gameObject.SetActive(false);
-        _btn.syvelinController.item.mesh.isTrasparent = false;
-    }
+    #endregion
 
+    #region Componenti BOX
+    private void syvelin_OnBox_Select(syvelinIGui3dButtonController oBtn, int id)
+    {
+        set_value((byte)id);
+        this.StopAllCoroutines();
+        StartCoroutine("co_fade_out", oBtn);
+    }
+    #endregion
+
+    #region Componenti Gui
     private void syvelin_OnClicked(syvelinSelectionManager.SelectionData oData)
     {
-        if (_btn.syvelinController.item.readOnly) return;
+        _controller.DeselectAll();
 
         switch (_componentGui.viewMode)
         {
             case syvelinEEdenConponentGuiViewMode.Hidden:
             case syvelinEEdenConponentGuiViewMode.Classic:
                 {
-                    _btn.syvelinController.item.mesh.isTrasparent = true;
-                    _controller.item.gameObject.SetActive(true);
-                    _controller.text.text = "";
-                    _controller.buttonSize = 0.2f;
-                    _controller.item.size = _controller.bestFitSize;
-                    Vector3 oScale = _controller.item.transform.lossyScale;
-                    Vector3 oLocalScale = _controller.item.transform.localScale;
-
-                    oLocalScale.x /= oScale.x;
-                    oLocalScale.y /= oScale.y;
-                    oLocalScale.z /= oScale.z;
-                    _controller.item.transform.localScale = oLocalScale;
-                    
-                    Vector3 dstPosition = _btn.renderer.bounds.center;
-                    _controller.item.transform.position = 
-                        new Vector3(dstPosition.x - _controller.item.size.x * 0.5f,
-                                    dstPosition.y + _controller.item.size.y * 0.5f,
-                      0f);
-
-                    _controller.item.MoveInsideScreen();
-                    syvelinGui3dSystem.ShowModalRegionUnder(_controller.item, true, true, syvelin_OnLostFocus);
-                    
-                } break;
+                    set_value(1);
+                }
+                break;
             case syvelinEEdenConponentGuiViewMode.Modal:
                 {
                     _controller.item.gameObject.SetActive(true);
@@ -136,72 +121,50 @@ public class syvelinEdenCombo : MonoBehaviour
                     _controller.item.transform.localScale = oLocalScale;
                     
                     _controller.item.AlignToScreen(syvelinAlignUtility.EMode.Center);
+
+                    Vector3 dstPosition = _btn.renderer.bounds.center;
+                    _controller.item.transform.position =
+                        new Vector3(dstPosition.x - _controller.item.size.x * 0.5f,
+                                    dstPosition.y + _controller.item.size.y * 0.5f,
+                      0f);
+
+                    _controller.item.AlignToScreen(syvelinAlignUtility.EMode.Center);
                     Vector3 pos = _controller.item.transform.position;
                     pos.z = 0; // come se fosse sul piano 0
                     _controller.item.transform.position = pos;
-
                     syvelinGui3dSystem.ShowModalRegionUnder(_controller.item, true, false, syvelin_OnLostFocus);
-                } break;
+                }
+                break;
         }
 
     }
 
-    #endregion
-
-    #region Componenti BOX
-
-    private void syvelin_onSelected(syvelinIGui3dButtonController oBtn, int id)
+    private void syvelin_OnLostFocus()
     {
-        set_value((byte)id);
-    }
-
-    private void syvelin_onDeselect(syvelinIGui3dButtonController oBtn, int id)
-    {
-
+        _controller.item.gameObject.SetActive(false);
     }
 
     #endregion
 
-    #region Eden and status
-
+    #region Rete Eden e Status
     private void syvelin_eden_OnData(IFrame iFrame)
     {
-        byte newValue = iFrame.GetAsUChar();
-        _value = newValue;
-
-        _controller.onSelectCallback -= syvelin_onSelected;
-        _controller.SelectButton((int)_value);
-        _controller.onSelectCallback += syvelin_onSelected;
-
+        _value = iFrame.GetAsUChar();
         refresh_status();
     }
 
     private void set_value(byte value)
     {
-        if (_edenController.withoutCache)
-        {
-            _value = value;
-            _edenController.SendValue(_value);
-            refresh_status();
-        }
-        else
-        {
-            if (value != _value)
-            {
-                _value = value;
-                _edenController.SendValue(_value);
-                refresh_status();
-            }
-        }
+        _value = value;
+        _edenController.SendValue(_value);
+        refresh_status();
     }
 
     private void waiting_state()
     {
         Color oMesh = _btn.syvelinController.item.mesh.color;
-        Color oText = _btn.syvelinController.text.color;
-        oMesh.a = oText.a = 0.25f;
+        oMesh.a = 0.25f;
         _btn.syvelinController.item.mesh.color = oMesh;
-        _btn.syvelinController.text.color = oText;
     }
 
     private void refresh_status()
@@ -221,63 +184,26 @@ public class syvelinEdenCombo : MonoBehaviour
             _btn.syvelinController.item.mesh.color = state.color;
             _btn.syvelinController.text.color = state.textColor;
         }
+        Color mesh = _btn.syvelinController.item.mesh.color;
+        mesh.a = 1;
+        _btn.syvelinController.item.mesh.color = mesh;
     }
+
     #endregion
 
-}
-
-public class syvelinEdenConponentGui : syvelinIEdenConponentGui
-{
-    public delegate object syvelinOnSaveCurrentStateCallback(int id);
-    private syvelinOnSaveCurrentStateCallback _onSaveCurrentStateCallback = null;
-
-    private syvelinEEdenConponentGuiViewMode _viewMode = syvelinEEdenConponentGuiViewMode.Widget;
-
-    private System.Collections.Generic.Dictionary<int, object> _states = new System.Collections.Generic.Dictionary<int, object>();
-    public System.Collections.Generic.Dictionary<string, GameObject> _components = new System.Collections.Generic.Dictionary<string,GameObject>();
-
-    #region Componenti GUI
-
-    public syvelinOnSaveCurrentStateCallback onSaveCurrentStateCallback { get { return _onSaveCurrentStateCallback; } set { _onSaveCurrentStateCallback = value; } }
-    public syvelinEEdenConponentGuiViewMode viewMode { get { return _viewMode; } set { _viewMode = value; } }
-
-    public object GetState(int id)
+    #region Effetti
+    private IEnumerator co_fade_out(syvelinIGui3dButtonController oBtn)
     {
-        if (_states.ContainsKey(id))
-            return _states[id];
-        return null;
-    }
-
-    public void AddState(int id, object oState)
-    {
-        if (!_states.ContainsKey(id))
-            _states.Add(id, oState);
-        else
-            _states[id] = oState;
-    }
-
-    public void AddCurrentStateAs(int id)
-    {
-        if (_onSaveCurrentStateCallback != null)
+        Color oColorMesh = oBtn.item.mesh.alphaColor;
+        float alpha = 1;
+        float speed = 3f;
+        while (alpha > 0)
         {
-            object oState = _onSaveCurrentStateCallback(id);
-            AddState(id, oState);
+            alpha -= Time.deltaTime * speed;
+            oColorMesh.a = alpha;
+            oBtn.item.mesh.alphaColor = oColorMesh;
+            yield return null;
         }
-    }
-
-    public GameObject GetComponent(string strId)
-    {
-        if (_components.ContainsKey(strId))
-            return _components[strId];
-        return null;
-    }
-
-    public void AddComponent(string strId, GameObject component) 
-    {
-        if (!_components.ContainsKey(strId))
-            _components.Add(strId, component);
-        else
-            _components[strId] = component;
     }
     #endregion
 }

@@ -106,14 +106,14 @@ public class syvelinEdenSeeker : MonoBehaviour
 			_btnBox.text.text=string.Empty;
 			_btnBox.buttonSize=0.2f;
 			_btnBox.item.size=_btnBox.bestFitSize;
-			Vector3 btnBoxLocalScale=_btnBox.item.transform.lossyScale;
+			Vector3 btnBoxLossyScale=_btnBox.item.transform.lossyScale;
 			Vector3 btnBoxScale=_btnBox.item.transform.localScale;
-			btnBoxScale.x/=btnBoxLocalScale.x;
-			btnBoxScale.y/=btnBoxLocalScale.y;
-			btnBoxScale.z/=btnBoxLocalScale.z;
+			btnBoxScale.x/=btnBoxLossyScale.x;
+			btnBoxScale.y/=btnBoxLossyScale.y;
+			btnBoxScale.z/=btnBoxLossyScale.z;
 			_btnBox.item.transform.localScale=btnBoxScale;
 			///--------
-			Vector3 vPos=((Renderer)_btn.renderer).bounds.center;
+			Vector3 vPos=_btn.renderer.bounds.center;
 			_btnBox.item.transform.position=new Vector3(vPos.x-_btnBox.item.size.x*0.5f,vPos.y+_btnBox.item.size.y*0.5f,0);
 			_btnBox.item.MoveInsideScreen();
 			///--------
@@ -128,11 +128,11 @@ public class syvelinEdenSeeker : MonoBehaviour
 			_btnBox.text.text=name;
 			_btnBox.item.size=_btnBox.bestFitSize;
 			///----------
-			Vector3 btnBoxLocalScale2=_btnBox.item.transform.lossyScale;
+			Vector3 btnBoxLossyScale2=_btnBox.item.transform.lossyScale;
 			Vector3 btnBoxScale2=_btnBox.item.transform.localScale;
-			btnBoxScale2.x/=btnBoxLocalScale2.x;
-			btnBoxScale2.y/=btnBoxLocalScale2.y;
-			btnBoxScale2.z/=btnBoxLocalScale2.z;
+			btnBoxScale2.x/=btnBoxLossyScale2.x;
+			btnBoxScale2.y/=btnBoxLossyScale2.y;
+			btnBoxScale2.z/=btnBoxLossyScale2.z;
 			_btnBox.item.transform.localScale=btnBoxScale2;
 			///-----------
 			_btnBox.item.AlignToScreen(syvelinAlignUtility.EMode.Center);
@@ -230,9 +230,9 @@ public class syvelinEdenSeeker : MonoBehaviour
 				_btn.syvelinController.text.color              =oState.textColor;
 			}
 			///--------------
-			Color Color=_btn.syvelinController.item.mesh.color;
-			Color.a=1;
-			_btn.syvelinController.item.mesh.color=Color;
+			Color oMeshColor=_btn.syvelinController.item.mesh.color;
+			oMeshColor.a=1;
+			_btn.syvelinController.item.mesh.color=oMeshColor;
 		}
 	}
 	

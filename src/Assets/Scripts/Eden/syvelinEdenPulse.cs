@@ -129,7 +129,7 @@ public class syvelinEdenPulse : MonoBehaviour
 		{
 		case syvelinEEdenConponentGuiViewMode.Classic:
 		case syvelinEEdenConponentGuiViewMode.Hidden:
-			set_value((byte)0);
+			set_value(0);
 			break;
 		}
 	}
@@ -153,15 +153,15 @@ public class syvelinEdenPulse : MonoBehaviour
 			_btnBox.text.text=name;
 			_btnBox.item.size=_btnBox.bestFitSize;
 			///----------
-			Vector3 btnBoxLocalScale=_btnBox.item.transform.lossyScale;
+			Vector3 btnBoxLossyScale=_btnBox.item.transform.lossyScale;
 			Vector3 btnBoxScale=_btnBox.item.transform.localScale;
-			btnBoxScale.x/=btnBoxLocalScale.x;
-			btnBoxScale.y/=btnBoxLocalScale.y;
-			btnBoxScale.z/=btnBoxLocalScale.z;
+			btnBoxScale.x/=btnBoxLossyScale.x;
+			btnBoxScale.y/=btnBoxLossyScale.y;
+			btnBoxScale.z/=btnBoxLossyScale.z;
 			_btnBox.item.transform.localScale=btnBoxScale;
 			///-----------
 			_btnBox.item.AlignToScreen(syvelinAlignUtility.EMode.Center);
-			Vector3 vPos=((Renderer)_btn.renderer).bounds.center;
+			Vector3 vPos=_btn.renderer.bounds.center;
 			_btnBox.item.transform.position=new Vector3(vPos.x-_btnBox.item.size.x*0.5f,vPos.y+_btnBox.item.size.y*0.5f,0);
 			_btnBox.item.AlignToScreen(syvelinAlignUtility.EMode.Center);
 			///-----------------
@@ -179,8 +179,7 @@ public class syvelinEdenPulse : MonoBehaviour
 
 	void syvelin_eden_OnData(syvelin.Eden.IFrame iFrame)
 	{
-		byte value=iFrame.GetAsUChar();
-		_value=value;
+		_value=iFrame.GetAsUChar();
 		_btnBox.onSelectCallback-=syvelin_OnBox_Select;
 		_btnBox.SelectButton(_value);
 		_btnBox.onSelectCallback+=syvelin_OnBox_Select;
