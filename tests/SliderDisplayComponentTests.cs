@@ -155,7 +155,7 @@ namespace Eden.Tests
 		[Fact]
 		public void RgbRectangle_SevenColumnsAndFourRowsSpanTheWholeSize()
 		{
-			Bounds b = garvariaMeshBuilder.RgbRectangle(0.6f, 0.3f).bounds;
+			Bounds b = syvelinMeshBuilder.RgbRectangle(0.6f, 0.3f).bounds;
 			Assert.Equal(0.6f, b.size.x, 4);
 			Assert.Equal(0.3f, b.size.y, 4);
 		}

@@ -74,7 +74,7 @@ public class syvelinGui3dMesh : syvelinIGui3dMesh
 
 	public void Update()
 	{
-		garvariaMeshBuilder.Rectangle(m_v3Size.x, m_v3Size.y, m_fCornerRadius, m_iCornerResolution, m_iCornerMask, m_oMesh);
+		syvelinMeshBuilder.Rectangle(m_v3Size.x, m_v3Size.y, m_fCornerRadius, m_iCornerResolution, m_iCornerMask, m_oMesh);
 		if (m_bEmpty) { m_oMesh.triangles = new int[0]; }
 		m_aBaseUv = m_oMesh.uv;
 		update_uv();

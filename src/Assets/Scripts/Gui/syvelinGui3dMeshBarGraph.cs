@@ -111,7 +111,7 @@ public class syvelinGui3dMeshBarGraph : syvelinIGui3dMeshBarGraph
 		}
 		else
 		{
-			garvariaMeshBuilder.BarGraph(fLength, fThickness, m_iBars, fSpace, m_oMesh);
+			syvelinMeshBuilder.BarGraph(fLength, fThickness, m_iBars, fSpace, m_oMesh);
 		}
 
 		Vector3[] aVertices = m_oMesh.vertices;

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class garvariaMeshBuilder
+public class syvelinMeshBuilder
 {
 
     /// <summary>
