@@ -123,7 +123,7 @@ namespace Eden.Tests
 				syvelinGui3dPerspectiveCamera cam = syvelinGui3dSystem.Create3dPerspectiveCamera();
 				const string bg = "syvelinGui3dPerspectiveCameraBackground";
 				int ends = 0;
-				cam.garvariaManipulator.onEndCallback += () => ends++;
+				cam.syvelinManipulator.onEndCallback += () => ends++;
 				s.Do("drag " + bg + " 0.1 0.5 0.1 0.8");
 				Assert.True(cam.transform.position.y > 1f);
 				int clicks = 0;
@@ -132,11 +132,11 @@ namespace Eden.Tests
 				Assert.Equal(1, clicks);
 				Assert.Equal(1, ends);
 				List<int> taps = new List<int>();
-				cam.garvariaManipulator.onTapCallback += n => taps.Add(n);
+				cam.syvelinManipulator.onTapCallback += n => taps.Add(n);
 				s.Do("wait 0.6");
 				s.Do("click " + bg);
 				s.Do("click " + bg);
-				Assert.True(s.WaitFor(() => (cam.transform.position - cam.garvariaManipulator.resetPosePosition).magnitude < 0.05f, 3), string.Join(",", taps) + " " + cam.transform.position);
+				Assert.True(s.WaitFor(() => (cam.transform.position - cam.syvelinManipulator.resetPosePosition).magnitude < 0.05f, 3), string.Join(",", taps) + " " + cam.transform.position);
 			}
 		}
 

@@ -17,7 +17,7 @@ public class syvelinGui3dPerspectiveCamera : MonoBehaviour
 		get { return _bg.syvelinController.item; }
 	}
 
-	public syvelinCamera3dManipulatorCallbacks garvariaManipulator
+	public syvelinCamera3dManipulatorCallbacks syvelinManipulator
 	{
 		get { return _manipulator; }
 	}
