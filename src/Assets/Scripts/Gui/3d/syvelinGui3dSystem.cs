@@ -502,7 +502,7 @@ public class syvelinGui3dSystem
 			num = _viewportID;
 			_viewportID--;
 		}
-		Camera camera = syvelinFactory.CreateCamera("garvariaOrthographicCamera");
+		Camera camera = syvelinFactory.CreateCamera("syvelinOrthographicCamera");
 		camera.transform.position = Vector3.zero;
 		camera.orthographic = true;
 		camera.orthographicSize = 1f;
@@ -525,7 +525,7 @@ public class syvelinGui3dSystem
 	}
 	public static syvelinGui3dPerspectiveCamera Create3dPerspectiveCamera(bool bUnderGui = true)
 	{
-		Camera camera = syvelinFactory.CreateCamera("garvariaPerspectiveCamera");
+		Camera camera = syvelinFactory.CreateCamera("syvelinPerspectiveCamera");
 		GameObject gameObject = camera.gameObject;
 		int num = _layerID;
 		if (_viewportID >= _layerID - _maxViewports)
