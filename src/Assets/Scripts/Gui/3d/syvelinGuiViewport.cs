@@ -142,10 +142,10 @@ public class syvelinGuiViewport : MonoBehaviour
 		transform.position = currentPosition;
 		
 		// set size
-		syvelinCamera.orthographicSize = computerSize();
+		syvelinCamera.orthographicSize = computeSize();
 	}
 	
-	float computerSize()
+	float computeSize()
 	{
 		float sz = 1.0f;
 		
