@@ -826,7 +826,6 @@ public class syvelinGui3dSystem
 	private static Material _materialRgbaUV = null;
 	private static Material _materialBorder = null;
 
-	// Nested Types
 	public enum ESkin
 	{
 		Hiqoo,
