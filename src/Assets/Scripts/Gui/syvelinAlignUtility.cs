@@ -7,20 +7,20 @@ public class syvelinAlignUtility
 		UnityEngine.Vector3 posHandle = oCam.syvelinCamera.WorldToScreenPoint( globalPosition );
 
 		switch( eMode ) {
-		case EMode.Center: posHandle.x = (float)syvelin.Unity.syvelinSystem.width * 0.5f; posHandle.y = (float)syvelin.Unity.syvelinSystem.height * 0.5f; break;
+		case EMode.Center: posHandle.x = syvelin.Unity.syvelinSystem.width * 0.5f; posHandle.y = syvelin.Unity.syvelinSystem.height * 0.5f; break;
 		
-		case EMode.Right: posHandle.x = (float)syvelin.Unity.syvelinSystem.width; break;
+		case EMode.Right: posHandle.x = syvelin.Unity.syvelinSystem.width; break;
 		case EMode.Left: posHandle.x = 0; break;
-		case EMode.Top: posHandle.y = (float)syvelin.Unity.syvelinSystem.height; break;
+		case EMode.Top: posHandle.y = syvelin.Unity.syvelinSystem.height; break;
 		
-		case EMode.TopLeft: posHandle.y = (float)syvelin.Unity.syvelinSystem.height; posHandle.x = 0; break;
-		case EMode.TopRight: posHandle.y = (float)syvelin.Unity.syvelinSystem.height; posHandle.x = (float)syvelin.Unity.syvelinSystem.width; break;
-		case EMode.TopCenter: posHandle.y = (float)syvelin.Unity.syvelinSystem.height; posHandle.x = (float)syvelin.Unity.syvelinSystem.width * 0.5f; break;
+		case EMode.TopLeft: posHandle.y = syvelin.Unity.syvelinSystem.height; posHandle.x = 0; break;
+		case EMode.TopRight: posHandle.y = syvelin.Unity.syvelinSystem.height; posHandle.x = syvelin.Unity.syvelinSystem.width; break;
+		case EMode.TopCenter: posHandle.y = syvelin.Unity.syvelinSystem.height; posHandle.x = syvelin.Unity.syvelinSystem.width * 0.5f; break;
 		
 		case EMode.Bottom: posHandle.y = 0; break;
 		case EMode.BottomLeft: posHandle.y = 0; posHandle.x = 0; break;
-		case EMode.BottomRight: posHandle.y = 0; posHandle.x = (float)syvelin.Unity.syvelinSystem.width; break;
-		case EMode.BottomCenter: posHandle.y = 0; posHandle.x = (float)syvelin.Unity.syvelinSystem.width * 0.5f; break;
+		case EMode.BottomRight: posHandle.y = 0; posHandle.x = syvelin.Unity.syvelinSystem.width; break;
+		case EMode.BottomCenter: posHandle.y = 0; posHandle.x = syvelin.Unity.syvelinSystem.width * 0.5f; break;
 		}
 
 		return oCam.syvelinCamera.ScreenToWorldPoint( posHandle );
@@ -34,13 +34,13 @@ public class syvelinAlignUtility
 		case EMode.Center:
 			UnityEngine.Vector3 oBoundsMinCenter = oCam.WorldToScreenPoint( globalBounds.min );
 			UnityEngine.Vector3 oBoundsMaxCenter = oCam.WorldToScreenPoint( globalBounds.max );
-			posHandle.x = (float)syvelin.Unity.syvelinSystem.width * 0.5f - ( oBoundsMaxCenter.x - oBoundsMinCenter.x ) * 0.5f + ( posHandle.x - oBoundsMinCenter.x );
+			posHandle.x = syvelin.Unity.syvelinSystem.width * 0.5f - ( oBoundsMaxCenter.x - oBoundsMinCenter.x ) * 0.5f + ( posHandle.x - oBoundsMinCenter.x );
 			posHandle.y = syvelin.Unity.syvelinSystem.height * 0.5f - ( oBoundsMaxCenter.y - oBoundsMinCenter.y ) * 0.5f + ( posHandle.y - oBoundsMinCenter.y );
 			break;
 			
 		case EMode.Right:
 			UnityEngine.Vector3 posRight = oCam.WorldToScreenPoint( globalBounds.max );
-			posHandle.x = (float)syvelin.Unity.syvelinSystem.width - posRight.x + posHandle.x;
+			posHandle.x = syvelin.Unity.syvelinSystem.width - posRight.x + posHandle.x;
 			break;
 
 		case EMode.Left:
@@ -63,7 +63,7 @@ public class syvelinAlignUtility
 		case EMode.TopRight:
 			UnityEngine.Vector3 posTopRightMax = oCam.WorldToScreenPoint( globalBounds.max );
 			posHandle.y = syvelin.Unity.syvelinSystem.height - posTopRightMax.y + posHandle.y;
-			posHandle.x = (float)syvelin.Unity.syvelinSystem.width - posTopRightMax.x + posHandle.x;
+			posHandle.x = syvelin.Unity.syvelinSystem.width - posTopRightMax.x + posHandle.x;
 			break;
 
 		case EMode.TopCenter:
@@ -88,7 +88,7 @@ public class syvelinAlignUtility
 			UnityEngine.Vector3 posBottomRightMin = oCam.WorldToScreenPoint( globalBounds.min );
 			UnityEngine.Vector3 posBottomRightMax = oCam.WorldToScreenPoint( globalBounds.max );
 			posHandle.y -= posBottomRightMin.y;
-			posHandle.x = (float)syvelin.Unity.syvelinSystem.width - posBottomRightMax.x + posHandle.x;
+			posHandle.x = syvelin.Unity.syvelinSystem.width - posBottomRightMax.x + posHandle.x;
 			break;
 			
 		case EMode.BottomCenter:
@@ -111,13 +111,13 @@ public class syvelinAlignUtility
 		case EMode.Center:
 			UnityEngine.Vector3 oBoundsMinCenter = oCam.syvelinCamera.WorldToScreenPoint( globalBounds.min );
 			UnityEngine.Vector3 oBoundsMaxCenter = oCam.syvelinCamera.WorldToScreenPoint( globalBounds.max );
-			posHandle.x = (float)syvelin.Unity.syvelinSystem.width * 0.5f - ( oBoundsMaxCenter.x - oBoundsMinCenter.x ) * 0.5f + ( posHandle.x - oBoundsMinCenter.x );
+			posHandle.x = syvelin.Unity.syvelinSystem.width * 0.5f - ( oBoundsMaxCenter.x - oBoundsMinCenter.x ) * 0.5f + ( posHandle.x - oBoundsMinCenter.x );
 			posHandle.y = syvelin.Unity.syvelinSystem.height * 0.5f - ( oBoundsMaxCenter.y - oBoundsMinCenter.y ) * 0.5f + ( posHandle.y - oBoundsMinCenter.y );
 			break;
 			
 		case EMode.Right:
 			UnityEngine.Vector3 posRight = oCam.syvelinCamera.WorldToScreenPoint( globalBounds.max );
-			posHandle.x = (float)syvelin.Unity.syvelinSystem.width - posRight.x + posHandle.x;
+			posHandle.x = syvelin.Unity.syvelinSystem.width - posRight.x + posHandle.x;
 			break;
 
 		case EMode.Left:
@@ -140,7 +140,7 @@ public class syvelinAlignUtility
 		case EMode.TopRight:
 			UnityEngine.Vector3 posTopRightMax = oCam.syvelinCamera.WorldToScreenPoint( globalBounds.max );
 			posHandle.y = syvelin.Unity.syvelinSystem.height - posTopRightMax.y + posHandle.y;
-			posHandle.x = (float)syvelin.Unity.syvelinSystem.width - posTopRightMax.x + posHandle.x;
+			posHandle.x = syvelin.Unity.syvelinSystem.width - posTopRightMax.x + posHandle.x;
 			break;
 
 		case EMode.TopCenter:
@@ -165,7 +165,7 @@ public class syvelinAlignUtility
 			UnityEngine.Vector3 posBottomRightMin = oCam.syvelinCamera.WorldToScreenPoint( globalBounds.min );
 			UnityEngine.Vector3 posBottomRightMax = oCam.syvelinCamera.WorldToScreenPoint( globalBounds.max );
 			posHandle.y -= posBottomRightMin.y;
-			posHandle.x = (float)syvelin.Unity.syvelinSystem.width - posBottomRightMax.x + posHandle.x;
+			posHandle.x = syvelin.Unity.syvelinSystem.width - posBottomRightMax.x + posHandle.x;
 			break;
 			
 		case EMode.BottomCenter:
@@ -187,7 +187,7 @@ public class syvelinAlignUtility
         UnityEngine.Vector3 posHandle = oCam.syvelinCamera.WorldToScreenPoint(globalPosition);
         UnityEngine.Vector3 boundsMin = oCam.syvelinCamera.WorldToScreenPoint(globalBounds.min);
         UnityEngine.Vector3 boundsMax = oCam.syvelinCamera.WorldToScreenPoint(globalBounds.max);
-        posHandle.x = (float)syvelin.Unity.syvelinSystem.width * 0.5f - (boundsMax.x - boundsMin.x) * 0.5f + (posHandle.x - boundsMin.x);
+        posHandle.x = syvelin.Unity.syvelinSystem.width * 0.5f - (boundsMax.x - boundsMin.x) * 0.5f + (posHandle.x - boundsMin.x);
         posHandle.y = syvelin.Unity.syvelinSystem.height * 0.5f - (boundsMax.y - boundsMin.y) * 0.5f + (posHandle.y - boundsMin.y);
 		
         UnityEngine.Debug.Log("Screen Min  " + boundsMin);

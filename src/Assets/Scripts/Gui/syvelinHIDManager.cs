@@ -139,7 +139,7 @@ public class syvelinHIDManager:MonoBehaviour
 				}
 			}
 			
-			_position = (Vector2)Input.mousePosition;
+			_position = Input.mousePosition;
 			_deltaPosition = _position - _lastPosition;
 			_speed=(_deltaTime!=0.0f)?(_deltaPosition/_deltaTime):Vector2.zero;
 		}

@@ -18,10 +18,10 @@ public class syvelinMathUtility
 	}
 	
 	public static UnityEngine.Color ColorFromUint32( uint color ) {
-		return (UnityEngine.Color)new UnityEngine.Color32( (byte)(  color & 0x000000FF ), 
-		                                                  (byte)( (color & 0x0000FF00 ) >>  8 ),
-		                                                  (byte)( (color & 0x00FF0000 ) >> 16), 
-		                                                  (byte)( (color & 0xFF000000 ) >> 24) );
+		return new UnityEngine.Color32( (byte)(  color & 0x000000FF ), 
+		                               (byte)( (color & 0x0000FF00 ) >>  8 ),
+		                               (byte)( (color & 0x00FF0000 ) >> 16), 
+		                               (byte)( (color & 0xFF000000 ) >> 24) );
 	}
 	
 	public static uint ColorUint32FromColor( UnityEngine.Color32 color ) {

@@ -538,7 +538,7 @@ public class syvelinGui3dSystem
 		camera.rect = new Rect(0f, 0f, 1f, 1f);
 		syvelinGui3dPerspectiveCamera syvelinGui3dPerspectiveCamera = gameObject.AddComponent<syvelinGui3dPerspectiveCamera>();
 		syvelinGui3dPerspectiveCamera.syvelinIGui3dItem.layer = num;
-		camera.depth = (float)((!bUnderGui) ? 2 : 0);
+		camera.depth = (!bUnderGui) ? 2 : 0;
 		_selectionManager.syvelinRegisterViewport(camera);
 		return syvelinGui3dPerspectiveCamera;
 	}
