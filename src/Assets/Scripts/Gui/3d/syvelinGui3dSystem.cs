@@ -237,27 +237,27 @@ public class syvelinGui3dSystem
 		{
 			syvelinGui3dSystem.messageBoxAlign = syvelinAlignUtility.EMode.BottomCenter;
 			_defaultBackgroundTexture = Resources.Load<Texture2D>("syvelin/textures/app/hiqoo/backgrounds/bg_01");
-			_cameraColor = global::UnityEngine.Color.white;
+			_cameraColor = Color.white;
 			_cameraTexture = _defaultBackgroundTexture;
-			_backgroundColor = new global::UnityEngine.Color(1f, 1f, 1f, 0.8f);
-			_backgroundColorWidget = new global::UnityEngine.Color(1f, 1f, 1f, 0.8f);
-			_selectionColor = new global::UnityEngine.Color(1f, 0.6f, 0f, 0.6f);
-			_fontColor = new global::UnityEngine.Color(0f, 0f, 0f, 1f);
-			_selectionFontColor = new global::UnityEngine.Color(1f, 1f, 1f, 1f);
+			_backgroundColor = new Color(1f, 1f, 1f, 0.8f);
+			_backgroundColorWidget = new Color(1f, 1f, 1f, 0.8f);
+			_selectionColor = new Color(1f, 0.6f, 0f, 0.6f);
+			_fontColor = new Color(0f, 0f, 0f, 1f);
+			_selectionFontColor = new Color(1f, 1f, 1f, 1f);
 		}
 		else if (eSkin == syvelinGui3dSystem.ESkin.Eve)
 		{
-			global::UnityEngine.Color eveColor = new global::UnityEngine.Color32(55, 194, byte.MaxValue, byte.MaxValue);
+			Color eveColor = new Color32(55, 194, byte.MaxValue, byte.MaxValue);
 			syvelinGui3dSystem.messageBoxAlign = syvelinAlignUtility.EMode.BottomCenter;
 			_defaultBackgroundTexture = null;
-			_cameraColor = global::UnityEngine.Color.gray;
+			_cameraColor = Color.gray;
 			_cameraTexture = _defaultBackgroundTexture;
-			_backgroundColor = new global::UnityEngine.Color(0.1f, 0.1f, 0.1f, 1f);
-			_backgroundColorWidget = global::UnityEngine.Color.black;
-			_selectionColor = new global::UnityEngine.Color(eveColor.r, eveColor.g, eveColor.b, 0.8f);
-			_fontColor = global::UnityEngine.Color.white;
-			_selectionFontColor = global::UnityEngine.Color.black;
-			_fontColorPlaceholder = global::UnityEngine.Color.gray;
+			_backgroundColor = new Color(0.1f, 0.1f, 0.1f, 1f);
+			_backgroundColorWidget = Color.black;
+			_selectionColor = new Color(eveColor.r, eveColor.g, eveColor.b, 0.8f);
+			_fontColor = Color.white;
+			_selectionFontColor = Color.black;
+			_fontColorPlaceholder = Color.gray;
 		}
 	}
 	public static void ShowMessageBox(string strBody, bool bShowModalRegion = false, int buttonMask = 0, string left = "", string center = "", string right = "", syvelinMessageBoxOnButtonCallback buttonCallback = null)
@@ -269,7 +269,7 @@ public class syvelinGui3dSystem
 		syvelinController.buttonLeft.text.text = left;
 		syvelinController.buttonCenter.text.text = center;
 		syvelinController.buttonRight.text.text = right;
-		syvelinController.item.size = new global::UnityEngine.Vector3(1.5f, 0.3f, 0f);
+		syvelinController.item.size = new Vector3(1.5f, 0.3f, 0f);
 		syvelinController.item.AlignToScreen(syvelinGui3dSystem._messageBoxAlign);
 		syvelinController.selectedButton = 0;
 		syvelinController.onButtonCallback = buttonCallback;
