@@ -110,7 +110,7 @@ public class syvelinBuilder
 		syvelin.Unity.syvelinSystem.frameRate = frameRate;
 
 		syvelin.Unity.syvelinSystem oSys = goSys.AddComponent<syvelin.Unity.syvelinSystem>();
-		syvelinHIDManager oHidManager = goSys.AddComponent<syvelinHIDManager>();
+		goSys.AddComponent<syvelinHIDManager>();
 
 		syvelinGui3dSystem.Init( goSys );
 
