@@ -34,7 +34,7 @@ using syvelin;
 	
 	public interface syvelinIGui3dAnchorPointController : syvelinIGui3dBaseController {
 
-		new syvelinIGui3dNodeController node { get; set; }
+		syvelinIGui3dNodeController node { get; set; }
 
 		syvelinIGui3dAnchorPointController anchorSource { get; set; }
 	}
@@ -251,7 +251,7 @@ using syvelin;
 
 		List<syvelinIGui3dItem> children { get; }
 
-		new Vector3 size { get; set; }
+		Vector3 size { get; set; }
 
 		int selectedIndex { get; }
 
