@@ -3,9 +3,6 @@ using UnityEngine;
 public class syvelinAnimator : MonoBehaviour {
 	private syvelinAnimatorPosition m_animator = new syvelinAnimatorPosition();
 
-	public syvelinAnimator() {
-	}
-
 	public syvelinIAnimatorPosition syvelinIAnimatorPosition {
 		get { return m_animator; }
 	}

@@ -5,9 +5,6 @@ public class syvelinAnimatorEase {
 		OutExpo,
 	}
 
-	public syvelinAnimatorEase() {
-	}
-
 	public static float OutExpo(float start, float end, float value) {
 		end -= start;
 		return end * (-Mathf.Pow(2f, -10f * value) + 1f) + start;

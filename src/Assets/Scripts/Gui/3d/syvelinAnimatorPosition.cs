@@ -13,9 +13,6 @@ public class syvelinAnimatorPosition : syvelinIAnimatorBase, syvelinIAnimatorPos
 	private syvelinOnAnimatorUpdate _onUpdateCallback;
 	private syvelinOnAnimatorEnd _onEndCallback;
 
-	public syvelinAnimatorPosition() {
-	}
-
 	public syvelinOnAnimatorStart onStartCallback {
 		get { return _onStartCallback; }
 		set { _onStartCallback = value; }

@@ -4,9 +4,6 @@ using UnityEngine;
 
 public class syvelinGui3dSystem
 {
-	public syvelinGui3dSystem()
-	{
-	}
 	public static syvelinAlignUtility.EMode messageBoxAlign
 	{
 		get
