@@ -84,7 +84,7 @@ public class syvelinGui3dMessageBoxController : syvelinIGui3dBaseController, syv
         btnInst.transform.parent = oObj.transform;
         btnInst.transform.localPosition = zOffset;
         _buttonLeft = btnInst.syvelinController;
-        _buttonLeft.item.mesh.cornerMask = 8;
+        _buttonLeft.item.mesh.cornerMask = syvelinGui3dMesh.TCornerMask.BottomLeft;
         _buttonLeft.item.mesh.cornerResolution = syvelinGui3dSystem.cornerResolutionWidget;
         _buttonLeft.item.mesh.cornerRadius = syvelinGui3dSystem.cornerRadiusWidget;
         _buttonLeft.text.color = syvelinGui3dSystem.fontColor;
@@ -103,7 +103,7 @@ public class syvelinGui3dMessageBoxController : syvelinIGui3dBaseController, syv
         btnInst.transform.parent = oObj.transform;
         btnInst.transform.localPosition = zOffset;
         _buttonRight = btnInst.syvelinController;
-        _buttonRight.item.mesh.cornerMask = 4;
+        _buttonRight.item.mesh.cornerMask = syvelinGui3dMesh.TCornerMask.BottomRight;
         _buttonRight.item.mesh.cornerResolution = syvelinGui3dSystem.cornerResolutionWidget;
         _buttonRight.item.mesh.cornerRadius = syvelinGui3dSystem.cornerRadiusWidget;
         _buttonRight.text.color = syvelinGui3dSystem.fontColor;

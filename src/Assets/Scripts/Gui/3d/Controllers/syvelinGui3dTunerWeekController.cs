@@ -525,7 +525,7 @@ public class syvelinGui3dTunerWeekController : syvelinIGui3dBaseController, syve
 	{
 		syvelinIGui3dButtonController[] btns = new syvelinIGui3dButtonController[7];
 		
-		btns[0] = init_btn(oParent, "_monday", "Mon" ); btns[0].item.mesh.cornerMask = 8; btns[0].item.mesh.cornerResolution = syvelinGui3dSystem.cornerResolutionWidget; btns[0].item.mesh.cornerRadius = syvelinGui3dSystem.cornerRadiusWidget;
+		btns[0] = init_btn(oParent, "_monday", "Mon" ); btns[0].item.mesh.cornerMask = syvelinGui3dMesh.TCornerMask.BottomLeft; btns[0].item.mesh.cornerResolution = syvelinGui3dSystem.cornerResolutionWidget; btns[0].item.mesh.cornerRadius = syvelinGui3dSystem.cornerRadiusWidget;
 		btns[0].item.selectionCallbacks.onClickedCallback += on_monday_clicked;
 		
 		btns[1] = init_btn(oParent, "_tuesday", "Tue" );
@@ -545,7 +545,7 @@ public class syvelinGui3dTunerWeekController : syvelinIGui3dBaseController, syve
 		btns[5] = init_btn(oParent, "_saturday", "Sat" );
 		btns[5].item.selectionCallbacks.onClickedCallback += on_saturday_clicked;
 		
-		btns[6] = init_btn(oParent, "_sunday", "Sun" ); btns[6].item.mesh.cornerMask = 4; btns[6].item.mesh.cornerResolution = syvelinGui3dSystem.cornerResolutionWidget; btns[6].item.mesh.cornerRadius = syvelinGui3dSystem.cornerRadiusWidget;
+		btns[6] = init_btn(oParent, "_sunday", "Sun" ); btns[6].item.mesh.cornerMask = syvelinGui3dMesh.TCornerMask.BottomRight; btns[6].item.mesh.cornerResolution = syvelinGui3dSystem.cornerResolutionWidget; btns[6].item.mesh.cornerRadius = syvelinGui3dSystem.cornerRadiusWidget;
 		btns[6].item.selectionCallbacks.onClickedCallback += on_sunday_clicked;
 		
 		return btns;
