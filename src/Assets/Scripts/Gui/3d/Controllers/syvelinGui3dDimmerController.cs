@@ -163,7 +163,7 @@ public class syvelinGui3dDimmerController: syvelinIGui3dBaseController, syvelinI
 		select_button(1);
 
 		if (_onSwitchChanged != null) {
-			_onSwitchChanged((byte)1);
+			_onSwitchChanged(1);
 		}
 	}
 
@@ -172,7 +172,7 @@ public class syvelinGui3dDimmerController: syvelinIGui3dBaseController, syvelinI
 		select_button(0);
 
 		if (_onSwitchChanged != null) {
-			_onSwitchChanged((byte)0);
+			_onSwitchChanged(0);
 		}
 	}
 
