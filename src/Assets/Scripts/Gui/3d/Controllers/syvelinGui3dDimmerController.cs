@@ -218,10 +218,8 @@ public class syvelinGui3dDimmerController: syvelinIGui3dBaseController, syvelinI
 		Vector3 v = v2 * 0.4f;
 		v.y = 0.4f;
 
-		syvelinIGui3dItem item = _switchOff.item;
-		Vector3 v3 = v;
-		_switchOn.item.size = v3;
-		item.size = v3;
+		_switchOn.item.size = v;
+		_switchOff.item.size = v;
 		_switchOff.item.gameObject.transform.localPosition = new Vector3(v2.x * 0.05f, v2.y * -0.1f, -0.01f);
 		_switchOn.item.gameObject.transform.localPosition = new Vector3(v2.x * 0.55f, v2.y * -0.1f, -0.01f);
 

@@ -156,30 +156,26 @@ public class syvelinGui3dMessageBoxController : syvelinIGui3dBaseController, syv
         switch(id) {
             case 0:
             {
-                Color c = syvelinGui3dSystem.selectionColor;
-                _buttonLeft.item.mesh.color = c;
-                Color fc = syvelinGui3dSystem.selectionFontColor;
-                _buttonLeft.text.color = fc;
-                _buttonCenter.text.color = _buttonRight.text.color = fc = syvelinGui3dSystem.fontColor;
-                _buttonCenter.item.mesh.color = _buttonRight.item.mesh.color = c = syvelinGui3dSystem.backgroundColor;
+                _buttonLeft.item.mesh.color = syvelinGui3dSystem.selectionColor;
+                _buttonLeft.text.color = syvelinGui3dSystem.selectionFontColor;
+                _buttonCenter.text.color = _buttonRight.text.color = syvelinGui3dSystem.fontColor;
+                _buttonCenter.item.mesh.color = _buttonRight.item.mesh.color = syvelinGui3dSystem.backgroundColor;
             }
             break;
             case 1:
             {
-                Color fc, c = syvelinGui3dSystem.selectionColor;
-                _buttonCenter.item.mesh.color = c;
-                _buttonCenter.text.color = fc = syvelinGui3dSystem.selectionFontColor;
-                _buttonLeft.text.color = _buttonRight.text.color = fc = syvelinGui3dSystem.fontColor;
-                _buttonLeft.item.mesh.color = _buttonRight.item.mesh.color = c = syvelinGui3dSystem.backgroundColor;
+                _buttonCenter.item.mesh.color = syvelinGui3dSystem.selectionColor;
+                _buttonCenter.text.color = syvelinGui3dSystem.selectionFontColor;
+                _buttonLeft.text.color = _buttonRight.text.color = syvelinGui3dSystem.fontColor;
+                _buttonLeft.item.mesh.color = _buttonRight.item.mesh.color = syvelinGui3dSystem.backgroundColor;
             }
             break;
             case 2:
             {
-                Color fc, c = syvelinGui3dSystem.selectionColor;
-                _buttonRight.item.mesh.color = c;
-                _buttonRight.text.color = fc = syvelinGui3dSystem.selectionFontColor;
-                _buttonCenter.text.color = _buttonLeft.text.color = fc = syvelinGui3dSystem.fontColor;
-                _buttonLeft.item.mesh.color = _buttonCenter.item.mesh.color = c = syvelinGui3dSystem.backgroundColor;
+                _buttonRight.item.mesh.color = syvelinGui3dSystem.selectionColor;
+                _buttonRight.text.color = syvelinGui3dSystem.selectionFontColor;
+                _buttonCenter.text.color = _buttonLeft.text.color = syvelinGui3dSystem.fontColor;
+                _buttonLeft.item.mesh.color = _buttonCenter.item.mesh.color = syvelinGui3dSystem.backgroundColor;
             }
             break;
         }

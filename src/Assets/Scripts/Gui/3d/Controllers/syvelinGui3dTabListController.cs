@@ -295,7 +295,6 @@ public class syvelinGui3dTabListController : syvelinIGui3dBaseController, syveli
 	
 	private void update_list_view()
 	{
-    GameObject oDriver =_list_controller.item.gameObject;
     Vector3 vDriverSize = _list_size;
     vDriverSize.z = 0;
     switch(_list_eAlignMode)
