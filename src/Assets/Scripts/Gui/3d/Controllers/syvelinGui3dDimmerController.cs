@@ -67,7 +67,7 @@ public class syvelinGui3dDimmerController: syvelinIGui3dBaseController, syvelinI
 
 	public void onAwake(GameObject oObj)
 	{
-		Vector3 v3Positive = new Vector3(0, 0, -0.01f);
+		Vector3 zOffset = new Vector3(0, 0, -0.01f);
 		_baseItem = new syvelinGui3dItem();
 		_baseItem.Init(oObj, oObj.GetComponent<BoxCollider>(), this);
 		_baseItem.onScreenChangedCallback += onScreenChanged;
@@ -88,11 +88,11 @@ public class syvelinGui3dDimmerController: syvelinIGui3dBaseController, syvelinI
 		_textItem.color = syvelinGui3dSystem.fontColor;
 
 		_textItem.gameObject.transform.parent = oObj.transform;
-		_textItem.gameObject.transform.localPosition = v3Positive;
+		_textItem.gameObject.transform.localPosition = zOffset;
 
 		syvelinGui3dButton oBtnOn = syvelinGui3dSystem.Create3dButton();
 		oBtnOn.transform.parent = oObj.transform;
-		oBtnOn.transform.localPosition = v3Positive;
+		oBtnOn.transform.localPosition = zOffset;
 		_switchOn = oBtnOn.syvelinController;
 		_switchOn.item.mesh.cornerResolution = syvelinGui3dSystem.cornerResolutionWidget;
 		_switchOn.item.mesh.cornerRadius = syvelinGui3dSystem.cornerRadiusWidget;
@@ -103,7 +103,7 @@ public class syvelinGui3dDimmerController: syvelinIGui3dBaseController, syvelinI
 
 		syvelinGui3dButton oBtnOff = syvelinGui3dSystem.Create3dButton();
 		oBtnOff.transform.parent = oObj.transform;
-		oBtnOff.transform.localPosition = v3Positive;
+		oBtnOff.transform.localPosition = zOffset;
 		_switchOff = oBtnOff.syvelinController;
 		_switchOff.item.mesh.cornerResolution = syvelinGui3dSystem.cornerResolutionWidget;
 		_switchOff.item.mesh.cornerRadius = syvelinGui3dSystem.cornerRadiusWidget;
@@ -114,7 +114,7 @@ public class syvelinGui3dDimmerController: syvelinIGui3dBaseController, syvelinI
 
 		syvelinGui3dSlider oSlider = syvelinGui3dSystem.Create3dSlider();
 		oSlider.transform.parent = oObj.transform;
-		oSlider.transform.localPosition = v3Positive;
+		oSlider.transform.localPosition = zOffset;
 		_intensity = oSlider.syvelinController;
 		_intensity.onChangedCallback += on_intesity_changed;
 		_intensity.item.selectionCallbacks.onUpCallback += on_intesity_changed_end;
