@@ -84,7 +84,7 @@ public class syvelinGui3dMessageBoxController : syvelinIGui3dBaseController, syv
         btnInst.transform.parent = oObj.transform;
         btnInst.transform.localPosition = zOffset;
         _buttonLeft = btnInst.syvelinController;
-        _buttonLeft.item.mesh.cornerMask = 8;
+        _buttonLeft.item.mesh.cornerMask = syvelinGui3dMesh.TCornerMask.BottomLeft;
         _buttonLeft.item.mesh.cornerResolution = syvelinGui3dSystem.cornerResolutionWidget;
         _buttonLeft.item.mesh.cornerRadius = syvelinGui3dSystem.cornerRadiusWidget;
         _buttonLeft.text.color = syvelinGui3dSystem.fontColor;
@@ -103,7 +103,7 @@ public class syvelinGui3dMessageBoxController : syvelinIGui3dBaseController, syv
         btnInst.transform.parent = oObj.transform;
         btnInst.transform.localPosition = zOffset;
         _buttonRight = btnInst.syvelinController;
-        _buttonRight.item.mesh.cornerMask = 4;
+        _buttonRight.item.mesh.cornerMask = syvelinGui3dMesh.TCornerMask.BottomRight;
         _buttonRight.item.mesh.cornerResolution = syvelinGui3dSystem.cornerResolutionWidget;
         _buttonRight.item.mesh.cornerRadius = syvelinGui3dSystem.cornerRadiusWidget;
         _buttonRight.text.color = syvelinGui3dSystem.fontColor;
@@ -156,30 +156,26 @@ public class syvelinGui3dMessageBoxController : syvelinIGui3dBaseController, syv
         switch(id) {
             case 0:
             {
-                Color c = syvelinGui3dSystem.selectionColor;
-                _buttonLeft.item.mesh.color = c;
-                Color fc = syvelinGui3dSystem.selectionFontColor;
-                _buttonLeft.text.color = fc;
-                _buttonCenter.text.color = _buttonRight.text.color = fc = syvelinGui3dSystem.fontColor;
-                _buttonCenter.item.mesh.color = _buttonRight.item.mesh.color = c = syvelinGui3dSystem.backgroundColor;
+                _buttonLeft.item.mesh.color = syvelinGui3dSystem.selectionColor;
+                _buttonLeft.text.color = syvelinGui3dSystem.selectionFontColor;
+                _buttonCenter.text.color = _buttonRight.text.color = syvelinGui3dSystem.fontColor;
+                _buttonCenter.item.mesh.color = _buttonRight.item.mesh.color = syvelinGui3dSystem.backgroundColor;
             }
             break;
             case 1:
             {
-                Color fc, c = syvelinGui3dSystem.selectionColor;
-                _buttonCenter.item.mesh.color = c;
-                _buttonCenter.text.color = fc = syvelinGui3dSystem.selectionFontColor;
-                _buttonLeft.text.color = _buttonRight.text.color = fc = syvelinGui3dSystem.fontColor;
-                _buttonLeft.item.mesh.color = _buttonRight.item.mesh.color = c = syvelinGui3dSystem.backgroundColor;
+                _buttonCenter.item.mesh.color = syvelinGui3dSystem.selectionColor;
+                _buttonCenter.text.color = syvelinGui3dSystem.selectionFontColor;
+                _buttonLeft.text.color = _buttonRight.text.color = syvelinGui3dSystem.fontColor;
+                _buttonLeft.item.mesh.color = _buttonRight.item.mesh.color = syvelinGui3dSystem.backgroundColor;
             }
             break;
             case 2:
             {
-                Color fc, c = syvelinGui3dSystem.selectionColor;
-                _buttonRight.item.mesh.color = c;
-                _buttonRight.text.color = fc = syvelinGui3dSystem.selectionFontColor;
-                _buttonCenter.text.color = _buttonLeft.text.color = fc = syvelinGui3dSystem.fontColor;
-                _buttonLeft.item.mesh.color = _buttonCenter.item.mesh.color = c = syvelinGui3dSystem.backgroundColor;
+                _buttonRight.item.mesh.color = syvelinGui3dSystem.selectionColor;
+                _buttonRight.text.color = syvelinGui3dSystem.selectionFontColor;
+                _buttonCenter.text.color = _buttonLeft.text.color = syvelinGui3dSystem.fontColor;
+                _buttonLeft.item.mesh.color = _buttonCenter.item.mesh.color = syvelinGui3dSystem.backgroundColor;
             }
             break;
         }
