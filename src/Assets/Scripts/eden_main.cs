@@ -7,9 +7,6 @@ public class eden_main : MonoBehaviour {
 	
 	private syvelinIEdenSceneController m_scene = null;
 
-	public eden_main() {
-	}
-
 	private void Awake() {
 		try {
 			syvelin.Storage.Data.Setting.pathDb = syvelin.Globals.DirectoryUserData + Globals.DirectorySeparatorChar + "setting.eden";
