@@ -86,9 +86,6 @@ namespace syvelin.Video {
 
 		private static byte[] _jpeg_magic = new byte[] { 0xFF, 0xD8, 0xFF };
 
-		public MjpegStream() {
-		}
-		
 		private void add_async_result(IAsyncResult ar) {
 			this.m_streamingAsyncresult = null;
 			this.m_streamingAsyncresult = ar;
