@@ -9,9 +9,6 @@ public class syvelinEdenBarGraph : MonoBehaviour {
 	private syvelinEdenParameterController _edenController = new syvelinEdenParameterController();
 	private syvelinEdenConponentGui _componentGui = new syvelinEdenConponentGui();
 
-	public syvelinEdenBarGraph() {
-	}
-
 	public syvelinIEdenParameterController syvelinIEdenParameterController {
 		get { return _edenController; }
 	}
@@ -121,8 +118,5 @@ public class syvelinEdenBarGraph : MonoBehaviour {
 		public Vector2 textureSize = Vector2.zero;
 		public Color color = Color.white;
 		public Color textColor = Color.white;
-
-		public State() {
-		}
 	}
 }

@@ -10,9 +10,6 @@ public class syvelinEdenColor : MonoBehaviour {
 	private syvelinEdenParameterController _edenController = new syvelinEdenParameterController();
 	private syvelinEdenConponentGui _componentGui = new syvelinEdenConponentGui();
 
-	public syvelinEdenColor() {
-	}
-
 	public syvelinIEdenParameterController syvelinIEdenParameterController {
 		get { return _edenController; }
 	}
@@ -187,8 +184,5 @@ public class syvelinEdenColor : MonoBehaviour {
 		public Vector2 textureSize = Vector2.zero;
 		public Color color = Color.white;
 		public Color textColor = Color.white;
-
-		public State() {
-		}
 	}
 }
