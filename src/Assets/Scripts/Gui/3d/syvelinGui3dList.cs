@@ -8,9 +8,6 @@ public class syvelinGui3dList : MonoBehaviour
 	private syvelinGui3dItem _gui3d = new syvelinGui3dItem();
 	private syvelinGui3dListController _controller = new syvelinGui3dListController();
 
-	public syvelinGui3dList()
-	{
-	}
 	public syvelinIGui3dItem syvelinIGui3dItem
 	{
 		get

@@ -8,9 +8,6 @@ public class syvelinGui3dTabList : MonoBehaviour
 	private syvelinGui3dItem _gui3d = new syvelinGui3dItem();
 	private syvelinGui3dTabListController _controller = new syvelinGui3dTabListController();
 
-	public syvelinGui3dTabList()
-	{
-	}
 	public syvelinIGui3dItem syvelinIGui3dItem
 	{
 		get
