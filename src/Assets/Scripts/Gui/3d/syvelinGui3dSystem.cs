@@ -533,11 +533,11 @@ public class syvelinGui3dSystem
 		gameObject.transform.parent = _parent.transform;
 		camera.transform.localPosition = new Vector3(0f, 0f, -10f);
 		camera.rect = new Rect(0f, 0f, 1f, 1f);
-		syvelinGui3dPerspectiveCamera syvelinGui3dPerspectiveCamera = gameObject.AddComponent<syvelinGui3dPerspectiveCamera>();
-		syvelinGui3dPerspectiveCamera.syvelinIGui3dItem.layer = num;
+		syvelinGui3dPerspectiveCamera oPerspectiveCamera = gameObject.AddComponent<syvelinGui3dPerspectiveCamera>();
+		oPerspectiveCamera.syvelinIGui3dItem.layer = num;
 		camera.depth = (!bUnderGui) ? 2 : 0;
 		_selectionManager.syvelinRegisterViewport(camera);
-		return syvelinGui3dPerspectiveCamera;
+		return oPerspectiveCamera;
 	}
 	public static syvelinGui3dTabList Create3dTabList(bool bViewport = false)
 	{
@@ -551,10 +551,10 @@ public class syvelinGui3dSystem
 		gameObject.transform.parent = _parent.transform;
 		BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
 		boxCollider.size = new Vector3(1f, 1f, 0f);
-		syvelinGui3dTabList syvelinGui3dTabList = gameObject.AddComponent<syvelinGui3dTabList>();
-		syvelinGui3dTabList.syvelinIGui3dItem.mesh.color = _backgroundColor;
-		syvelinGui3dTabList.syvelinIGui3dItem.layer = num;
-		return syvelinGui3dTabList;
+		syvelinGui3dTabList oTabList = gameObject.AddComponent<syvelinGui3dTabList>();
+		oTabList.syvelinIGui3dItem.mesh.color = _backgroundColor;
+		oTabList.syvelinIGui3dItem.layer = num;
+		return oTabList;
 	}
 	public static syvelinGui3dList Create3dList(bool bViewport = false)
 	{
@@ -568,9 +568,9 @@ public class syvelinGui3dSystem
 		gameObject.transform.parent = _parent.transform;
 		BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
 		boxCollider.size = new Vector3(1f, 1f, 0f);
-		syvelinGui3dList syvelinGui3dList = gameObject.AddComponent<syvelinGui3dList>();
-		syvelinGui3dList.syvelinIGui3dItem.mesh.color = _backgroundColor;
-		syvelinGui3dList.syvelinIGui3dItem.layer = num;
+		syvelinGui3dList oList = gameObject.AddComponent<syvelinGui3dList>();
+		oList.syvelinIGui3dItem.mesh.color = _backgroundColor;
+		oList.syvelinIGui3dItem.layer = num;
 		if (bViewport)
 		{
 			Camera camera = syvelinFactory.CreateCamera("syvelinGui3dListCameraCrop");
@@ -592,9 +592,9 @@ public class syvelinGui3dSystem
 				}
 			}
 			camera.gameObject.transform.parent = _parent.transform;
-			syvelinGui3dList.syvelinIGui3dListController.AttachCropCamera(camera);
+			oList.syvelinIGui3dListController.AttachCropCamera(camera);
 		}
-		return syvelinGui3dList;
+		return oList;
 	}
 	public static syvelinGui3dBackground Create3dBackground()
 	{
@@ -602,10 +602,10 @@ public class syvelinGui3dSystem
 		gameObject.transform.parent = _parent.transform;
 		BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
 		boxCollider.size = new Vector3(1f, 1f, 0f);
-		syvelinGui3dBackground syvelinGui3dBackground = gameObject.AddComponent<syvelinGui3dBackground>();
-		syvelinGui3dBackground.syvelinController.item.mesh.color = _backgroundColor;
-		syvelinGui3dBackground.syvelinController.item.layer = syvelinGui3dSystem.layerID;
-		return syvelinGui3dBackground;
+		syvelinGui3dBackground oBackground = gameObject.AddComponent<syvelinGui3dBackground>();
+		oBackground.syvelinController.item.mesh.color = _backgroundColor;
+		oBackground.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		return oBackground;
 	}
 	public static syvelinGui3dNode Create3dNode()
 	{
@@ -613,10 +613,10 @@ public class syvelinGui3dSystem
 		gameObject.transform.parent = _parent.transform;
 		BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
 		boxCollider.size = new Vector3(1f, 1f, 0f);
-		syvelinGui3dNode syvelinGui3dNode = gameObject.AddComponent<syvelinGui3dNode>();
-		syvelinGui3dNode.syvelinController.item.mesh.color = _backgroundColor;
-		syvelinGui3dNode.syvelinController.item.layer = syvelinGui3dSystem.layerID;
-		return syvelinGui3dNode;
+		syvelinGui3dNode oNode = gameObject.AddComponent<syvelinGui3dNode>();
+		oNode.syvelinController.item.mesh.color = _backgroundColor;
+		oNode.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		return oNode;
 	}
 	public static syvelinGui3dAnchorPoint Create3dAnchorPoint()
 	{
@@ -624,10 +624,10 @@ public class syvelinGui3dSystem
 		gameObject.transform.parent = _parent.transform;
 		BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
 		boxCollider.size = new Vector3(1f, 1f, 0f);
-		syvelinGui3dAnchorPoint syvelinGui3dAnchorPoint = gameObject.AddComponent<syvelinGui3dAnchorPoint>();
-		syvelinGui3dAnchorPoint.syvelinController.item.mesh.color = _backgroundColor;
-		syvelinGui3dAnchorPoint.syvelinController.item.layer = syvelinGui3dSystem.layerID;
-		return syvelinGui3dAnchorPoint;
+		syvelinGui3dAnchorPoint oAnchorPoint = gameObject.AddComponent<syvelinGui3dAnchorPoint>();
+		oAnchorPoint.syvelinController.item.mesh.color = _backgroundColor;
+		oAnchorPoint.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		return oAnchorPoint;
 	}
 	public static syvelinGui3dText Create3dText()
 	{
@@ -635,9 +635,9 @@ public class syvelinGui3dSystem
 		gameObject.transform.parent = _parent.transform;
 		BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
 		boxCollider.size = new Vector3(1f, 1f, 0f);
-		syvelinGui3dText syvelinGui3dText = gameObject.AddComponent<syvelinGui3dText>();
-		syvelinGui3dText.syvelinController.item.mesh.color = _backgroundColor;
-		syvelinIGui3dMeshText text = syvelinGui3dText.syvelinController.text;
+		syvelinGui3dText oText = gameObject.AddComponent<syvelinGui3dText>();
+		oText.syvelinController.item.mesh.color = _backgroundColor;
+		syvelinIGui3dMeshText text = oText.syvelinController.text;
 		text.fontSize = _fontSize;
 		text.fontResolution = _fontResolution;
 		text.color = _fontColor;
@@ -645,8 +645,8 @@ public class syvelinGui3dSystem
 		text.textPlaceholder = string.Empty;
 		text.text = string.Empty;
 		text.Update();
-		syvelinGui3dText.syvelinController.item.layer = syvelinGui3dSystem.layerID;
-		return syvelinGui3dText;
+		oText.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		return oText;
 	}
 	public static syvelinGui3dButton Create3dButton()
 	{
@@ -654,9 +654,9 @@ public class syvelinGui3dSystem
 		gameObject.transform.parent = _parent.transform;
 		BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
 		boxCollider.size = new Vector3(1f, 1f, 0f);
-		syvelinGui3dButton syvelinGui3dButton = gameObject.AddComponent<syvelinGui3dButton>();
-		syvelinGui3dButton.syvelinController.item.mesh.color = _backgroundColor;
-		syvelinIGui3dMeshText text = syvelinGui3dButton.syvelinController.text;
+		syvelinGui3dButton oButton = gameObject.AddComponent<syvelinGui3dButton>();
+		oButton.syvelinController.item.mesh.color = _backgroundColor;
+		syvelinIGui3dMeshText text = oButton.syvelinController.text;
 		text.anchor = TextAnchor.MiddleCenter;
 		text.editable = false;
 		text.password = false;
@@ -667,8 +667,8 @@ public class syvelinGui3dSystem
 		text.textPlaceholder = string.Empty;
 		text.text = string.Empty;
 		text.Update();
-		syvelinGui3dButton.syvelinController.item.layer = syvelinGui3dSystem.layerID;
-		return syvelinGui3dButton;
+		oButton.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		return oButton;
 	}
 	public static syvelinGui3dSlider Create3dSlider()
 	{
@@ -676,10 +676,10 @@ public class syvelinGui3dSystem
 		gameObject.transform.parent = _parent.transform;
 		BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
 		boxCollider.size = new Vector3(1f, 1f, 0f);
-		syvelinGui3dSlider syvelinGui3dSlider = gameObject.AddComponent<syvelinGui3dSlider>();
-		syvelinGui3dSlider.syvelinController.item.mesh.color = _backgroundColor;
-		syvelinGui3dSlider.syvelinController.item.layer = syvelinGui3dSystem.layerID;
-		return syvelinGui3dSlider;
+		syvelinGui3dSlider oSlider = gameObject.AddComponent<syvelinGui3dSlider>();
+		oSlider.syvelinController.item.mesh.color = _backgroundColor;
+		oSlider.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		return oSlider;
 	}
 	public static syvelinGui3dDimmer Create3dDimmer()
 	{
@@ -687,10 +687,10 @@ public class syvelinGui3dSystem
 		gameObject.transform.parent = _parent.transform;
 		BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
 		boxCollider.size = new Vector3(1f, 1f, 0f);
-		syvelinGui3dDimmer syvelinGui3dDimmer = gameObject.AddComponent<syvelinGui3dDimmer>();
-		syvelinGui3dDimmer.syvelinController.item.mesh.color = _backgroundColor;
-		syvelinGui3dDimmer.syvelinController.item.layer = syvelinGui3dSystem.layerID;
-		return syvelinGui3dDimmer;
+		syvelinGui3dDimmer oDimmer = gameObject.AddComponent<syvelinGui3dDimmer>();
+		oDimmer.syvelinController.item.mesh.color = _backgroundColor;
+		oDimmer.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		return oDimmer;
 	}
 	public static syvelinGui3dMessageBox Create3dMessageBox()
 	{
@@ -698,9 +698,9 @@ public class syvelinGui3dSystem
 		gameObject.transform.parent = _parent.transform;
 		BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
 		boxCollider.size = new Vector3(1f, 1f, 0f);
-		syvelinGui3dMessageBox syvelinGui3dMessageBox = gameObject.AddComponent<syvelinGui3dMessageBox>();
-		syvelinGui3dMessageBox.syvelinController.item.layer = syvelinGui3dSystem.layerID;
-		return syvelinGui3dMessageBox;
+		syvelinGui3dMessageBox oMessageBox = gameObject.AddComponent<syvelinGui3dMessageBox>();
+		oMessageBox.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		return oMessageBox;
 	}
 	public static syvelinGui3dVideoStream Create3dVideoStream()
 	{
@@ -708,9 +708,9 @@ public class syvelinGui3dSystem
 		gameObject.transform.parent = _parent.transform;
 		BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
 		boxCollider.size = new Vector3(1f, 1f, 0f);
-		syvelinGui3dVideoStream syvelinGui3dVideoStream = gameObject.AddComponent<syvelinGui3dVideoStream>();
-		syvelinGui3dVideoStream.syvelinController.item.layer = syvelinGui3dSystem.layerID;
-		return syvelinGui3dVideoStream;
+		syvelinGui3dVideoStream oVideoStream = gameObject.AddComponent<syvelinGui3dVideoStream>();
+		oVideoStream.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		return oVideoStream;
 	}
 	public static syvelinGui3dTuner Create3dTuner()
 	{
@@ -718,9 +718,9 @@ public class syvelinGui3dSystem
 		gameObject.transform.parent = _parent.transform;
 		BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
 		boxCollider.size = new Vector3(1f, 1f, 0f);
-		syvelinGui3dTuner syvelinGui3dTuner = gameObject.AddComponent<syvelinGui3dTuner>();
-		syvelinGui3dTuner.syvelinController.item.layer = syvelinGui3dSystem.layerID;
-		return syvelinGui3dTuner;
+		syvelinGui3dTuner oTuner = gameObject.AddComponent<syvelinGui3dTuner>();
+		oTuner.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		return oTuner;
 	}
 	public static syvelinGui3dTunerWeek Create3dTunerWeek()
 	{
@@ -728,9 +728,9 @@ public class syvelinGui3dSystem
 		gameObject.transform.parent = _parent.transform;
 		BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
 		boxCollider.size = new Vector3(1f, 1f, 0f);
-		syvelinGui3dTunerWeek syvelinGui3dTunerWeek = gameObject.AddComponent<syvelinGui3dTunerWeek>();
-		syvelinGui3dTunerWeek.syvelinController.item.layer = syvelinGui3dSystem.layerID;
-		return syvelinGui3dTunerWeek;
+		syvelinGui3dTunerWeek oTunerWeek = gameObject.AddComponent<syvelinGui3dTunerWeek>();
+		oTunerWeek.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		return oTunerWeek;
 	}
 	public static syvelinGui3dButtonsBox Create3dButtonsBox()
 	{
@@ -738,9 +738,9 @@ public class syvelinGui3dSystem
 		gameObject.transform.parent = _parent.transform;
 		BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
 		boxCollider.size = new Vector3(1f, 1f, 0f);
-		syvelinGui3dButtonsBox syvelinGui3dButtonsBox = gameObject.AddComponent<syvelinGui3dButtonsBox>();
-		syvelinGui3dButtonsBox.syvelinController.item.layer = syvelinGui3dSystem.layerID;
-		return syvelinGui3dButtonsBox;
+		syvelinGui3dButtonsBox oButtonsBox = gameObject.AddComponent<syvelinGui3dButtonsBox>();
+		oButtonsBox.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		return oButtonsBox;
 	}
 	public static syvelinGui3dBarGraph Create3dBarGraph()
 	{
@@ -748,9 +748,9 @@ public class syvelinGui3dSystem
 		gameObject.transform.parent = _parent.transform;
 		BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
 		boxCollider.size = new Vector3(1f, 1f, 0f);
-		syvelinGui3dBarGraph syvelinGui3dBarGraph = gameObject.AddComponent<syvelinGui3dBarGraph>();
-		syvelinGui3dBarGraph.syvelinController.item.layer = syvelinGui3dSystem.layerID;
-		return syvelinGui3dBarGraph;
+		syvelinGui3dBarGraph oBarGraph = gameObject.AddComponent<syvelinGui3dBarGraph>();
+		oBarGraph.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		return oBarGraph;
 	}
 	public static syvelinGui3dColor Create3dColor()
 	{
@@ -758,9 +758,9 @@ public class syvelinGui3dSystem
 		gameObject.transform.parent = _parent.transform;
 		BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
 		boxCollider.size = new Vector3(1f, 1f, 0f);
-		syvelinGui3dColor syvelinGui3dColor = gameObject.AddComponent<syvelinGui3dColor>();
-		syvelinGui3dColor.syvelinController.item.layer = syvelinGui3dSystem.layerID;
-		return syvelinGui3dColor;
+		syvelinGui3dColor oColor = gameObject.AddComponent<syvelinGui3dColor>();
+		oColor.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		return oColor;
 	}
 	public static syvelinGui3dLogin Create3dLogin()
 	{
@@ -768,9 +768,9 @@ public class syvelinGui3dSystem
 		gameObject.transform.parent = _parent.transform;
 		BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
 		boxCollider.size = new Vector3(1f, 1f, 0f);
-		syvelinGui3dLogin syvelinGui3dLogin = gameObject.AddComponent<syvelinGui3dLogin>();
-		syvelinGui3dLogin.syvelinController.item.layer = syvelinGui3dSystem.layerID;
-		return syvelinGui3dLogin;
+		syvelinGui3dLogin oLogin = gameObject.AddComponent<syvelinGui3dLogin>();
+		oLogin.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		return oLogin;
 	}
 	private static int _layerID = 31;
 	private static GameObject _parent = null;
