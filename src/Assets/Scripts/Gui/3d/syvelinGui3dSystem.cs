@@ -291,9 +291,9 @@ public class syvelinGui3dSystem
 		_modalRegion.gameObject.SetActive(true);
 		_modalRegion.syvelinController.item.mesh.isTrasparent = bTrasparent;
 		Vector3 syvelinCameraWorldViewDelta = syvelinGui3dSystem._mainCamera.syvelinCameraWorldViewDelta;
-		Vector3 vector = syvelinAlignUtility.ObjectBoundsToScreen(syvelinAlignUtility.EMode.TopLeft, syvelinGui3dSystem._mainCamera.syvelinCamera, syvelinGui3dSystem._modalRegion.transform.position, syvelinGui3dSystem._modalRegion.collider.bounds);
-		vector.z = oItem.gameObject.transform.position.z + 0.001f;
-		syvelinGui3dSystem._modalRegion.gameObject.transform.position = vector;
+		Vector3 v3Position = syvelinAlignUtility.ObjectBoundsToScreen(syvelinAlignUtility.EMode.TopLeft, syvelinGui3dSystem._mainCamera.syvelinCamera, syvelinGui3dSystem._modalRegion.transform.position, syvelinGui3dSystem._modalRegion.collider.bounds);
+		v3Position.z = oItem.gameObject.transform.position.z + 0.001f;
+		syvelinGui3dSystem._modalRegion.gameObject.transform.position = v3Position;
 		syvelinCameraWorldViewDelta.z = 0f;
 		syvelinGui3dSystem._modalRegion.syvelinController.item.size = syvelinCameraWorldViewDelta;
 		syvelinGui3dSystem._modalRegionCallback = callback;
@@ -493,10 +493,10 @@ public class syvelinGui3dSystem
 	}
 	public static Camera Create3dOrthographicCamera()
 	{
-		int num = _layerID;
+		int layer = _layerID;
 		if (_viewportID >= _layerID - _maxViewports)
 		{
-			num = _viewportID;
+			layer = _viewportID;
 			_viewportID--;
 		}
 		Camera camera = syvelinFactory.CreateCamera("syvelinOrthographicCamera");
@@ -508,10 +508,10 @@ public class syvelinGui3dSystem
 		camera.rect = new Rect(0f, 0f, 1f, 1f);
 		camera.depth = syvelinGui3dSystem.mainCameraDepth;
 		camera.useOcclusionCulling = false;
-		if (num > -1)
+		if (layer > -1)
 		{
-			camera.gameObject.layer = num;
-			camera.cullingMask = 1 << num;
+			camera.gameObject.layer = layer;
+			camera.cullingMask = 1 << layer;
 			if (Camera.main != null)
 			{
 				Camera.main.cullingMask &= ~camera.cullingMask;
@@ -524,27 +524,27 @@ public class syvelinGui3dSystem
 	{
 		Camera camera = syvelinFactory.CreateCamera("syvelinPerspectiveCamera");
 		GameObject gameObject = camera.gameObject;
-		int num = _layerID;
+		int layer = _layerID;
 		if (_viewportID >= _layerID - _maxViewports)
 		{
-			num = _viewportID;
+			layer = _viewportID;
 			_viewportID--;
 		}
 		gameObject.transform.parent = _parent.transform;
 		camera.transform.localPosition = new Vector3(0f, 0f, -10f);
 		camera.rect = new Rect(0f, 0f, 1f, 1f);
 		syvelinGui3dPerspectiveCamera oPerspectiveCamera = gameObject.AddComponent<syvelinGui3dPerspectiveCamera>();
-		oPerspectiveCamera.syvelinIGui3dItem.layer = num;
+		oPerspectiveCamera.syvelinIGui3dItem.layer = layer;
 		camera.depth = (!bUnderGui) ? 2 : 0;
 		_selectionManager.syvelinRegisterViewport(camera);
 		return oPerspectiveCamera;
 	}
 	public static syvelinGui3dTabList Create3dTabList(bool bViewport = false)
 	{
-		int num = _layerID;
+		int layer = _layerID;
 		if (bViewport && _viewportID >= _layerID - _maxViewports)
 		{
-			num = _viewportID;
+			layer = _viewportID;
 			_viewportID--;
 		}
 		GameObject gameObject = new GameObject("syvelinGui3dTabList");
@@ -553,15 +553,15 @@ public class syvelinGui3dSystem
 		boxCollider.size = new Vector3(1f, 1f, 0f);
 		syvelinGui3dTabList oTabList = gameObject.AddComponent<syvelinGui3dTabList>();
 		oTabList.syvelinIGui3dItem.mesh.color = _backgroundColor;
-		oTabList.syvelinIGui3dItem.layer = num;
+		oTabList.syvelinIGui3dItem.layer = layer;
 		return oTabList;
 	}
 	public static syvelinGui3dList Create3dList(bool bViewport = false)
 	{
-		int num = _layerID;
+		int layer = _layerID;
 		if (bViewport && _viewportID >= _layerID - _maxViewports)
 		{
-			num = _viewportID;
+			layer = _viewportID;
 			_viewportID--;
 		}
 		GameObject gameObject = new GameObject("syvelinGui3dList");
@@ -570,7 +570,7 @@ public class syvelinGui3dSystem
 		boxCollider.size = new Vector3(1f, 1f, 0f);
 		syvelinGui3dList oList = gameObject.AddComponent<syvelinGui3dList>();
 		oList.syvelinIGui3dItem.mesh.color = _backgroundColor;
-		oList.syvelinIGui3dItem.layer = num;
+		oList.syvelinIGui3dItem.layer = layer;
 		if (bViewport)
 		{
 			Camera camera = syvelinFactory.CreateCamera("syvelinGui3dListCameraCrop");
@@ -582,10 +582,10 @@ public class syvelinGui3dSystem
 			camera.rect = new Rect(0f, 0f, 1f, 1f);
 			camera.depth = syvelinGui3dSystem.mainCameraDepth;
 			camera.useOcclusionCulling = false;
-			if (num > -1)
+			if (layer > -1)
 			{
-				camera.gameObject.layer = num;
-				camera.cullingMask = 1 << num;
+				camera.gameObject.layer = layer;
+				camera.cullingMask = 1 << layer;
 				if (Camera.main != null)
 				{
 					Camera.main.cullingMask &= ~camera.cullingMask;
