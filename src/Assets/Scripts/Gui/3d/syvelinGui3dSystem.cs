@@ -217,22 +217,22 @@ public class syvelinGui3dSystem
 		_mainCamera.syvelinGui3dBackground.syvelinController.item.mesh.color = _cameraColor;
 		_mainCamera.syvelinGui3dBackground.syvelinController.item.mesh.texture = _cameraTexture;
 		_selectionManager = _mainCamera.gameObject.AddComponent<syvelinSelectionManager>();
-		_modalRegion = syvelinGui3dSystem.Create3dBackground();
+		_modalRegion = Create3dBackground();
 		_modalRegion.name = "_modalRegion";
 		_modalRegion.syvelinController.item.mesh.color = _modalRegionColor;
 		_modalRegion.gameObject.SetActive(false);
 		_modalRegion.syvelinController.item.selectionCallbacks.onClickedCallback = new syvelinSelectionCallbacks.syvelinOnClickedCallback(onFocusModalRegion);
-		_messageBox = syvelinGui3dSystem.Create3dMessageBox();
+		_messageBox = Create3dMessageBox();
 		_messageBox.name = "_messageBox";
 		_messageBox.transform.position = new Vector3(0f, 0f, _mainCamera.transform.position.z + 1f);
 		_messageBox.syvelinController.Update();
 		_messageBox.gameObject.SetActive(false);
 	}
-	public static void SetSkin(syvelinGui3dSystem.ESkin eSkin)
+	public static void SetSkin(ESkin eSkin)
 	{
-		if (eSkin == syvelinGui3dSystem.ESkin.Hiqoo)
+		if (eSkin == ESkin.Hiqoo)
 		{
-			syvelinGui3dSystem.messageBoxAlign = syvelinAlignUtility.EMode.BottomCenter;
+			messageBoxAlign = syvelinAlignUtility.EMode.BottomCenter;
 			_defaultBackgroundTexture = Resources.Load<Texture2D>("syvelin/textures/app/hiqoo/backgrounds/bg_01");
 			_cameraColor = Color.white;
 			_cameraTexture = _defaultBackgroundTexture;
@@ -242,10 +242,10 @@ public class syvelinGui3dSystem
 			_fontColor = new Color(0f, 0f, 0f, 1f);
 			_selectionFontColor = new Color(1f, 1f, 1f, 1f);
 		}
-		else if (eSkin == syvelinGui3dSystem.ESkin.Eve)
+		else if (eSkin == ESkin.Eve)
 		{
 			Color eveColor = new Color32(55, 194, byte.MaxValue, byte.MaxValue);
-			syvelinGui3dSystem.messageBoxAlign = syvelinAlignUtility.EMode.BottomCenter;
+			messageBoxAlign = syvelinAlignUtility.EMode.BottomCenter;
 			_defaultBackgroundTexture = null;
 			_cameraColor = Color.gray;
 			_cameraTexture = _defaultBackgroundTexture;
@@ -267,13 +267,13 @@ public class syvelinGui3dSystem
 		syvelinController.buttonCenter.text.text = center;
 		syvelinController.buttonRight.text.text = right;
 		syvelinController.item.size = new Vector3(1.5f, 0.3f, 0f);
-		syvelinController.item.AlignToScreen(syvelinGui3dSystem._messageBoxAlign);
+		syvelinController.item.AlignToScreen(_messageBoxAlign);
 		syvelinController.selectedButton = 0;
 		syvelinController.onButtonCallback = buttonCallback;
 		syvelinController.Update();
 		if (bShowModalRegion)
 		{
-			syvelinGui3dSystem.ShowModalRegionUnder(syvelinGui3dSystem._messageBox.syvelinController.item, false, false, null);
+			ShowModalRegionUnder(_messageBox.syvelinController.item, false, false, null);
 		}
 	}
 	public static void HideMessageBox(bool bHideModalRegion = false)
@@ -282,7 +282,7 @@ public class syvelinGui3dSystem
 		_messageBox.syvelinController.onButtonCallback = null;
 		if (bHideModalRegion)
 		{
-			syvelinGui3dSystem.HideModalRegion();
+			HideModalRegion();
 		}
 	}
 	public static void ShowModalRegionUnder(syvelinIGui3dItem oItem, bool bHideOnFocus = true, bool bTrasparent = false, syvelinModalRegionFocusCallback callback = null)
@@ -290,23 +290,23 @@ public class syvelinGui3dSystem
 		_modalRegionExitOnFocus = bHideOnFocus;
 		_modalRegion.gameObject.SetActive(true);
 		_modalRegion.syvelinController.item.mesh.isTrasparent = bTrasparent;
-		Vector3 syvelinCameraWorldViewDelta = syvelinGui3dSystem._mainCamera.syvelinCameraWorldViewDelta;
-		Vector3 v3Position = syvelinAlignUtility.ObjectBoundsToScreen(syvelinAlignUtility.EMode.TopLeft, syvelinGui3dSystem._mainCamera.syvelinCamera, syvelinGui3dSystem._modalRegion.transform.position, syvelinGui3dSystem._modalRegion.collider.bounds);
+		Vector3 syvelinCameraWorldViewDelta = _mainCamera.syvelinCameraWorldViewDelta;
+		Vector3 v3Position = syvelinAlignUtility.ObjectBoundsToScreen(syvelinAlignUtility.EMode.TopLeft, _mainCamera.syvelinCamera, _modalRegion.transform.position, _modalRegion.collider.bounds);
 		v3Position.z = oItem.gameObject.transform.position.z + 0.001f;
-		syvelinGui3dSystem._modalRegion.gameObject.transform.position = v3Position;
+		_modalRegion.gameObject.transform.position = v3Position;
 		syvelinCameraWorldViewDelta.z = 0f;
-		syvelinGui3dSystem._modalRegion.syvelinController.item.size = syvelinCameraWorldViewDelta;
-		syvelinGui3dSystem._modalRegionCallback = callback;
+		_modalRegion.syvelinController.item.size = syvelinCameraWorldViewDelta;
+		_modalRegionCallback = callback;
 	}
 	public static void HideModalRegion()
 	{
-		syvelinGui3dSystem._modalRegion.gameObject.SetActive(false);
+		_modalRegion.gameObject.SetActive(false);
 	}
 	private static void onFocusModalRegion(syvelinSelectionManager.SelectionData oData)
 	{
 		if (_modalRegionExitOnFocus)
 		{
-			syvelinGui3dSystem.HideModalRegion();
+			HideModalRegion();
 		}
 		if (_modalRegionCallback != null)
 		{
@@ -506,7 +506,7 @@ public class syvelinGui3dSystem
 		camera.clearFlags = CameraClearFlags.Depth;
 		camera.backgroundColor = Color.black;
 		camera.rect = new Rect(0f, 0f, 1f, 1f);
-		camera.depth = syvelinGui3dSystem.mainCameraDepth;
+		camera.depth = mainCameraDepth;
 		camera.useOcclusionCulling = false;
 		if (layer > -1)
 		{
@@ -580,7 +580,7 @@ public class syvelinGui3dSystem
 			camera.clearFlags = CameraClearFlags.Depth;
 			camera.backgroundColor = Color.black;
 			camera.rect = new Rect(0f, 0f, 1f, 1f);
-			camera.depth = syvelinGui3dSystem.mainCameraDepth;
+			camera.depth = mainCameraDepth;
 			camera.useOcclusionCulling = false;
 			if (layer > -1)
 			{
@@ -604,7 +604,7 @@ public class syvelinGui3dSystem
 		boxCollider.size = new Vector3(1f, 1f, 0f);
 		syvelinGui3dBackground oBackground = gameObject.AddComponent<syvelinGui3dBackground>();
 		oBackground.syvelinController.item.mesh.color = _backgroundColor;
-		oBackground.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		oBackground.syvelinController.item.layer = layerID;
 		return oBackground;
 	}
 	public static syvelinGui3dNode Create3dNode()
@@ -615,7 +615,7 @@ public class syvelinGui3dSystem
 		boxCollider.size = new Vector3(1f, 1f, 0f);
 		syvelinGui3dNode oNode = gameObject.AddComponent<syvelinGui3dNode>();
 		oNode.syvelinController.item.mesh.color = _backgroundColor;
-		oNode.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		oNode.syvelinController.item.layer = layerID;
 		return oNode;
 	}
 	public static syvelinGui3dAnchorPoint Create3dAnchorPoint()
@@ -626,7 +626,7 @@ public class syvelinGui3dSystem
 		boxCollider.size = new Vector3(1f, 1f, 0f);
 		syvelinGui3dAnchorPoint oAnchorPoint = gameObject.AddComponent<syvelinGui3dAnchorPoint>();
 		oAnchorPoint.syvelinController.item.mesh.color = _backgroundColor;
-		oAnchorPoint.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		oAnchorPoint.syvelinController.item.layer = layerID;
 		return oAnchorPoint;
 	}
 	public static syvelinGui3dText Create3dText()
@@ -645,7 +645,7 @@ public class syvelinGui3dSystem
 		text.textPlaceholder = string.Empty;
 		text.text = string.Empty;
 		text.Update();
-		oText.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		oText.syvelinController.item.layer = layerID;
 		return oText;
 	}
 	public static syvelinGui3dButton Create3dButton()
@@ -667,7 +667,7 @@ public class syvelinGui3dSystem
 		text.textPlaceholder = string.Empty;
 		text.text = string.Empty;
 		text.Update();
-		oButton.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		oButton.syvelinController.item.layer = layerID;
 		return oButton;
 	}
 	public static syvelinGui3dSlider Create3dSlider()
@@ -678,7 +678,7 @@ public class syvelinGui3dSystem
 		boxCollider.size = new Vector3(1f, 1f, 0f);
 		syvelinGui3dSlider oSlider = gameObject.AddComponent<syvelinGui3dSlider>();
 		oSlider.syvelinController.item.mesh.color = _backgroundColor;
-		oSlider.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		oSlider.syvelinController.item.layer = layerID;
 		return oSlider;
 	}
 	public static syvelinGui3dDimmer Create3dDimmer()
@@ -689,7 +689,7 @@ public class syvelinGui3dSystem
 		boxCollider.size = new Vector3(1f, 1f, 0f);
 		syvelinGui3dDimmer oDimmer = gameObject.AddComponent<syvelinGui3dDimmer>();
 		oDimmer.syvelinController.item.mesh.color = _backgroundColor;
-		oDimmer.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		oDimmer.syvelinController.item.layer = layerID;
 		return oDimmer;
 	}
 	public static syvelinGui3dMessageBox Create3dMessageBox()
@@ -699,7 +699,7 @@ public class syvelinGui3dSystem
 		BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
 		boxCollider.size = new Vector3(1f, 1f, 0f);
 		syvelinGui3dMessageBox oMessageBox = gameObject.AddComponent<syvelinGui3dMessageBox>();
-		oMessageBox.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		oMessageBox.syvelinController.item.layer = layerID;
 		return oMessageBox;
 	}
 	public static syvelinGui3dVideoStream Create3dVideoStream()
@@ -709,7 +709,7 @@ public class syvelinGui3dSystem
 		BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
 		boxCollider.size = new Vector3(1f, 1f, 0f);
 		syvelinGui3dVideoStream oVideoStream = gameObject.AddComponent<syvelinGui3dVideoStream>();
-		oVideoStream.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		oVideoStream.syvelinController.item.layer = layerID;
 		return oVideoStream;
 	}
 	public static syvelinGui3dTuner Create3dTuner()
@@ -719,7 +719,7 @@ public class syvelinGui3dSystem
 		BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
 		boxCollider.size = new Vector3(1f, 1f, 0f);
 		syvelinGui3dTuner oTuner = gameObject.AddComponent<syvelinGui3dTuner>();
-		oTuner.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		oTuner.syvelinController.item.layer = layerID;
 		return oTuner;
 	}
 	public static syvelinGui3dTunerWeek Create3dTunerWeek()
@@ -729,7 +729,7 @@ public class syvelinGui3dSystem
 		BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
 		boxCollider.size = new Vector3(1f, 1f, 0f);
 		syvelinGui3dTunerWeek oTunerWeek = gameObject.AddComponent<syvelinGui3dTunerWeek>();
-		oTunerWeek.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		oTunerWeek.syvelinController.item.layer = layerID;
 		return oTunerWeek;
 	}
 	public static syvelinGui3dButtonsBox Create3dButtonsBox()
@@ -739,7 +739,7 @@ public class syvelinGui3dSystem
 		BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
 		boxCollider.size = new Vector3(1f, 1f, 0f);
 		syvelinGui3dButtonsBox oButtonsBox = gameObject.AddComponent<syvelinGui3dButtonsBox>();
-		oButtonsBox.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		oButtonsBox.syvelinController.item.layer = layerID;
 		return oButtonsBox;
 	}
 	public static syvelinGui3dBarGraph Create3dBarGraph()
@@ -749,7 +749,7 @@ public class syvelinGui3dSystem
 		BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
 		boxCollider.size = new Vector3(1f, 1f, 0f);
 		syvelinGui3dBarGraph oBarGraph = gameObject.AddComponent<syvelinGui3dBarGraph>();
-		oBarGraph.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		oBarGraph.syvelinController.item.layer = layerID;
 		return oBarGraph;
 	}
 	public static syvelinGui3dColor Create3dColor()
@@ -759,7 +759,7 @@ public class syvelinGui3dSystem
 		BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
 		boxCollider.size = new Vector3(1f, 1f, 0f);
 		syvelinGui3dColor oColor = gameObject.AddComponent<syvelinGui3dColor>();
-		oColor.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		oColor.syvelinController.item.layer = layerID;
 		return oColor;
 	}
 	public static syvelinGui3dLogin Create3dLogin()
@@ -769,7 +769,7 @@ public class syvelinGui3dSystem
 		BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
 		boxCollider.size = new Vector3(1f, 1f, 0f);
 		syvelinGui3dLogin oLogin = gameObject.AddComponent<syvelinGui3dLogin>();
-		oLogin.syvelinController.item.layer = syvelinGui3dSystem.layerID;
+		oLogin.syvelinController.item.layer = layerID;
 		return oLogin;
 	}
 	private static int _layerID = 31;
